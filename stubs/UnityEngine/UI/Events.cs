@@ -1,0 +1,121 @@
+// Stand-in for UnityEngine.Events (UnityEvent, UnityAction) and UnityEngine.EventSystems (UIBehaviour,
+// pointer data and handler interfaces). Events hold runtime listeners and raise them in order.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+	public delegate void UnityAction<T0>(T0 arg0);
+	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+	[Serializable]
+	public abstract class UnityEventBase
+	{
+		protected readonly List<System.Delegate> listeners = new List<System.Delegate>();
+		public void RemoveAllListeners() => listeners.Clear();
+		public int GetPersistentEventCount() => 0;
+		public int ListenerCount => listeners.Count;
+		protected void Raise(Action<System.Delegate> call)
+		{
+			foreach (System.Delegate d in listeners.ToArray())
+			{
+				try { call(d); }
+				catch (Exception e) { Debug.LogException(e); }
+			}
+		}
+	}
+
+	[Serializable]
+	public class UnityEvent : UnityEventBase
+	{
+		public void AddListener(UnityAction call) => listeners.Add(call);
+		public void RemoveListener(UnityAction call) => listeners.Remove(call);
+		public void Invoke() => Raise(d => ((UnityAction)d)());
+	}
+
+	[Serializable]
+	public class UnityEvent<T0> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0> call) => listeners.Add(call);
+		public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
+		public void Invoke(T0 arg0) => Raise(d => ((UnityAction<T0>)d)(arg0));
+	}
+
+	[Serializable]
+	public class UnityEvent<T0, T1> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0, T1> call) => listeners.Add(call);
+		public void RemoveListener(UnityAction<T0, T1> call) => listeners.Remove(call);
+		public void Invoke(T0 arg0, T1 arg1) => Raise(d => ((UnityAction<T0, T1>)d)(arg0, arg1));
+	}
+}
+
+namespace UnityEngine.EventSystems
+{
+	public class UIBehaviour : MonoBehaviour
+	{
+		protected virtual void Awake() { }
+		protected virtual void OnEnable() { }
+		protected virtual void Start() { }
+		protected virtual void OnDisable() { }
+		protected virtual void OnDestroy() { }
+		protected virtual void OnRectTransformDimensionsChange() { }
+		public virtual bool IsActive() => isActiveAndEnabled;
+	}
+
+	public class BaseEventData
+	{
+		public bool used { get; private set; }
+		public void Use() => used = true;
+	}
+
+	public class PointerEventData : BaseEventData
+	{
+		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+		public Vector2 position { get; set; }
+		public Vector2 pressPosition { get; set; }
+		public Vector2 delta { get; set; }
+		public int pointerId { get; set; }
+		public int clickCount { get; set; } = 1;
+		public InputButton button { get; set; }
+		public GameObject pointerPress { get; set; }
+		public GameObject pointerDrag { get; set; }
+		public GameObject pointerEnter { get; set; }
+		public bool dragging { get; set; }
+	}
+
+	public interface IEventSystemHandler { }
+	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+	public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
+
+	/// <summary>Sends a pointer event to the handlers on one object (the host's touch screen uses it).</summary>
+	public static class ExecuteEvents
+	{
+		public static bool Execute<T>(GameObject target, PointerEventData data, Action<T, PointerEventData> functor) where T : IEventSystemHandler
+		{
+			bool handled = false;
+			if (target == null || !target.activeInHierarchy) return false;
+			foreach (T h in target.GetComponents<T>())
+			{
+				if (h is Behaviour b && !b.isActiveAndEnabled) continue;
+				functor(h, data);
+				handled = true;
+			}
+			return handled;
+		}
+		public static readonly Action<IPointerClickHandler, PointerEventData> pointerClickHandler = (h, d) => h.OnPointerClick(d);
+		public static readonly Action<IPointerDownHandler, PointerEventData> pointerDownHandler = (h, d) => h.OnPointerDown(d);
+		public static readonly Action<IPointerUpHandler, PointerEventData> pointerUpHandler = (h, d) => h.OnPointerUp(d);
+		public static readonly Action<IBeginDragHandler, PointerEventData> beginDragHandler = (h, d) => h.OnBeginDrag(d);
+		public static readonly Action<IDragHandler, PointerEventData> dragHandler = (h, d) => h.OnDrag(d);
+		public static readonly Action<IEndDragHandler, PointerEventData> endDragHandler = (h, d) => h.OnEndDrag(d);
+	}
+}

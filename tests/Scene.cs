@@ -1,0 +1,43 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// Each test starts on an empty scene; Set fills a serialized field as a scene or prefab would.
+	/// </summary>
+	public abstract class SceneTest : IDisposable
+	{
+		protected SceneTest()
+		{
+			Engine.Reset();
+			Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N") + ".json"));
+			Screen.SetResolution(720, 1280, true);
+		}
+
+		public void Dispose() => Engine.Reset();
+
+		protected static T Set<T>(T target, string field, object value)
+		{
+			for (Type t = target.GetType(); t != null; t = t.BaseType)
+			{
+				FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				if (f != null) { f.SetValue(target, value); return target; }
+			}
+			throw new ArgumentException(target.GetType().Name + " has no field " + field);
+		}
+
+		protected static RectTransform Rect(string name, Transform parent, Vector2 size)
+		{
+			var go = new GameObject(name);
+			var rt = go.AddComponent<RectTransform>();
+			if (parent != null) rt.SetParent(parent, false);
+			rt.sizeDelta = size;
+			return rt;
+		}
+	}
+}
