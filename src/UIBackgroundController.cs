@@ -92,6 +92,10 @@ public class UIBackgroundController : MonoBehaviour
 		_ticd.AcceptSetRequestedStateIndex(1, delegate()
 			{
 				mainChangeBG.gameObject.SetActive(false);
+				if (_callback != null)
+				{
+					_callback();
+				}
 			}
 		);
 	}
