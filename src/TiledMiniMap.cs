@@ -36,20 +36,22 @@ public class TiledMiniMap : MonoBehaviour
         float minX = 0, maxX = 0;
         float minY = 0, maxY = 0;
         foreach (var parts in partsList) {
-            if (minX > parts.rectTransform.rect.min.x) {
-                minX = parts.rectTransform.rect.min.x;
+            Rect rect = parts.rectTransform.rect;
+            rect.position += (Vector2)parts.rectTransform.localPosition;
+            if (minX > rect.min.x) {
+                minX = rect.min.x;
             }
 
-            if (minY > parts.rectTransform.rect.min.y) {
-                minY = parts.rectTransform.rect.min.y;
+            if (minY > rect.min.y) {
+                minY = rect.min.y;
             }
 
-            if (maxX < parts.rectTransform.rect.max.x) {
-                maxX = parts.rectTransform.rect.max.x;
+            if (maxX < rect.max.x) {
+                maxX = rect.max.x;
             }
 
-            if (maxY < parts.rectTransform.rect.max.y) {
-                maxY = parts.rectTransform.rect.max.y;
+            if (maxY < rect.max.y) {
+                maxY = rect.max.y;
             }
         }
 

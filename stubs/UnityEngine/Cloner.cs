@@ -68,6 +68,14 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
+					if (f.GetValue(from) is Events.UnityEventBase ev && !f.IsNotSerialized && !f.IsInitOnly)
+					{
+						var copy = (Events.UnityEventBase)Activator.CreateInstance(ev.GetType());
+						foreach (var (target, method) in ev.persistentCalls)
+							copy.persistentCalls.Add(((Object)CopyValue(target, map), method));
+						f.SetValue(to, copy);
+						continue;
+					}
 					if (!Serialized(f)) continue;
 					f.SetValue(to, CopyValue(f.GetValue(from), map));
 				}

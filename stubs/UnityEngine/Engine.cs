@@ -53,6 +53,7 @@ namespace UnityEngine
 			foreach (GameObject go in Roots()) DestroyNow(go);
 			gameObjects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear();
 			lock (mainThread) mainThread.Clear();
+			Input.Clear();
 			Time.time = 0; Time.frameCount = 0;
 		}
 
@@ -68,6 +69,7 @@ namespace UnityEngine
 			Time.deltaTime = FrameTime;
 			Time.time += FrameTime;
 			Time.frameCount++;
+			Input.NextFrame();
 			DrainMainThread();
 			foreach (Behaviour b in behaviours.ToArray())
 			{

@@ -226,15 +226,16 @@ namespace UnityEngine
 			foreach (Transform child in go.transform.Children()) ActivateTree(child.gameObject);
 		}
 
-		internal static void DeactivateTree(GameObject go)
+		/// <summary>OnDisable for an object that has just become inactive (the root itself may already be flagged inactive).</summary>
+		internal static void DeactivateTree(GameObject go, bool isRoot = true)
 		{
-			if (!go.m_Active) return;
+			if (!isRoot && !go.m_Active) return;
 			foreach (Component c in go.components.ToArray())
 			{
 				if (c is Behaviour b) Lifecycle.Disable(b);
 				if (c is MonoBehaviour mb) mb.StopAllCoroutines();
 			}
-			foreach (Transform child in go.transform.Children()) DeactivateTree(child.gameObject);
+			foreach (Transform child in go.transform.Children()) DeactivateTree(child.gameObject, false);
 		}
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));

@@ -133,6 +133,7 @@ namespace UnityEngine
 
 		/// <summary>Registered loaders for assets that are not files (placeholder prefabs and art).</summary>
 		public static Func<string, Type, Object> Fallback;
+		static readonly Dictionary<string, Object> blanks = new Dictionary<string, Object>();
 
 		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 		public static Object Load(string path) => Load(path, typeof(Object));
@@ -148,6 +149,15 @@ namespace UnityEngine
 					if (file != null) return new TextAsset(File.ReadAllBytes(file)) { name = stem };
 				}
 				if (type == typeof(TextAsset)) return null;
+			}
+			if (type == typeof(Sprite) || type == typeof(AudioClip))
+			{
+				if (!blanks.TryGetValue(path, out Object blank))
+				{
+					blank = type == typeof(Sprite) ? Sprite.Create(Path.GetFileName(path), 100, 100) : AudioClip.Create(Path.GetFileName(path), 1f);
+					blanks[path] = blank;
+				}
+				return blank;
 			}
 			return Fallback?.Invoke(path, type);
 		}

@@ -55,7 +55,7 @@ namespace UnityEngine
 			}
 			bool nowActive = gameObject.activeInHierarchy;
 			if (!wasActive && nowActive) GameObject.ActivateTree(gameObject);
-			else if (wasActive && !nowActive) { m_Parent = null; GameObject.DeactivateTree(gameObject); m_Parent = p; }
+			else if (wasActive && !nowActive) GameObject.DeactivateTree(gameObject);
 			OnHierarchyChanged();
 		}
 		internal virtual void OnHierarchyChanged() { }

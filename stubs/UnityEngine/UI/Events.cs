@@ -9,15 +9,28 @@ namespace UnityEngine.Events
 	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
+	/// <summary>
+	/// Runtime listeners, plus persistent calls (a target object and a method name, as the
+	/// inspector wires them; scene-building code adds them with AddPersistentListener). Persistent
+	/// calls are copied by Instantiate, pointing at the copies of their targets.
+	/// </summary>
 	[Serializable]
 	public abstract class UnityEventBase
 	{
 		protected readonly List<System.Delegate> listeners = new List<System.Delegate>();
+		internal readonly List<(Object target, string method)> persistentCalls = new List<(Object, string)>();
 		public void RemoveAllListeners() => listeners.Clear();
-		public int GetPersistentEventCount() => 0;
+		public int GetPersistentEventCount() => persistentCalls.Count;
 		public int ListenerCount => listeners.Count;
-		protected void Raise(Action<System.Delegate> call)
+		public void AddPersistentListener(Object target, string methodName) => persistentCalls.Add((target, methodName));
+		protected void Raise(Action<System.Delegate> call, params object[] args)
 		{
+			foreach (var (target, method) in persistentCalls.ToArray())
+			{
+				if (target == null) continue;
+				if (Lifecycle.Find(target.GetType(), method, args.Length) != null) Lifecycle.Call(target, method, args);
+				else Lifecycle.Call(target, method);
+			}
 			foreach (System.Delegate d in listeners.ToArray())
 			{
 				try { call(d); }
@@ -39,7 +52,7 @@ namespace UnityEngine.Events
 	{
 		public void AddListener(UnityAction<T0> call) => listeners.Add(call);
 		public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
-		public void Invoke(T0 arg0) => Raise(d => ((UnityAction<T0>)d)(arg0));
+		public void Invoke(T0 arg0) => Raise(d => ((UnityAction<T0>)d)(arg0), arg0);
 	}
 
 	[Serializable]
@@ -47,7 +60,7 @@ namespace UnityEngine.Events
 	{
 		public void AddListener(UnityAction<T0, T1> call) => listeners.Add(call);
 		public void RemoveListener(UnityAction<T0, T1> call) => listeners.Remove(call);
-		public void Invoke(T0 arg0, T1 arg1) => Raise(d => ((UnityAction<T0, T1>)d)(arg0, arg1));
+		public void Invoke(T0 arg0, T1 arg1) => Raise(d => ((UnityAction<T0, T1>)d)(arg0, arg1), arg0, arg1);
 	}
 }
 

@@ -56,6 +56,19 @@ namespace UnityEngine
 		public bool orthographic { get; set; } = true;
 		public float fieldOfView { get; set; } = 60f;
 		public Color backgroundColor { get; set; }
+
+		/// <summary>Orthographic: the screen's height spans 2 × orthographicSize world units around the camera.</summary>
+		float UnitsPerPixel => 2f * orthographicSize / Screen.height;
+		public Vector3 ScreenToWorldPoint(Vector3 p)
+		{
+			Vector3 c = transform.position;
+			return new Vector3(c.x + (p.x - Screen.width / 2f) * UnitsPerPixel, c.y + (p.y - Screen.height / 2f) * UnitsPerPixel, c.z + p.z);
+		}
+		public Vector3 WorldToScreenPoint(Vector3 p)
+		{
+			Vector3 c = transform.position;
+			return new Vector3((p.x - c.x) / UnitsPerPixel + Screen.width / 2f, (p.y - c.y) / UnitsPerPixel + Screen.height / 2f, p.z - c.z);
+		}
 	}
 }
 
@@ -149,7 +162,7 @@ namespace UnityEngine.UI
 	public class Button : Selectable, IPointerClickHandler
 	{
 		[Serializable] public class ButtonClickedEvent : UnityEvent { }
-		ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+		[SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 		public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
