@@ -112,7 +112,7 @@ namespace ListScrollerCollections
 
         public List<ListScroller_Button> GetButtonsAndClones()
         {
-            return this.buttonContainer.Buttons;
+            return this.buttonContainer.Buttons ?? new List<ListScroller_Button>();
         }
 
         protected bool IsOverList(Vector2 _screenPos)

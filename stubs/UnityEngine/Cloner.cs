@@ -55,7 +55,8 @@ namespace UnityEngine
 				GameObject cc = CopyTree(child.gameObject, map);
 				cc.transform.SetParent(t, false);
 			}
-			t.localPosition = source.transform.localPosition;
+			if (t is RectTransform rect) rect.anchoredPosition3D = ((RectTransform)source.transform).anchoredPosition3D;
+			else t.localPosition = source.transform.localPosition;
 			t.localRotation = source.transform.localRotation;
 			t.localScale = source.transform.localScale;
 			go.SetActiveSilently(source.activeSelf);

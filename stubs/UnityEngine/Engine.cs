@@ -42,7 +42,7 @@ namespace UnityEngine
 		internal static IEnumerable<GameObject> AllGameObjects() => gameObjects.Where(g => !g.destroyed).ToList();
 
 		/// <summary>The root objects of the scene, in creation order.</summary>
-		public static GameObject[] Roots() => AllGameObjects().Where(g => g.transform.parent == null).ToArray();
+		public static GameObject[] Roots() => AllGameObjects().Where(g => g.transform.m_Parent is null).ToArray();
 
 		/// <summary>Queues an action to run on the main thread during the next frame (thread-safe).</summary>
 		public static void Post(Action action) { lock (mainThread) mainThread.Enqueue(action); }
@@ -103,6 +103,17 @@ namespace UnityEngine
 				Action a;
 				lock (mainThread) { if (mainThread.Count == 0) return; a = mainThread.Dequeue(); }
 				try { a(); } catch (Exception e) { Debug.LogException(e); }
+			}
+		}
+
+		/// <summary>The device sends the app to the background (another app took focus) or back.</summary>
+		public static void ApplicationPause(bool paused)
+		{
+			foreach (Behaviour b in behaviours.ToArray())
+			{
+				if (!b.isActiveAndEnabled) continue;
+				if (Lifecycle.Find(b.GetType(), "OnApplicationPause", 1) != null) Lifecycle.Call(b, "OnApplicationPause", paused);
+				else Lifecycle.Call(b, "OnApplicationPause");
 			}
 		}
 

@@ -203,7 +203,7 @@ namespace UnityEngine
 		public GameObject gameObject => this;
 		public Transform transform => m_Transform;
 		public bool activeSelf => m_Active;
-		public bool activeInHierarchy => !destroyed && m_Active && (m_Transform.parent == null || m_Transform.parent.gameObject.activeInHierarchy);
+		public bool activeInHierarchy => !destroyed && m_Active && (m_Transform.m_Parent is null || m_Transform.m_Parent.gameObject.activeInHierarchy);
 		public bool isStatic { get; set; }
 
 		public void SetActive(bool value)
@@ -354,7 +354,7 @@ namespace UnityEngine
 				string[] parts = name.TrimStart('/').Split('/');
 				foreach (GameObject root in Engine.AllGameObjects())
 				{
-					if (root.transform.parent != null || root.name != parts[0] || !root.activeInHierarchy) continue;
+					if (!(root.transform.m_Parent is null) || root.name != parts[0] || !root.activeInHierarchy) continue;
 					Transform t = parts.Length == 1 ? root.transform : root.transform.Find(string.Join("/", parts.Skip(1)));
 					if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
 				}

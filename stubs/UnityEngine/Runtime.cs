@@ -1,6 +1,7 @@
 // Stand-ins for Unity's runtime services: Debug (prints to standard output), PlayerPrefs (a JSON file
 // whose path comes from PLAYERPREFS_PATH), Application, Screen, Resources/TextAsset (files under the
-// output's Resources/ folder), Random (seeded, so runs repeat) and AnimationCurve.
+// output's Resources/ folder; prefabs from their .prefab.json, see Prefabs.cs), Random (seeded, so runs
+// repeat) and AnimationCurve.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -145,7 +146,7 @@ namespace UnityEngine
 				string stem = Path.GetFileName(path);
 				if (Directory.Exists(dir))
 				{
-					string file = Directory.GetFiles(dir, stem + ".*").OrderBy(f => f).FirstOrDefault();
+					string file = Directory.GetFiles(dir, stem + ".*").Where(f => !f.EndsWith(".prefab.json")).OrderBy(f => f).FirstOrDefault();
 					if (file != null) return new TextAsset(File.ReadAllBytes(file)) { name = stem };
 				}
 				if (type == typeof(TextAsset)) return null;
@@ -159,7 +160,7 @@ namespace UnityEngine
 				}
 				return blank;
 			}
-			return Fallback?.Invoke(path, type);
+			return Prefabs.Load(path, type) ?? Fallback?.Invoke(path, type);
 		}
 		public static void UnloadUnusedAssets() { }
 	}

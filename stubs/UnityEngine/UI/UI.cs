@@ -41,7 +41,7 @@ namespace UnityEngine
 		void Awake()
 		{
 			var rt = gameObject.AddComponent<RectTransform>();
-			if (transform.parent == null)
+			if (!(transform.parent is RectTransform))
 			{
 				rt.anchorMin = Vector2.zero; rt.anchorMax = Vector2.zero; rt.pivot = Vector2.zero;
 				rt.sizeDelta = new Vector2(Screen.width, Screen.height);

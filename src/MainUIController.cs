@@ -1,0 +1,215 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The UI root: makes and removes the panels (from their prefabs, on the front canvas), sends
+/// the UI state machine its events, and gives each state the panels listed for it
+/// (Resources/UI/StatePanels) before the state is entered.
+/// </summary>
+public class MainUIController : MonoBehaviour
+{
+    public enum PanelViewID
+    {
+        Main,
+        MapMenu,
+        ActMenu,
+        StageMenu,
+        Society
+    }
+
+    public static MainUIController Instance { get; private set; }
+
+    [SerializeField]
+    protected PlayMakerFSM uiFsm;
+
+    [SerializeField]
+    protected Canvas frontUICanvas;
+
+    [SerializeField]
+    protected UIBackgroundController backgroundController;
+
+    [SerializeField]
+    protected Text menuTitle;
+
+    protected readonly Dictionary<PanelViewID, UIPanelView> panels = new Dictionary<PanelViewID, UIPanelView>();
+
+    protected readonly List<PanelViewID> panelOrder = new List<PanelViewID>();
+
+    protected Dictionary<string, object> statePanels;
+
+    public PlayMakerFSM UIFsm { get { return this.uiFsm; } }
+    public Canvas FrontUICanvas { get { return this.frontUICanvas; } }
+    public UIBackgroundController BackgroundController { get { return this.backgroundController; } }
+
+    protected void Awake()
+    {
+        Instance = this;
+        TextAsset table = Resources.Load<TextAsset>("UI/StatePanels");
+        this.statePanels = (table != null ? MiniJSON.Json.Deserialize(table.text) as Dictionary<string, object> : null)
+            ?? new Dictionary<string, object>();
+    }
+
+    protected void Start()
+    {
+        this.ShowStatePanels(this.uiFsm.Fsm.StartState);
+    }
+
+    public UIPanelView AddPanelView(PanelViewID _id)
+    {
+        UIPanelView view = this.GetPanelView(_id);
+        if (view != null)
+        {
+            return view;
+        }
+        UIPanelView prefab = Resources.Load<UIPanelView>("Panels/" + _id);
+        view = Instantiate(prefab, this.frontUICanvas.transform, false);
+        view.name = _id.ToString();
+        this.panels[_id] = view;
+        this.panelOrder.Remove(_id);
+        this.panelOrder.Add(_id);
+        return view;
+    }
+
+    /// <summary>
+    /// The panel if it is open, else null.
+    /// </summary>
+    public UIPanelView GetPanelView(PanelViewID _id)
+    {
+        UIPanelView view;
+        if (this.panels.TryGetValue(_id, out view) && view != null)
+        {
+            return view;
+        }
+        return null;
+    }
+
+    public void DestroyPanelView(PanelViewID _id)
+    {
+        UIPanelView view = this.GetPanelView(_id);
+        this.panels.Remove(_id);
+        this.panelOrder.Remove(_id);
+        if (view != null)
+        {
+            view.DestroyView();
+        }
+    }
+
+    /// <summary>
+    /// The panels listed for the state that the event leads to are made, the other listed ones
+    /// removed, then the state machine gets the event.
+    /// </summary>
+    public void MoveToAction(string _eventName)
+    {
+        HutongGames.PlayMaker.FsmState state = this.uiFsm.Fsm.ActiveState;
+        string target;
+        if ((state != null && state.Transitions.TryGetValue(_eventName, out target)) ||
+            this.uiFsm.Fsm.GlobalTransitions.TryGetValue(_eventName, out target))
+        {
+            this.ShowStatePanels(target);
+        }
+        this.uiFsm.SendEvent(_eventName);
+    }
+
+    protected void ShowStatePanels(string _stateName)
+    {
+        List<PanelViewID> wanted = new List<PanelViewID>();
+        object ids;
+        if (this.statePanels.TryGetValue(_stateName, out ids))
+        {
+            foreach (object id in (List<object>)ids)
+            {
+                wanted.Add((PanelViewID)Enum.Parse(typeof(PanelViewID), (string)id));
+            }
+        }
+        foreach (object listed in this.statePanels.Values)
+        {
+            foreach (object id in (List<object>)listed)
+            {
+                PanelViewID panel = (PanelViewID)Enum.Parse(typeof(PanelViewID), (string)id);
+                if (!wanted.Contains(panel))
+                {
+                    this.DestroyPanelView(panel);
+                }
+            }
+        }
+        foreach (PanelViewID panel in wanted)
+        {
+            this.AddPanelView(panel);
+        }
+    }
+
+    /// <summary>
+    /// Plays the leave animation of the panels to hide, removes them, then sends the event.
+    /// </summary>
+    public ChangePanelSubmission CreateChangePanelSubmission(string _eventName, List<PanelViewID> _viewsToHide,
+        ChangePanelSubmission.ChangeActionFlag _flag, Action _onViewsHidden, Action _onChanged)
+    {
+        ChangePanelSubmission submission = new ChangePanelSubmission
+        {
+            EventName = _eventName,
+            ViewsToHide = _viewsToHide,
+            Flag = _flag,
+            OnViewsHidden = _onViewsHidden,
+            OnChanged = _onChanged
+        };
+        Action change = () =>
+        {
+            foreach (PanelViewID id in _viewsToHide)
+            {
+                this.DestroyPanelView(id);
+            }
+            if (_onViewsHidden != null)
+            {
+                _onViewsHidden();
+            }
+            this.MoveToAction(_eventName);
+            if (_onChanged != null)
+            {
+                _onChanged();
+            }
+        };
+        List<UIPanelView> views = _viewsToHide.ConvertAll(this.GetPanelView).FindAll(v => v != null);
+        int leaving = views.Count;
+        if (leaving == 0)
+        {
+            change();
+        }
+        foreach (UIPanelView view in views)
+        {
+            view.PlayViewLeaveAnimation(() =>
+            {
+                if (--leaving == 0)
+                {
+                    change();
+                }
+            });
+        }
+        return submission;
+    }
+
+    public void SetMenuTitle(string _title)
+    {
+        if (this.menuTitle != null)
+        {
+            this.menuTitle.text = _title;
+        }
+    }
+
+    /// <summary>
+    /// The Back button: the panel opened last handles it, or the state machine gets BACK.
+    /// </summary>
+    public void AcceptGlobalBackButtonClick()
+    {
+        if (this.panelOrder.Count > 0)
+        {
+            UIPanelView top = this.GetPanelView(this.panelOrder[this.panelOrder.Count - 1]);
+            if (top != null && top.AcceptGlobalBackButtonClick(true, null))
+            {
+                return;
+            }
+        }
+        this.MoveToAction("BACK");
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A panel shown over the others that asks the player something.
+/// </summary>
+public class PopPanel : UIPanelView
+{
+}

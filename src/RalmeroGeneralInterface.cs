@@ -1,0 +1,19 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// A general container of a panel's sub-elements, so code can reach a group of UI parts (its
+/// images) by index.
+/// </summary>
+public class RalmeroGeneralInterface : MonoBehaviour
+{
+    public Image[] imgs;
+
+    public Image[] Imgs
+    {
+        get
+        {
+            return this.imgs;
+        }
+    }
+}
