@@ -12,13 +12,6 @@ namespace Game.Tests
 	{
 		static readonly AnimationCurve Straight = AnimationCurve.Linear(0, 0, 1, 1);
 
-		static T Add<T>(string name, Transform parent = null) where T : Component
-		{
-			var go = new GameObject(name);
-			if (parent != null) go.transform.SetParent(parent, false);
-			return go.AddComponent<T>();
-		}
-
 		[Fact]
 		public void ChangersSwitchStateAndPassItOn()
 		{
@@ -290,35 +283,19 @@ namespace Game.Tests
 		[Fact]
 		public void BackgroundCrossFadesToTheNewSpriteAndCallsBack()
 		{
-			var bg = Add<UIBackgroundController>("Background");
-			Image main = Add<Image>("MainBG", bg.transform);
-			main.sprite = Sprite.Create("old", 10, 10);
-			Image overlay = Add<Image>("ChangeBG", bg.transform);
-			var fade = overlay.gameObject.AddComponent<RalmeroImageColorDynamic>();
-			fade.Graphics.Add(overlay);
-			foreach (float alpha in new[] { 1f, 0f })
-			{
-				fade.StateColors.Add(new Color(1, 1, 1, alpha));
-				fade.IsStateChangeRGBOnly.Add(false);
-				fade.IsStateChangeAplhaOnly.Add(true);
-				fade.IntervalTimes.Add(0.5f);
-				fade.AnimCurves.Add(Straight);
-				fade.AnimStates.Add(AnimationStates.AtAnimationEnd);
-			}
-			overlay.gameObject.SetActive(false);
-			Image avatar = Add<Image>("Avatar", bg.transform);
-			Set(bg, "mainBG", main);
-			Set(bg, "mainChangeBG", overlay);
-			Set(bg, "avatarDisplay", avatar);
+			UIBackgroundController bg = Host.BootScene.AddUI().BackgroundController;
+			Image main = bg.MainBG;
+			Image overlay = bg.transform.Find("ChangeBG").GetComponent<Image>();
+			Image avatar = bg.transform.Find("Avatar").GetComponent<Image>();
 
 			bool calledBack = false;
 			bg.SetMainBG(Sprite.Create("new", 10, 10), () => calledBack = true);
 			Assert.Equal("new", main.sprite.name);
-			Assert.Equal("old", overlay.sprite.name);
+			Assert.Equal("Main", overlay.sprite.name);
 			Assert.True(overlay.gameObject.activeSelf);
-			Engine.RunFor(0.25f);
+			Engine.RunFor(0.15f);
 			Assert.InRange(overlay.color.a, 0.3f, 0.7f);
-			Engine.RunFor(0.5f);
+			Engine.RunFor(0.3f);
 			Assert.False(overlay.gameObject.activeSelf);
 			Assert.True(calledBack);
 

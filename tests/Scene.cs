@@ -31,6 +31,13 @@ namespace Game.Tests
 			throw new ArgumentException(target.GetType().Name + " has no field " + field);
 		}
 
+		protected static T Add<T>(string name, Transform parent = null) where T : Component
+		{
+			var go = new GameObject(name);
+			if (parent != null) go.transform.SetParent(parent, false);
+			return go.AddComponent<T>();
+		}
+
 		protected static RectTransform Rect(string name, Transform parent, Vector2 size)
 		{
 			var go = new GameObject(name);

@@ -10,13 +10,6 @@ namespace Game.Tests
 {
 	public class WidgetTests : SceneTest
 	{
-		static T Add<T>(string name, Transform parent = null) where T : Component
-		{
-			var go = new GameObject(name);
-			if (parent != null) go.transform.SetParent(parent, false);
-			return go.AddComponent<T>();
-		}
-
 		[Fact]
 		public void BannerScrollsOnItsTimerAndReportsTheShownIndex()
 		{
