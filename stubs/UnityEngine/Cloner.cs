@@ -69,7 +69,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.GetValue(from) is Events.UnityEventBase ev && !f.IsNotSerialized && !f.IsInitOnly)
+					if (f.GetValue(from) is Events.UnityEventBase ev && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly)
 					{
 						var copy = (Events.UnityEventBase)Activator.CreateInstance(ev.GetType());
 						foreach (var (target, method) in ev.persistentCalls)
@@ -85,7 +85,7 @@ namespace UnityEngine
 
 		static bool Serialized(FieldInfo f)
 		{
-			if (f.IsNotSerialized || f.IsInitOnly || typeof(System.Delegate).IsAssignableFrom(f.FieldType)) return false;
+			if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || typeof(System.Delegate).IsAssignableFrom(f.FieldType)) return false;
 			if (typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType)) return false;
 			return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
 		}
@@ -107,7 +107,7 @@ namespace UnityEngine
 					return nl;
 			}
 			Type type = v.GetType();
-			if (type.IsClass && type.IsSerializable && !type.IsGenericType && type.Namespace != "System")
+			if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !type.IsGenericType && type.Namespace != "System")
 			{
 				object n = RuntimeHelpers.GetUninitializedObject(type);
 				for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
