@@ -37,7 +37,10 @@ public class MainUIController : MonoBehaviour
 
     protected readonly List<PanelViewID> panelOrder = new List<PanelViewID>();
 
-    protected Dictionary<string, object> statePanels;
+    /// <summary>
+    /// The panels each UI state shows, by state name.
+    /// </summary>
+    protected readonly Dictionary<string, List<PanelViewID>> statePanels = new Dictionary<string, List<PanelViewID>>();
 
     public PlayMakerFSM UIFsm { get { return this.uiFsm; } }
     public Canvas FrontUICanvas { get { return this.frontUICanvas; } }
@@ -47,8 +50,12 @@ public class MainUIController : MonoBehaviour
     {
         Instance = this;
         TextAsset table = Resources.Load<TextAsset>("UI/StatePanels");
-        this.statePanels = (table != null ? MiniJSON.Json.Deserialize(table.text) as Dictionary<string, object> : null)
+        Dictionary<string, object> states = (table != null ? MiniJSON.Json.Deserialize(table.text) as Dictionary<string, object> : null)
             ?? new Dictionary<string, object>();
+        foreach (KeyValuePair<string, object> state in states)
+        {
+            this.statePanels[state.Key] = ((List<object>)state.Value).ConvertAll(id => (PanelViewID)Enum.Parse(typeof(PanelViewID), (string)id));
+        }
     }
 
     protected void Start()
@@ -114,20 +121,15 @@ public class MainUIController : MonoBehaviour
 
     protected void ShowStatePanels(string _stateName)
     {
-        List<PanelViewID> wanted = new List<PanelViewID>();
-        object ids;
-        if (this.statePanels.TryGetValue(_stateName, out ids))
+        List<PanelViewID> wanted;
+        if (!this.statePanels.TryGetValue(_stateName, out wanted))
         {
-            foreach (object id in (List<object>)ids)
-            {
-                wanted.Add((PanelViewID)Enum.Parse(typeof(PanelViewID), (string)id));
-            }
+            wanted = new List<PanelViewID>();
         }
-        foreach (object listed in this.statePanels.Values)
+        foreach (List<PanelViewID> listed in this.statePanels.Values)
         {
-            foreach (object id in (List<object>)listed)
+            foreach (PanelViewID panel in listed)
             {
-                PanelViewID panel = (PanelViewID)Enum.Parse(typeof(PanelViewID), (string)id);
                 if (!wanted.Contains(panel))
                 {
                     this.DestroyPanelView(panel);

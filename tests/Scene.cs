@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -21,15 +20,7 @@ namespace Game.Tests
 
 		public void Dispose() => Engine.Reset();
 
-		protected static T Set<T>(T target, string field, object value)
-		{
-			for (Type t = target.GetType(); t != null; t = t.BaseType)
-			{
-				FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) { f.SetValue(target, value); return target; }
-			}
-			throw new ArgumentException(target.GetType().Name + " has no field " + field);
-		}
+		protected static void Set(object target, string field, object value) => Host.BootScene.Set(target, field, value);
 
 		protected static T Add<T>(string name, Transform parent = null) where T : Component
 		{

@@ -43,10 +43,14 @@ namespace ListScrollerCollections
 
         protected float RetrieveVisibilityRatio(float _pos, int _axis)
         {
-            float bottomStart = Corner(this.bottomArea, 0)[_axis];
-            float bottomEnd = Corner(this.bottomArea, 2)[_axis];
-            float topStart = Corner(this.topArea, 0)[_axis];
-            float topEnd = Corner(this.topArea, 2)[_axis];
+            Vector3[] bottom = new Vector3[4];
+            Vector3[] top = new Vector3[4];
+            this.bottomArea.GetWorldCorners(bottom);
+            this.topArea.GetWorldCorners(top);
+            float bottomStart = bottom[0][_axis];
+            float bottomEnd = bottom[2][_axis];
+            float topStart = top[0][_axis];
+            float topEnd = top[2][_axis];
             if (_pos <= bottomStart || _pos >= topEnd)
             {
                 return 0f;

@@ -65,29 +65,28 @@ namespace UnityEngine
 
 		static void CopyFields(object from, object to, Dictionary<object, object> map)
 		{
-			for (Type t = from.GetType(); t != null && t != typeof(Object); t = t.BaseType)
+			foreach (FieldInfo f in SerializedFields(from.GetType()))
 			{
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (f.GetValue(from) is Events.UnityEventBase ev)
 				{
-					if (f.GetValue(from) is Events.UnityEventBase ev && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly)
-					{
-						var copy = (Events.UnityEventBase)Activator.CreateInstance(ev.GetType());
-						foreach (var (target, method) in ev.persistentCalls)
-							copy.persistentCalls.Add(((Object)CopyValue(target, map), method));
-						f.SetValue(to, copy);
-						continue;
-					}
-					if (!Serialized(f)) continue;
-					f.SetValue(to, CopyValue(f.GetValue(from), map));
+					var copy = (Events.UnityEventBase)Activator.CreateInstance(ev.GetType());
+					foreach (var (target, method) in ev.persistentCalls)
+						copy.persistentCalls.Add(((Object)CopyValue(target, map), method));
+					f.SetValue(to, copy);
 				}
+				else f.SetValue(to, CopyValue(f.GetValue(from), map));
 			}
 		}
 
-		static bool Serialized(FieldInfo f)
+		/// <summary>Unity's serialization rule: public or [SerializeField] instance fields, not [NonSerialized],
+		/// readonly or delegates, down to Object.</summary>
+		internal static IEnumerable<FieldInfo> SerializedFields(Type type)
 		{
-			if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || typeof(System.Delegate).IsAssignableFrom(f.FieldType)) return false;
-			if (typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType)) return false;
-			return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
+			for (Type t = type; t != null && t != typeof(Object); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly && !typeof(System.Delegate).IsAssignableFrom(f.FieldType)
+						&& (f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
+						yield return f;
 		}
 
 		static object CopyValue(object v, Dictionary<object, object> map)

@@ -81,15 +81,6 @@ namespace UnityEngine
 		}
 
 		/// <summary>The fields Unity serializes: public or [SerializeField], not [NonSerialized], base classes too.</summary>
-		static IEnumerable<FieldInfo> SerializedFields(Type type)
-		{
-			for (Type t = type; t != null && t != typeof(Object); t = t.BaseType)
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (!f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))
-						&& !typeof(Delegate).IsAssignableFrom(f.FieldType))
-						yield return f;
-		}
-
 		static bool IsList(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
 		static bool IsObjectType(Type t) => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
 
@@ -169,7 +160,7 @@ namespace UnityEngine
 			/// others their blank values.</summary>
 			void Fill(Component c, JsonElement? fields, int depth)
 			{
-				List<FieldInfo> all = SerializedFields(c.GetType()).ToList();
+				List<FieldInfo> all = Cloner.SerializedFields(c.GetType()).ToList();
 				var given = new HashSet<string>();
 				if (fields is JsonElement fs)
 					foreach (JsonProperty p in fs.EnumerateObject())
