@@ -1,0 +1,81 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Text;
+using UnityEngine;
+
+/// <summary>
+/// The game server's calls. Each is a JSON POST to {GAME_SERVER_URL}/{method} holding the call's
+/// arguments and the session the login handed out; the reply is a JSON object, a failure when it
+/// holds "error" (with "desc"). Callbacks run on the main thread, on the frame after the call.
+/// </summary>
+public static class ServerCommManager
+{
+    /// <summary>The setting (environment variable) that holds the server's address.</summary>
+    public const string SERVER_URL_SETTING = "GAME_SERVER_URL";
+
+    private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
+    private static string session = string.Empty;
+    private static Runner runner;
+
+    /// <summary>Runs the calls' coroutines: the manager itself is no MonoBehaviour.</summary>
+    private class Runner : MonoBehaviour
+    {
+    }
+
+    public static string ServerUrl
+    {
+        get { return (Environment.GetEnvironmentVariable(SERVER_URL_SETTING) ?? string.Empty).TrimEnd('/'); }
+    }
+
+    private static void Send(string _method, Dictionary<string, object> _args, Action<bool, Dictionary<string, object>> _callback)
+    {
+        if (runner == null)
+        {
+            GameObject go = new GameObject("ServerCommManager");
+            UnityEngine.Object.DontDestroyOnLoad(go);
+            runner = go.AddComponent<Runner>();
+        }
+        _args["session"] = session;
+        runner.StartCoroutine(Request(_method, MiniJSON.Json.Serialize(_args), _callback));
+    }
+
+    private static IEnumerator Request(string _method, string _body, Action<bool, Dictionary<string, object>> _callback)
+    {
+        var task = client.PostAsync(ServerUrl + "/" + _method, new StringContent(_body, Encoding.UTF8, "application/json"));
+        yield return null;
+        Dictionary<string, object> reply;
+        try
+        {
+            reply = MiniJSON.Json.Deserialize(task.Result.Content.ReadAsStringAsync().Result) as Dictionary<string, object>
+                ?? new Dictionary<string, object> { { "error", "CONNECT_ERROR" }, { "desc", "Bad reply" } };
+        }
+        catch (Exception e)
+        {
+            reply = new Dictionary<string, object> { { "error", "CONNECT_ERROR" }, { "desc", e.GetBaseException().Message } };
+        }
+        bool success = !reply.ContainsKey("error");
+        if (success && reply.ContainsKey("session"))
+        {
+            session = (string)reply["session"];
+        }
+        _callback(success, reply);
+    }
+
+    private static Dictionary<string, object> Args(params object[] _pairs)
+    {
+        var args = new Dictionary<string, object>();
+        for (int i = 0; i < _pairs.Length; i += 2)
+        {
+            args[(string)_pairs[i]] = _pairs[i + 1];
+        }
+        return args;
+    }
+
+    #region Player
+    public static void GetServerList(Action<bool, Dictionary<string, object>> _callback) { Send("GetServerList", Args(), _callback); }
+    public static void Signup(string _name, string _avatarId, string _startPack, Action<bool, Dictionary<string, object>> _callback) { Send("Signup", Args("name", _name, "avatar", _avatarId, "startPack", _startPack), _callback); }
+    public static void LoginByCredentials(Dictionary<string, object> _credentials, Action<bool, Dictionary<string, object>> _callback) { Send("LoginByCredentials", new Dictionary<string, object>(_credentials), _callback); }
+    #endregion
+}
