@@ -8,9 +8,12 @@ public class GameDataManager : MonoBehaviour
 {
     public static PlayerDataManager PlayerDataManager { get; private set; }
 
+    public static StoreDataManager StoreDataManager { get; private set; }
+
     private void Awake()
     {
         DontDestroyOnLoad(gameObject);
         PlayerDataManager = new PlayerDataManager();
+        StoreDataManager = new StoreDataManager();
     }
 }

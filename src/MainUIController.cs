@@ -33,6 +33,9 @@ public class MainUIController : MonoBehaviour
     [SerializeField]
     protected Text menuTitle;
 
+    [SerializeField]
+    protected MenuPairView menuPair;
+
     protected readonly Dictionary<PanelViewID, UIPanelView> panels = new Dictionary<PanelViewID, UIPanelView>();
 
     protected readonly List<PanelViewID> panelOrder = new List<PanelViewID>();
@@ -45,6 +48,7 @@ public class MainUIController : MonoBehaviour
     public PlayMakerFSM UIFsm { get { return this.uiFsm; } }
     public Canvas FrontUICanvas { get { return this.frontUICanvas; } }
     public UIBackgroundController BackgroundController { get { return this.backgroundController; } }
+    public static MenuPairView MenuPair { get { return Instance.menuPair; } }
 
     protected void Awake()
     {

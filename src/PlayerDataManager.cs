@@ -1,15 +1,227 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
-/// The signed-in player's data, as the game server sends it.
+/// The signed-in player's data, as the game server sends it: the basic data ("info": name, avatar,
+/// exp, currencies), stamina, part inventory sizes, stage ranks, the daily bonus and the mails.
 /// </summary>
 public class PlayerDataManager
 {
+    private static int[] levelExp;
+
     public string FriendCode { get; private set; }
+
+    public Dictionary<string, object> BasicData { get; private set; } = new Dictionary<string, object>();
+
+    /// <summary>
+    /// By stamina type (StaminaType names): "value" and "max".
+    /// </summary>
+    public Dictionary<string, object> Stamina { get; private set; } = new Dictionary<string, object>();
+
+    /// <summary>
+    /// The part inventory's size by part type.
+    /// </summary>
+    public Dictionary<string, object> Inventory { get; private set; } = new Dictionary<string, object>();
+
+    public Dictionary<string, object> StageRecords { get; private set; } = new Dictionary<string, object>();
+
+    public Dictionary<string, object> DailyBonusRecord { get; private set; }
+
+    public List<string> MailIds { get; private set; } = new List<string>();
+
+    public Dictionary<string, Dictionary<string, object>> MailData { get; private set; } = new Dictionary<string, Dictionary<string, object>>();
+
+    public string AvatarId
+    {
+        get { return BasicData.ContainsKey("avatar") ? (string)BasicData["avatar"] : string.Empty; }
+    }
+
+    public int PlayerLevel
+    {
+        get { return GetLevel(GetInt("exp")); }
+    }
 
     public void SetFriendCode(string _friendCode)
     {
         FriendCode = _friendCode;
     }
+
+    /// <summary>
+    /// Everything the login or sign-up hands over; each part is optional.
+    /// </summary>
+    public void SetStartingData(Dictionary<string, object> _data)
+    {
+        if (_data.ContainsKey("info"))
+        {
+            BasicData = new Dictionary<string, object>();
+            UpdateInfo((Dictionary<string, object>)_data["info"]);
+        }
+        if (_data.ContainsKey("stamina"))
+        {
+            UpdateStamina((Dictionary<string, object>)_data["stamina"]);
+        }
+        if (_data.ContainsKey("inventory"))
+        {
+            UpdateInventory((Dictionary<string, object>)_data["inventory"]);
+        }
+        if (_data.ContainsKey("stageRecords"))
+        {
+            StageRecords = (Dictionary<string, object>)_data["stageRecords"];
+        }
+    }
+
+    /// <summary>
+    /// The player's team, when the basic data names one, is loaded with the player's data.
+    /// </summary>
+    public void LoadPlayerTeamData(Action<bool> _callback)
+    {
+        _callback(true);
+    }
+
+    /// <summary>
+    /// Copies the sent values into the basic data; gives the change of each number.
+    /// </summary>
+    public Dictionary<string, int> UpdateInfo(Dictionary<string, object> _info)
+    {
+        Dictionary<string, int> update = new Dictionary<string, int>();
+        foreach (KeyValuePair<string, object> pair in _info)
+        {
+            if (ClassExtensions.IsNumber(pair.Value))
+            {
+                update[pair.Key] = Convert.ToInt32(pair.Value) - GetInt(pair.Key);
+            }
+            BasicData[pair.Key] = pair.Value;
+        }
+        return update;
+    }
+
+    private int GetInt(string _key)
+    {
+        return BasicData.ContainsKey(_key) ? Convert.ToInt32(BasicData[_key]) : 0;
+    }
+
+    public int GetCurrency(StoreDataManager.Currency _currency)
+    {
+        return GetInt(_currency.ToString());
+    }
+
+    public void AddCurrency(StoreDataManager.Currency _currency, int _amount)
+    {
+        BasicData[_currency.ToString()] = GetCurrency(_currency) + _amount;
+    }
+
+    /// <summary>
+    /// The level reached with this exp (Resources/Data/PlayerLevel: the exp each level starts at).
+    /// </summary>
+    public int GetLevel(int _exp)
+    {
+        if (levelExp == null)
+        {
+            var table = (Dictionary<string, object>)MiniJSON.Json.Deserialize(Resources.Load<TextAsset>("Data/PlayerLevel").text);
+            levelExp = ((List<object>)table["exp"]).ConvertAll(Convert.ToInt32).ToArray();
+        }
+        int level = 1;
+        while (level < levelExp.Length && _exp >= levelExp[level])
+        {
+            level++;
+        }
+        return level;
+    }
+
+    public int GetStageRank(string _stageId)
+    {
+        return HasStageRecord(_stageId) ? Convert.ToInt32(StageRecords[_stageId]) : 0;
+    }
+
+    public bool HasStageRecord(string _stageId)
+    {
+        return StageRecords.ContainsKey(_stageId);
+    }
+
+    public void UpdateStamina(Dictionary<string, object> _stamina)
+    {
+        foreach (KeyValuePair<string, object> pair in _stamina)
+        {
+            Stamina[pair.Key] = pair.Value;
+        }
+    }
+
+    public void UpdateInventory(Dictionary<string, object> _inventory)
+    {
+        foreach (KeyValuePair<string, object> pair in _inventory)
+        {
+            Inventory[pair.Key] = pair.Value;
+        }
+    }
+
+    /// <summary>
+    /// Adds granted items ({type, qty}): currencies to the basic data, stamina types to their value.
+    /// </summary>
+    public void AddRewards(List<object> _rewards)
+    {
+        foreach (Dictionary<string, object> reward in _rewards)
+        {
+            string type = (string)reward["type"];
+            int qty = reward.ContainsKey("qty") ? Convert.ToInt32(reward["qty"]) : 1;
+            StoreDataManager.Currency currency;
+            if (Enum.TryParse(type, out currency))
+            {
+                AddCurrency(currency, qty);
+            }
+            else if (Stamina.ContainsKey(type))
+            {
+                var stamina = (Dictionary<string, object>)Stamina[type];
+                stamina["value"] = Convert.ToInt32(stamina["value"]) + qty;
+            }
+        }
+    }
+
+    public void UpdateDailyBonusRecord(Dictionary<string, object> _record)
+    {
+        DailyBonusRecord = _record;
+    }
+
+    /// <summary>
+    /// Today's daily bonus was collected: its items are added.
+    /// </summary>
+    public void AddDailyBonusItem(List<object> _items)
+    {
+        AddRewards(_items);
+        if (DailyBonusRecord != null)
+        {
+            DailyBonusRecord["collected"] = true;
+        }
+    }
+
+    /// <summary>
+    /// The mailbox from the server's reply: "data" holds each mail by its id, in order.
+    /// </summary>
+    public void SetMailData(Dictionary<string, object> _reply)
+    {
+        MailIds = new List<string>();
+        MailData = new Dictionary<string, Dictionary<string, object>>();
+        foreach (KeyValuePair<string, object> mail in (Dictionary<string, object>)_reply["data"])
+        {
+            MailIds.Add(mail.Key);
+            MailData[mail.Key] = (Dictionary<string, object>)mail.Value;
+        }
+    }
+
+    public void ReadMail(List<string> _mailIds)
+    {
+        foreach (string id in _mailIds)
+        {
+            GameLocalSaveManager.SetMailRead(id);
+        }
+    }
+
+    #region Parts
+    public Dictionary<string, object> PartsList { get; private set; } = new Dictionary<string, object>();
+
+    public void UpdatePartsList(Dictionary<string, object> _parts)
+    {
+        PartsList = _parts;
+    }
+    #endregion
 }

@@ -1,12 +1,20 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The game's debug log.
+/// The game's debug log; UpdateDictionary keeps the last dictionary under each name, to look at.
 /// </summary>
 public static class RalmeroDebug
 {
+    public static readonly Dictionary<string, Dictionary<string, object>> Dictionaries = new Dictionary<string, Dictionary<string, object>>();
+
     public static void Log(string _message)
     {
         Debug.Log(_message);
+    }
+
+    public static void UpdateDictionary(string _name, Dictionary<string, object> _data)
+    {
+        Dictionaries[_name] = _data;
     }
 }

@@ -76,6 +76,32 @@ public static class ServerCommManager
     #region Player
     public static void GetServerList(Action<bool, Dictionary<string, object>> _callback) { Send("GetServerList", Args(), _callback); }
     public static void Signup(string _name, string _avatarId, string _startPack, Action<bool, Dictionary<string, object>> _callback) { Send("Signup", Args("name", _name, "avatar", _avatarId, "startPack", _startPack), _callback); }
+    public static void SignupBeta(string _name, string _avatarId, string _startPack, string _betaKey, string _rsvKey, Action<bool, Dictionary<string, object>> _callback) { Send("SignupBeta", Args("name", _name, "avatar", _avatarId, "startPack", _startPack, "betaKey", _betaKey, "rsvKey", _rsvKey), _callback); }
+    public static void SignupByFacebook(string _fbId, string _fbToken, string _name, string _avatarId, string _startPack, Action<bool, Dictionary<string, object>> _callback) { Send("SignupByFacebook", Args("fbId", _fbId, "fbToken", _fbToken, "name", _name, "avatar", _avatarId, "startPack", _startPack), _callback); }
     public static void LoginByCredentials(Dictionary<string, object> _credentials, Action<bool, Dictionary<string, object>> _callback) { Send("LoginByCredentials", new Dictionary<string, object>(_credentials), _callback); }
+    public static void LoginByFacebook(string _fbId, string _fbToken, Action<bool, Dictionary<string, object>> _callback) { Send("LoginByFacebook", Args("fbId", _fbId, "fbToken", _fbToken), _callback); }
+    public static void ConnectFacebook(string _fbId, string _fbToken, bool _force, Action<bool, Dictionary<string, object>> _callback) { Send("ConnectFacebook", Args("fbId", _fbId, "fbToken", _fbToken, "force", _force), _callback); }
+    public static void DisconnectFacebook(string _fbId, string _fbToken, Action<bool, Dictionary<string, object>> _callback) { Send("DisconnectFacebook", Args("fbId", _fbId, "fbToken", _fbToken), _callback); }
+    public static void GetAllPlayerData(Action<bool, Dictionary<string, object>> _callback) { Send("GetAllPlayerData", Args(), _callback); }
+    public static void GetPartsList(Action<bool, Dictionary<string, object>> _callback) { Send("GetPartsList", Args(), _callback); }
+    public static void GetBasicData(Action<bool, Dictionary<string, object>> _callback) { Send("GetBasicData", Args(), _callback); }
+    public static void GetDailyBonusData(Action<bool, Dictionary<string, object>> _callback) { Send("GetDailyBonusData", Args(), _callback); }
+    public static void GetDailyBonusItem(Action<bool, Dictionary<string, object>> _callback) { Send("GetDailyBonusItem", Args(), _callback); }
+    public static void GetMailMessages(Action<bool, Dictionary<string, object>> _callback) { Send("GetMailMessages", Args(), _callback); }
+    public static void MailAction(string _action, List<string> _msgIds, Action<bool, Dictionary<string, object>> _callback) { Send("MailAction", Args("action", _action, "msgIds", _msgIds), _callback); }
+    public static void GetStaminaData(Action<bool, Dictionary<string, object>> _callback) { Send("GetStaminaData", Args(), _callback); }
+    public static void SetAvatar(string _avatarId, Action<bool, Dictionary<string, object>> _callback) { Send("SetAvatar", Args("avatar", _avatarId), _callback); }
+    public static void RenamePlayer(string _name, Action<bool, Dictionary<string, object>> _callback) { Send("RenamePlayer", Args("name", _name), _callback); }
+    #endregion
+
+    #region Store
+    public static void VerifyPurchase(string _productId, string _receipt, Action<bool, Dictionary<string, object>> _callback) { Send("VerifyPurchase", Args("productId", _productId, "receipt", _receipt), _callback); }
+    public static void BuyCoins(string _packageId, Action<bool, Dictionary<string, object>> _callback) { Send("BuyCoins", Args("packageId", _packageId), _callback); }
+    public static void GetItemShop(Action<bool, Dictionary<string, object>> _callback) { Send("GetItemShop", Args(), _callback); }
+    public static void BuyItem(string _packageId, int _count, Action<bool, Dictionary<string, object>> _callback) { Send("BuyItem", Args("packageId", _packageId, "count", _count), _callback); }
+    public static void RestoreStamina(string _staminaType, Action<bool, Dictionary<string, object>> _callback) { Send("RestoreStamina", Args("staminaType", _staminaType), _callback); }
+    public static void UpgradePartInventory(string _partType, Action<bool, Dictionary<string, object>> _callback) { Send("UpgradePartInventory", Args("partType", _partType), _callback); }
+    public static void DrawGashapon(string _packageId, string _coupon, Action<bool, Dictionary<string, object>> _callback) { Send("DrawGashapon", Args("packageId", _packageId, "coupon", _coupon), _callback); }
+    public static void GetGashaponInfo(Action<bool, Dictionary<string, object>> _callback) { Send("GetGashaponInfo", Args(), _callback); }
     #endregion
 }

@@ -10,6 +10,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
+using System.Text.Json;
 using System.Threading.Tasks;
 
 namespace GameServer
@@ -39,11 +40,15 @@ namespace GameServer
 	{
 		/// <summary>The setting (environment variable) for the port; 0 or none picks a free one.</summary>
 		public const string PORT_SETTING = "GAME_SERVER_PORT";
+		/// <summary>The setting for a file that keeps the players between runs; none keeps them in memory only.</summary>
+		public const string STATE_SETTING = "GAME_SERVER_STATE";
 
 		readonly HttpListener listener = new HttpListener();
 		readonly Dictionary<string, Player> sessions = new Dictionary<string, Player>();
 		public readonly Dictionary<string, Player> Players = new Dictionary<string, Player>();
 		readonly Random random = new Random();
+		readonly string statePath = Environment.GetEnvironmentVariable(STATE_SETTING);
+		static readonly JsonSerializerOptions stateOptions = new JsonSerializerOptions { IncludeFields = true };
 
 		public string Url { get; }
 
@@ -57,6 +62,8 @@ namespace GameServer
 				port = ((IPEndPoint)probe.LocalEndpoint).Port;
 				probe.Stop();
 			}
+			if (!string.IsNullOrEmpty(statePath) && File.Exists(statePath))
+				foreach (var p in JsonSerializer.Deserialize<Dictionary<string, Player>>(File.ReadAllText(statePath), stateOptions)) Players[p.Key] = p.Value;
 			Url = "http://127.0.0.1:" + port;
 			listener.Prefixes.Add(Url + "/");
 			listener.Start();
@@ -93,7 +100,12 @@ namespace GameServer
 			lock (this)
 			{
 				sessions.TryGetValue(args.TryGetValue("session", out object s) ? s?.ToString() ?? "" : "", out Player caller);
-				try { return (Dictionary<string, object>)m.Invoke(this, new object[] { new Call { Args = args, Caller = caller } }); }
+				try
+				{
+					var reply = (Dictionary<string, object>)m.Invoke(this, new object[] { new Call { Args = args, Caller = caller } });
+					if (!string.IsNullOrEmpty(statePath)) File.WriteAllText(statePath, JsonSerializer.Serialize(Players, stateOptions));
+					return reply;
+				}
 				catch (TargetInvocationException e) when (e.InnerException is ServerError err) { return Error(err.Code, err.Message); }
 				catch (TargetInvocationException e) { return Error("SRVERR_BADREQUEST", e.InnerException?.Message); }
 			}

@@ -70,8 +70,8 @@ namespace UnityEngine
 				if (f.GetValue(from) is Events.UnityEventBase ev)
 				{
 					var copy = (Events.UnityEventBase)Activator.CreateInstance(ev.GetType());
-					foreach (var (target, method) in ev.persistentCalls)
-						copy.persistentCalls.Add(((Object)CopyValue(target, map), method));
+					foreach (var (target, method, arg, scenePath) in ev.persistentCalls)
+						copy.persistentCalls.Add(((Object)CopyValue(target, map), method, arg, scenePath));
 					f.SetValue(to, copy);
 				}
 				else f.SetValue(to, CopyValue(f.GetValue(from), map));

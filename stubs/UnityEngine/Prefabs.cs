@@ -129,7 +129,7 @@ namespace UnityEngine
 				if (Get(n, "active") is JsonElement active && active.ValueKind == JsonValueKind.False) go.SetActiveSilently(false);
 				foreach (Component c in added) Fill(c, ReferenceEquals(c, mainComponent) ? Get(n, "fields") : extraFields.TryGetValue(c, out JsonElement f) ? f : (JsonElement?)null, depth);
 				if (Str(n, "click") is string method && go.GetComponent<Button>() is Button button)
-					Wire(button.onClick, method, Str(n, "clickTarget"));
+					Wire(button.onClick, method, Str(n, "clickTarget"), Str(n, "clickArg"));
 				if (Get(n, "children") is JsonElement children)
 					foreach (JsonElement c in children.EnumerateArray()) Node(c, go.transform, "GameObject", null, depth + 1);
 				return go;
@@ -209,7 +209,7 @@ namespace UnityEngine
 				if (typeof(UnityEventBase).IsAssignableFrom(t))
 				{
 					var ev = (UnityEventBase)(current ?? Activator.CreateInstance(t));
-					Wire(ev, v.ValueKind == JsonValueKind.String ? v.GetString() : Str(v, "click"), Str(v, "clickTarget"));
+					Wire(ev, v.ValueKind == JsonValueKind.String ? v.GetString() : Str(v, "click"), Str(v, "clickTarget"), v.ValueKind == JsonValueKind.String ? null : Str(v, "clickArg"));
 					return ev;
 				}
 				if (v.ValueKind == JsonValueKind.Null) return null;
@@ -251,10 +251,12 @@ namespace UnityEngine
 			}
 
 			/// <summary>A persistent call to method on the root component, or at clickTarget (a path under the root) on its
-			/// first MonoBehaviour that has the method (else its first MonoBehaviour).</summary>
-			void Wire(UnityEventBase ev, string method, string target)
+			/// first MonoBehaviour that has the method (else its first MonoBehaviour); a clickTarget "/path" is a scene
+			/// object, found when the event is raised. clickArg is the call's string argument.</summary>
+			void Wire(UnityEventBase ev, string method, string target, string arg)
 			{
 				if (method == null) return;
+				if (target != null && target.StartsWith("/")) { ev.AddSceneListener(target.Substring(1), method, arg); return; }
 				wiring.Add(() =>
 				{
 					Transform at = target == null ? rootObject.transform : rootObject.transform.Find(target);
@@ -262,7 +264,7 @@ namespace UnityEngine
 					Object o = target == null && root != null ? root
 						: there.FirstOrDefault(m => Lifecycle.Find(m.GetType(), method, 0) != null || Lifecycle.Find(m.GetType(), method, 1) != null) ?? there.FirstOrDefault();
 					if (o == null) Debug.LogWarning("Prefab " + rootObject.name + ": no target for " + method + (target == null ? "" : " at " + target));
-					else ev.AddPersistentListener(o, method);
+					else ev.AddPersistentListener(o, method, arg);
 				});
 			}
 		}

@@ -2,6 +2,7 @@
 // pointer data and handler interfaces). Events hold runtime listeners and raise them in order.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.Events
 {
@@ -10,25 +11,30 @@ namespace UnityEngine.Events
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
 	/// <summary>
-	/// Runtime listeners, plus persistent calls (a target object and a method name, as the
-	/// inspector wires them; scene-building code adds them with AddPersistentListener). Persistent
-	/// calls are copied by Instantiate, pointing at the copies of their targets.
+	/// Runtime listeners, plus persistent calls (a target object and a method name, with an optional
+	/// string argument, as the inspector wires them; scene-building code adds them with
+	/// AddPersistentListener). A prefab's call to a scene object names its path and finds it when
+	/// raised. Persistent calls are copied by Instantiate, pointing at the copies of their targets.
 	/// </summary>
 	[Serializable]
 	public abstract class UnityEventBase
 	{
 		protected readonly List<System.Delegate> listeners = new List<System.Delegate>();
-		internal readonly List<(Object target, string method)> persistentCalls = new List<(Object, string)>();
+		internal readonly List<(Object target, string method, string arg, string scenePath)> persistentCalls = new List<(Object, string, string, string)>();
 		public void RemoveAllListeners() => listeners.Clear();
 		public int GetPersistentEventCount() => persistentCalls.Count;
 		public int ListenerCount => listeners.Count;
-		public void AddPersistentListener(Object target, string methodName) => persistentCalls.Add((target, methodName));
+		public void AddPersistentListener(Object target, string methodName, string argument = null) => persistentCalls.Add((target, methodName, argument, null));
+		internal void AddSceneListener(string scenePath, string methodName, string argument) => persistentCalls.Add((null, methodName, argument, scenePath));
 		protected void Raise(Action<System.Delegate> call, params object[] args)
 		{
-			foreach (var (target, method) in persistentCalls.ToArray())
+			foreach (var (wired, method, arg, scenePath) in persistentCalls.ToArray())
 			{
+				Object target = scenePath == null ? wired
+					: GameObject.Find(scenePath)?.GetComponents<MonoBehaviour>().FirstOrDefault(m => Lifecycle.Find(m.GetType(), method, arg == null ? args.Length : 1) != null);
 				if (target == null) continue;
-				if (Lifecycle.Find(target.GetType(), method, args.Length) != null) Lifecycle.Call(target, method, args);
+				if (arg != null) Lifecycle.Call(target, method, arg);
+				else if (Lifecycle.Find(target.GetType(), method, args.Length) != null) Lifecycle.Call(target, method, args);
 				else Lifecycle.Call(target, method);
 			}
 			foreach (System.Delegate d in listeners.ToArray())

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// JSON helpers over MiniJSON.
+/// </summary>
+public static class MiniJsonTools
+{
+    public static string ToJson(Dictionary<string, object> _data)
+    {
+        return MiniJSON.Json.Serialize(_data);
+    }
+}

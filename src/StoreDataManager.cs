@@ -1,0 +1,58 @@
+using System;
+using System.Collections.Generic;
+using Ralmero.Localization;
+
+/// <summary>
+/// The shop's data as the game server sends it: the item shop and the gashapon draws.
+/// </summary>
+public class StoreDataManager
+{
+    public enum Currency
+    {
+        coins,
+        gems,
+        cash,
+        giftpoints
+    }
+
+    /// <summary>
+    /// The shop's categories, in the order of ShopPanelView.ButtonIdx (SelectShop casts one to the other).
+    /// </summary>
+    public enum PackageType
+    {
+        DRAW = 0,
+        CURRENCY,
+        ITEM,
+        STAMINA,
+        INVENTORY
+    }
+
+    public Dictionary<string, object> ItemData { get; private set; }
+
+    public List<object> DrawList { get; private set; }
+
+    public void UpdateItemData(Dictionary<string, object> _data)
+    {
+        ItemData = _data;
+    }
+
+    public void UpdataDarwList(List<object> _draws)
+    {
+        DrawList = _draws;
+    }
+
+    public void UpdataDarwDict(Dictionary<string, object> _draw)
+    {
+        DrawList = new List<object> { _draw };
+    }
+
+    /// <summary>
+    /// Tells the player the currency is short; Yes (go to the shop) calls back true.
+    /// </summary>
+    public void ShowCurrencyNotEnoughPopup(Currency _currency, Action<bool> _callback, PopupController.PopupActionEnum _action = PopupController.PopupActionEnum.Default)
+    {
+        PopupPanel popup = PopupController.AddConfirmPopup(" ", string.Format(RalmeroDynamicLocalizer.Get("CURRENCY_NOT_ENOUGH"), RalmeroDynamicLocalizer.Get(_currency.ToString())),
+            RalmeroDynamicLocalizer.Get("YES"), RalmeroDynamicLocalizer.Get("NO"), _action);
+        popup.onResponded = _response => _callback(_response == PopupPanel.ResponseEnum.Yes);
+    }
+}
