@@ -16,7 +16,9 @@ public class MainUIController : MonoBehaviour
         MapMenu,
         ActMenu,
         StageMenu,
-        Society
+        Society,
+        Option,
+        AvatarSelect
     }
 
     public static MainUIController Instance { get; private set; }
