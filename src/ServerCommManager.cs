@@ -78,4 +78,9 @@ public static class ServerCommManager
     public static void Signup(string _name, string _avatarId, string _startPack, Action<bool, Dictionary<string, object>> _callback) { Send("Signup", Args("name", _name, "avatar", _avatarId, "startPack", _startPack), _callback); }
     public static void LoginByCredentials(Dictionary<string, object> _credentials, Action<bool, Dictionary<string, object>> _callback) { Send("LoginByCredentials", new Dictionary<string, object>(_credentials), _callback); }
     #endregion
+
+    #region Ads
+    public static void ReportVideoImpressionStart(string _module, string _placement, Action<bool, Dictionary<string, object>> _callback) { Send("ReportVideoImpressionStart", Args("module", _module, "placement", _placement), _callback); }
+    public static void ReportVideoImpressionFinish(string _module, string _placement, string _token, string _extra, Action<bool, Dictionary<string, object>> _callback) { Send("ReportVideoImpressionFinish", Args("module", _module, "placement", _placement, "token", _token, "extra", _extra), _callback); }
+    #endregion
 }

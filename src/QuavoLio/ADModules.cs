@@ -815,6 +815,7 @@ namespace QuavoLio
 		{
 			if(IsAdReady(placementId))
 			{
+				lastPlacement = placementId;
 				// Placements that were never requested fall back to the SDK's default placement.
 				if(placements.ContainsKey(placementId))
 					Supersonic.Agent.showRewardedVideo((string)placements[placementId]);
