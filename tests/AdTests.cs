@@ -78,12 +78,15 @@ namespace Game.Tests
 		[Fact]
 		public void AfterLoginTheHomeScreenAdLoadsShowsItselfAndCloses()
 		{
+			ServerCommManager.Signup("Racer", "1", "starter", (ok, reply) => GameLocalSaveManager.SetPlayerCredential(Convert.ToString(reply["playerId"]), (string)reply["secret"]));
+			Engine.RunFrames(2);
+			BootScene.AddManagers();
+			BootScene.AddUI();
 			BootScene.AddAds();
 			Engine.RunFrames(1);
 			string log = Log(() =>
 			{
-				// As PlayerAPIHandler does after login.
-				AdManager.Initialize("100001", ok => { if (ok) AdManager.RequestAd("homescreen"); });
+				PlayerAPIHandler.Login(ok => Assert.True(ok));
 				Engine.RunFor(3);
 			});
 			InOrder(log, "[Ads] modules: admob_interstitial", "admob_interstitial: loaded homescreen", "admob_interstitial: opened homescreen", "admob_interstitial: closed homescreen");
