@@ -33,6 +33,9 @@ public class MainUIController : MonoBehaviour
     [SerializeField]
     protected Text menuTitle;
 
+    [SerializeField]
+    protected Text menuOptionTitle;
+
     protected readonly Dictionary<PanelViewID, UIPanelView> panels = new Dictionary<PanelViewID, UIPanelView>();
 
     protected readonly List<PanelViewID> panelOrder = new List<PanelViewID>();
@@ -196,6 +199,17 @@ public class MainUIController : MonoBehaviour
         if (this.menuTitle != null)
         {
             this.menuTitle.text = _title;
+        }
+    }
+
+    /// <summary>
+    /// The title of the menu bar's option button; a localized title is a text key.
+    /// </summary>
+    public void SetMenuOptionTitle(string _title, bool _localized)
+    {
+        if (this.menuOptionTitle != null)
+        {
+            this.menuOptionTitle.text = _localized ? Ralmero.Localization.RalmeroDynamicLocalizer.Get(_title) : _title;
         }
     }
 

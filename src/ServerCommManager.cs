@@ -78,4 +78,10 @@ public static class ServerCommManager
     public static void Signup(string _name, string _avatarId, string _startPack, Action<bool, Dictionary<string, object>> _callback) { Send("Signup", Args("name", _name, "avatar", _avatarId, "startPack", _startPack), _callback); }
     public static void LoginByCredentials(Dictionary<string, object> _credentials, Action<bool, Dictionary<string, object>> _callback) { Send("LoginByCredentials", new Dictionary<string, object>(_credentials), _callback); }
     #endregion
+
+    #region Team
+    /// <summary>The session the login handed out (empty before login); the team server takes it too.</summary>
+    public static string Session { get { return session; } }
+    public static void GetTeamInfo(string _teamId, Action<bool, Dictionary<string, object>> _callback) { Send("GetTeamInfo", Args("teamId", _teamId), _callback); }
+    #endregion
 }

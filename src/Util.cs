@@ -12,4 +12,9 @@ public static class Util
     {
         return _vec.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + _vec.y.ToString(System.Globalization.CultureInfo.InvariantCulture);
     }
+
+    public static bool IsNullOrEmpty(string _str)
+    {
+        return string.IsNullOrEmpty(_str);
+    }
 }
