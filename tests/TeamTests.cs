@@ -287,9 +287,10 @@ namespace Game.Tests
 			bob.Dispose();
 			Assert.Equal(1, Next<TeamManager.MembersOnlineEventArgs>("MembersOnlineUpdated").Online);
 
-			NewPeer("Cid").Send(new RPCMsg { CreateTeam = new CreateTeam { Name = "Top" } });
-			Thread.Sleep(100);
-			lock (game) game.Teams.Values.Single(t => t.Name == "Top").RankingPts = 500;
+			Peer cid = NewPeer("Cid");
+			cid.Send(new RPCMsg { CreateTeam = new CreateTeam { Name = "Top" } });
+			string top = cid.Next(RPCMsg.MsgOneofCase.TeamStatus).TeamStatus.TeamId;
+			lock (game) game.Teams[top].RankingPts = 500;
 			TeamManager.GetTeamRanking(id);
 			TeamManager.TeamRanking mine = Assert.Single(Rankings(Next<TeamManager.TeamRankingEventArgs>("GetTeamRankingResult")));
 			Assert.Equal((id, 2, 2), (mine.TeamID, mine.Rank, mine.Members.Count));
