@@ -12,13 +12,10 @@ public static class RalmeroDebug
     }
 
     /// <summary>
-    /// The last data each named call got, for inspection.
+    /// Logs the data a named call got.
     /// </summary>
-    public static readonly Dictionary<string, Dictionary<string, object>> Dictionaries = new Dictionary<string, Dictionary<string, object>>();
-
     public static void UpdateDictionary(string _name, Dictionary<string, object> _dict)
     {
-        Dictionaries[_name] = _dict;
         Debug.Log(_name + " " + MiniJSON.Json.Serialize(_dict));
     }
 }
