@@ -38,6 +38,9 @@ public class MainUIController : MonoBehaviour
     [SerializeField]
     protected MenuPairView menuPair;
 
+    [SerializeField]
+    protected Text menuOptionTitle;
+
     protected readonly Dictionary<PanelViewID, UIPanelView> panels = new Dictionary<PanelViewID, UIPanelView>();
 
     protected readonly List<PanelViewID> panelOrder = new List<PanelViewID>();
@@ -202,6 +205,17 @@ public class MainUIController : MonoBehaviour
         if (this.menuTitle != null)
         {
             this.menuTitle.text = _title;
+        }
+    }
+
+    /// <summary>
+    /// The title of the menu bar's option button; a localized title is a text key.
+    /// </summary>
+    public void SetMenuOptionTitle(string _title, bool _localized)
+    {
+        if (this.menuOptionTitle != null)
+        {
+            this.menuOptionTitle.text = _localized ? Ralmero.Localization.RalmeroDynamicLocalizer.Get(_title) : _title;
         }
     }
 

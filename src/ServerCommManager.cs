@@ -109,4 +109,10 @@ public static class ServerCommManager
     public static void ReportVideoImpressionStart(string _module, string _placement, Action<bool, Dictionary<string, object>> _callback) { Send("ReportVideoImpressionStart", Args("module", _module, "placement", _placement), _callback); }
     public static void ReportVideoImpressionFinish(string _module, string _placement, string _token, string _extra, Action<bool, Dictionary<string, object>> _callback) { Send("ReportVideoImpressionFinish", Args("module", _module, "placement", _placement, "token", _token, "extra", _extra), _callback); }
     #endregion
+
+    #region Team
+    /// <summary>The session the login handed out (empty before login); the team server takes it too.</summary>
+    public static string Session { get { return session; } }
+    public static void GetTeamInfo(string _teamId, Action<bool, Dictionary<string, object>> _callback) { Send("GetTeamInfo", Args("teamId", _teamId), _callback); }
+    #endregion
 }
