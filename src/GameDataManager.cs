@@ -2,15 +2,27 @@ using UnityEngine;
 
 /// <summary>
 /// The game's data, one manager an area, reached statically. Lives in the boot scene and keeps
-/// itself across scenes.
+/// itself across scenes. The game tables ship in Resources/Data.
 /// </summary>
 public class GameDataManager : MonoBehaviour
 {
     public static PlayerDataManager PlayerDataManager { get; private set; }
+    public static PartsDataManager PartsDataManager { get; private set; }
 
     private void Awake()
     {
         DontDestroyOnLoad(gameObject);
         PlayerDataManager = new PlayerDataManager();
+        PartsDataManager = GetComponent<PartsDataManager>();
+        if (PartsDataManager == null)
+        {
+            PartsDataManager = gameObject.AddComponent<PartsDataManager>();
+        }
+        PartsDataManager.Initialize(Table("Parts"), Table("Race"), Table("Mod"), Table("Ability"));
+    }
+
+    private static string Table(string _name)
+    {
+        return Resources.Load<TextAsset>("Data/" + _name).text;
     }
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// One cell of a list that an ItemCellSetter fills; the subclasses hold what each kind of cell
@@ -6,4 +7,10 @@ using UnityEngine;
 /// </summary>
 public class ItemCell : MonoBehaviour
 {
+    [SerializeField]
+    protected Image iconImage;
+
+    public Image IconImage { get { return this.iconImage; } }
+
+    public RectTransform rectTransform { get { return (RectTransform)this.transform; } }
 }

@@ -16,7 +16,10 @@ public class MainUIController : MonoBehaviour
         MapMenu,
         ActMenu,
         StageMenu,
-        Society
+        Society,
+        PartDetail,
+        PartUpgrade,
+        ModPartConfirmPopPanel
     }
 
     public static MainUIController Instance { get; private set; }

@@ -58,6 +58,16 @@ public static class PopupController
     }
 
     /// <summary>
+    /// A popup made from data: its TYPE names the prefab (Popups/TYPE + "Popup"), the rest its content.
+    /// </summary>
+    public static PopupPanel AddPopup(Dictionary<string, object> _data, PopupActionEnum _action = PopupActionEnum.Default)
+    {
+        PopupPanel popup = Create((string)_data["TYPE"] + "Popup", _action);
+        popup.SetData(_data);
+        return popup;
+    }
+
+    /// <summary>
     /// The server's error code ("error") as a localized message.
     /// </summary>
     public static PopupPanel AddErrorPopup(Dictionary<string, object> _response)

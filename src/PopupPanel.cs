@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 /// <summary>
 /// A popup made by PopupController: a title, a message and its buttons (valueAry 0 and 1,
@@ -39,6 +40,18 @@ public class PopupPanel : UIPanelView
         {
             this.SetAutoLocalization();
         }
+    }
+
+    /// <summary>
+    /// The content of a popup made from data: TITLE, MSG and the OK button's label.
+    /// </summary>
+    public virtual void SetData(Dictionary<string, object> _data)
+    {
+        object title, message, ok;
+        _data.TryGetValue("TITLE", out title);
+        _data.TryGetValue("MSG", out message);
+        _data.TryGetValue("OK", out ok);
+        this.SetContent((string)title ?? string.Empty, (string)message ?? string.Empty, new[] { (string)ok ?? "OK" }, new[] { ResponseEnum.Ok });
     }
 
     protected override void Set()

@@ -78,4 +78,9 @@ public static class ServerCommManager
     public static void Signup(string _name, string _avatarId, string _startPack, Action<bool, Dictionary<string, object>> _callback) { Send("Signup", Args("name", _name, "avatar", _avatarId, "startPack", _startPack), _callback); }
     public static void LoginByCredentials(Dictionary<string, object> _credentials, Action<bool, Dictionary<string, object>> _callback) { Send("LoginByCredentials", new Dictionary<string, object>(_credentials), _callback); }
     #endregion
+
+    #region Parts
+    public static void GetPartsList(Action<bool, Dictionary<string, object>> _callback) { Send("GetPartsList", Args(), _callback); }
+    #endregion
 }
+

@@ -171,11 +171,7 @@ namespace UnityEngine
 						if (IsObjectType(f.FieldType) && p.Value.ValueKind == JsonValueKind.String && p.Value.GetString().StartsWith("@"))
 						{
 							string path = p.Value.GetString().Substring(1);
-							wiring.Add(() =>
-							{
-								Transform at = rootObject.transform.Find(path);
-								f.SetValue(c, at == null ? null : f.FieldType == typeof(GameObject) ? at.gameObject : (object)at.GetComponent(f.FieldType));
-							});
+							wiring.Add(() => f.SetValue(c, Ref(path, f.FieldType)));
 							continue;
 						}
 						try { f.SetValue(c, Value(p.Value, f.FieldType, f.Name, c, depth, f.GetValue(c))); }
@@ -184,6 +180,15 @@ namespace UnityEngine
 				foreach (FieldInfo f in all)
 					if (!given.Contains(f.Name) && f.GetValue(c) is null && Blank(f.FieldType, f.Name, c, depth) is object v) f.SetValue(c, v);
 			}
+
+			/// <summary>The object at path under the prefab's root (the root itself for an empty path), as type t.</summary>
+			object Ref(string path, Type t)
+			{
+				Transform at = path.Length == 0 ? rootObject.transform : rootObject.transform.Find(path);
+				return at == null ? null : t == typeof(GameObject) ? at.gameObject : (object)at.GetComponent(t);
+			}
+
+			static bool IsRef(JsonElement v, Type t) => IsObjectType(t) && v.ValueKind == JsonValueKind.String && v.GetString().StartsWith("@");
 
 			/// <summary>What an unmentioned field holds in a placeholder prefab (null: leave it).</summary>
 			object Blank(Type t, string name, Component owner, int depth)
@@ -223,16 +228,16 @@ namespace UnityEngine
 				{
 					Type e = t.IsArray ? t.GetElementType() : IsList(t) ? t.GetGenericArguments()[0] : null;
 					if (e == null) return Struct(Floats(v), t);
-					object[] items = v.EnumerateArray().Select((x, i) => Value(x, e, name + i, owner, depth, null)).ToArray();
-					if (t.IsArray)
+					JsonElement[] elements = v.EnumerateArray().ToArray();
+					object[] items = elements.Select((x, i) => IsRef(x, e) ? null : Value(x, e, name + i, owner, depth, null)).ToArray();
+					IList built = t.IsArray ? Array.CreateInstance(e, items.Length) : (IList)Activator.CreateInstance(t);
+					for (int i = 0; i < items.Length; i++)
 					{
-						Array a = Array.CreateInstance(e, items.Length);
-						for (int i = 0; i < items.Length; i++) a.SetValue(items[i], i);
-						return a;
+						if (t.IsArray) built[i] = items[i]; else built.Add(items[i]);
+						int at = i;
+						if (IsRef(elements[i], e)) wiring.Add(() => built[at] = Ref(elements[at].GetString().Substring(1), e));
 					}
-					var list = (IList)Activator.CreateInstance(t);
-					foreach (object item in items) list.Add(item);
-					return list;
+					return built;
 				}
 				if (v.ValueKind == JsonValueKind.True || v.ValueKind == JsonValueKind.False) return v.GetBoolean();
 				if (t.IsEnum) return v.ValueKind == JsonValueKind.String ? Enum.Parse(t, v.GetString(), true) : Enum.ToObject(t, v.GetInt64());

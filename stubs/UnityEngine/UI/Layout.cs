@@ -101,4 +101,28 @@ namespace UnityEngine.UI
 			foreach (ILayoutController c in controllers) if (!(c is Behaviour b) || b.isActiveAndEnabled) c.SetLayoutVertical();
 		}
 	}
+
+	/// <summary>Places the active children in sibling order in rows of constraintCount cells, from the top left,
+	/// each cellSize big with spacing between; placed again when (re-)enabled.</summary>
+	public class GridLayoutGroup : UIBehaviour, ILayoutGroup
+	{
+		[SerializeField] Vector2 m_CellSize = new Vector2(100, 100), m_Spacing;
+		[SerializeField] int m_ConstraintCount = 1;
+		public Vector2 cellSize { get { return m_CellSize; } set { m_CellSize = value; } }
+		public Vector2 spacing { get { return m_Spacing; } set { m_Spacing = value; } }
+		public int constraintCount { get { return m_ConstraintCount; } set { m_ConstraintCount = Math.Max(1, value); } }
+		protected override void OnEnable() => LayoutRebuilder.MarkLayoutForRebuild((RectTransform)transform);
+		public void SetLayoutHorizontal()
+		{
+			int i = 0;
+			foreach (Transform child in transform)
+			{
+				if (!child.gameObject.activeSelf || !(child is RectTransform rt)) continue;
+				rt.sizeDelta = m_CellSize;
+				rt.anchoredPosition = new Vector2(i % m_ConstraintCount * (m_CellSize.x + m_Spacing.x), -(i / m_ConstraintCount) * (m_CellSize.y + m_Spacing.y));
+				i++;
+			}
+		}
+		public void SetLayoutVertical() { }
+	}
 }

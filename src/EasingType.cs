@@ -1,0 +1,9 @@
+/// <summary>
+/// The shape of an easing curve.
+/// </summary>
+public enum EasingType
+{
+    Linear,
+    Sine,
+    Quadratic
+}
