@@ -7,9 +7,9 @@ namespace GameServer
 {
 	public partial class Server
 	{
-		/// <summary>The starting parts: part id and exp (the first one fitted to the starting car).</summary>
-		static readonly (string id, int exp)[] StartingParts = { ("m_01", 120), ("m_01", 0), ("m_02", 0), ("sh_01", 0), ("c_01", 300), ("rr_01", 0) };
-		static readonly Dictionary<string, int> StartingMaterials = new Dictionary<string, int> { { "mat_gear", 5 }, { "mat_coil", 1 } };
+		/// <summary>The starting parts: part id and exp (the body fitted to the starting car).</summary>
+		static readonly (string id, int exp)[] StartingParts = { ("m_01", 240), ("m_01", 0), ("m_02", 0), ("sh_01", 0), ("c_01", 300), ("rr_01", 0), ("wh_01", 0), ("tr_01", 0), ("gr_01", 0) };
+		static readonly Dictionary<string, int> StartingMaterials = new Dictionary<string, int> { { "mat_gear", 5 }, { "mat_coil", 3 } };
 
 		/// <summary>The parts (each a part's data by item id) and materials of each player, by player id.</summary>
 		public readonly Dictionary<string, Dictionary<string, Dictionary<string, object>>> PlayerParts = new Dictionary<string, Dictionary<string, Dictionary<string, object>>>();
@@ -25,7 +25,7 @@ namespace GameServer
 					string itemId = p.Id + "-" + (parts.Count + 1);
 					parts[itemId] = new Dictionary<string, object> { { "itemId", itemId }, { "partId", id }, { "partType", PartType(id) }, { "exp", exp }, { "slot", new List<object>() } };
 				}
-				parts.Values.First()["carId"] = p.Id + "-car1";
+				parts.Values.First(d => (string)d["partType"] == "body")["carId"] = p.Id + "-car1";
 				PlayerMaterials[p.Id] = new Dictionary<string, int>(StartingMaterials);
 			}
 			return parts;

@@ -252,6 +252,7 @@ namespace UnityEngine
 				if (t == typeof(Vector2)) return new Vector2(f[0], f[1]);
 				if (t == typeof(Vector3)) return new Vector3(f[0], f[1], f.Length > 2 ? f[2] : 0f);
 				if (t == typeof(Vector4)) return new Vector4(f[0], f[1], f[2], f[3]);
+				if (t == typeof(AnimationCurve)) return AnimationCurve.Linear(f[0], f[1], f[2], f[3]);
 				throw new FormatException("no array form for " + t.Name);
 			}
 
