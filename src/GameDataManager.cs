@@ -9,10 +9,13 @@ public class GameDataManager : MonoBehaviour
     public static PlayerDataManager PlayerDataManager { get; private set; }
     public static PartsDataManager PartsDataManager { get; private set; }
 
+    public static StoreDataManager StoreDataManager { get; private set; }
+
     private void Awake()
     {
         DontDestroyOnLoad(gameObject);
         PlayerDataManager = new PlayerDataManager();
+        StoreDataManager = new StoreDataManager();
         PartsDataManager = GetComponent<PartsDataManager>();
         if (PartsDataManager == null)
         {
