@@ -27,14 +27,14 @@ namespace Game.Tests
 			Engine.RunFrames(2);
 		}
 
-		/// <summary>A new player signs up and gets their parts list, as the player data reload does.</summary>
+		/// <summary>A new player signs up and the game reloads their parts from the server.</summary>
 		void LoadPlayerParts()
 		{
 			bool done = false;
 			ServerCommManager.Signup("Racer", "a1", "p1", (ok, reply) =>
 			{
 				playerId = reply["playerId"].ToString();
-				ServerCommManager.GetPartsList((ok2, list) => { GameDataManager.PlayerDataManager.UpdatePartsList((Dictionary<string, object>)list["data"]); done = true; });
+				PlayerAPIHandler.ReloadPlayerPartsData(loaded => done = loaded);
 			});
 			for (int i = 0; i < 50 && !done; i++) Engine.RunFrames(1);
 			Assert.True(done);
