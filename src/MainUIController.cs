@@ -17,6 +17,8 @@ public class MainUIController : MonoBehaviour
         ActMenu,
         StageMenu,
         Society,
+        Option,
+        AvatarSelect,
         PartDetail,
         PartUpgrade,
         ModPartConfirmPopPanel

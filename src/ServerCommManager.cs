@@ -104,5 +104,10 @@ public static class ServerCommManager
     public static void DrawGashapon(string _packageId, string _coupon, Action<bool, Dictionary<string, object>> _callback) { Send("DrawGashapon", Args("packageId", _packageId, "coupon", _coupon), _callback); }
     public static void GetGashaponInfo(Action<bool, Dictionary<string, object>> _callback) { Send("GetGashaponInfo", Args(), _callback); }
     #endregion
+
+    #region Ads
+    public static void ReportVideoImpressionStart(string _module, string _placement, Action<bool, Dictionary<string, object>> _callback) { Send("ReportVideoImpressionStart", Args("module", _module, "placement", _placement), _callback); }
+    public static void ReportVideoImpressionFinish(string _module, string _placement, string _token, string _extra, Action<bool, Dictionary<string, object>> _callback) { Send("ReportVideoImpressionFinish", Args("module", _module, "placement", _placement, "token", _token, "extra", _extra), _callback); }
+    #endregion
 }
 
