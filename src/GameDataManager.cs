@@ -2,11 +2,12 @@ using UnityEngine;
 
 /// <summary>
 /// The game's data, one manager an area, reached statically. Lives in the boot scene and keeps
-/// itself across scenes.
+/// itself across scenes. The game tables ship in Resources/Data.
 /// </summary>
 public class GameDataManager : MonoBehaviour
 {
     public static PlayerDataManager PlayerDataManager { get; private set; }
+    public static PartsDataManager PartsDataManager { get; private set; }
 
     public static StoreDataManager StoreDataManager { get; private set; }
 
@@ -15,5 +16,16 @@ public class GameDataManager : MonoBehaviour
         DontDestroyOnLoad(gameObject);
         PlayerDataManager = new PlayerDataManager();
         StoreDataManager = new StoreDataManager();
+        PartsDataManager = GetComponent<PartsDataManager>();
+        if (PartsDataManager == null)
+        {
+            PartsDataManager = gameObject.AddComponent<PartsDataManager>();
+        }
+        PartsDataManager.Initialize(Table("Parts"), Table("Race"), Table("Mod"), Table("Ability"));
+    }
+
+    private static string Table(string _name)
+    {
+        return Resources.Load<TextAsset>("Data/" + _name).text;
     }
 }

@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// What the game keeps on the device, in PlayerPrefs: the player's credential, the Facebook access,
-/// the beta key, the options, the tutorial step and which mails were read.
+/// the beta key, the options, the tutorial step, which mails were read, and the parts new to the
+/// player and those the player locked.
 /// </summary>
 public static class GameLocalSaveManager
 {
@@ -127,4 +128,43 @@ public static class GameLocalSaveManager
             PlayerPrefs.Save();
         }
     }
+
+    #region Parts
+    private const string NewPartsKey = "NEW_PARTS";
+    private const string LockedPartsKey = "LOCKED_PARTS";
+
+    /// <summary>
+    /// The part item ids kept under the key, a comma-separated list.
+    /// </summary>
+    private static List<string> LoadIds(string _key)
+    {
+        string ids = PlayerPrefs.GetString(_key, string.Empty);
+        return ids.Length == 0 ? new List<string>() : new List<string>(ids.Split(','));
+    }
+
+    public static bool IsNewPart(string _itemId)
+    {
+        return LoadIds(NewPartsKey).Contains(_itemId);
+    }
+
+    public static void RemoveNewParts(string _itemId)
+    {
+        List<string> ids = LoadIds(NewPartsKey);
+        ids.Remove(_itemId);
+        PlayerPrefs.SetString(NewPartsKey, string.Join(",", ids));
+    }
+
+    /// <summary>
+    /// Writes the new parts to the device.
+    /// </summary>
+    public static void SaveLastNewParts()
+    {
+        PlayerPrefs.Save();
+    }
+
+    public static bool IsPartLocked(string _itemId)
+    {
+        return LoadIds(LockedPartsKey).Contains(_itemId);
+    }
+    #endregion
 }

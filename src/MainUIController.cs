@@ -18,7 +18,10 @@ public class MainUIController : MonoBehaviour
         StageMenu,
         Society,
         Option,
-        AvatarSelect
+        AvatarSelect,
+        PartDetail,
+        PartUpgrade,
+        ModPartConfirmPopPanel
     }
 
     public static MainUIController Instance { get; private set; }

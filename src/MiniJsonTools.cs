@@ -9,4 +9,9 @@ public static class MiniJsonTools
     {
         return MiniJSON.Json.Serialize(_data);
     }
+
+    public static Dictionary<string, object> JsonToDictionary(string _json)
+    {
+        return (Dictionary<string, object>)MiniJSON.Json.Deserialize(_json);
+    }
 }

@@ -217,11 +217,55 @@ public class PlayerDataManager
     }
 
     #region Parts
-    public Dictionary<string, object> PartsList { get; private set; } = new Dictionary<string, object>();
+    /// <summary>The keys of a player part's data.</summary>
+    public readonly string PART_KEY_ITEM_ID = "itemId";
+    public readonly string PART_KEY_PART_TYPE = "partType";
 
-    public void UpdatePartsList(Dictionary<string, object> _parts)
+    private readonly Dictionary<string, Dictionary<string, object>> parts = new Dictionary<string, Dictionary<string, object>>();
+    private readonly Dictionary<string, int> materials = new Dictionary<string, int>();
+
+    /// <summary>
+    /// The player's parts ("parts", each a part's data with its itemId) and materials
+    /// ("materials", quantity by id), as the server lists them.
+    /// </summary>
+    public void UpdatePartsList(Dictionary<string, object> _data)
     {
-        PartsList = _parts;
+        this.parts.Clear();
+        foreach (object part in (List<object>)_data["parts"])
+        {
+            Dictionary<string, object> partDict = (Dictionary<string, object>)part;
+            this.parts[(string)partDict[PART_KEY_ITEM_ID]] = partDict;
+        }
+        this.materials.Clear();
+        object materialQtys;
+        if (_data.TryGetValue("materials", out materialQtys))
+        {
+            foreach (KeyValuePair<string, object> material in (Dictionary<string, object>)materialQtys)
+            {
+                this.materials[material.Key] = Convert.ToInt32(material.Value);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The player's part's data, or null when the player has no such part.
+    /// </summary>
+    public Dictionary<string, object> GetPlayerPart(string _itemId)
+    {
+        Dictionary<string, object> part;
+        return this.parts.TryGetValue(_itemId, out part) ? part : null;
+    }
+
+    public PartsData GetPartsData(string _itemId)
+    {
+        Dictionary<string, object> part = this.GetPlayerPart(_itemId);
+        return part == null ? null : GameDataManager.PartsDataManager.CreatePartsData(part);
+    }
+
+    public int GetMaterialQty(string _matId)
+    {
+        int qty;
+        return this.materials.TryGetValue(_matId, out qty) ? qty : 0;
     }
     #endregion
 }

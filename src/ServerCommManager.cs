@@ -116,3 +116,4 @@ public static class ServerCommManager
     public static void GetTeamInfo(string _teamId, Action<bool, Dictionary<string, object>> _callback) { Send("GetTeamInfo", Args("teamId", _teamId), _callback); }
     #endregion
 }
+

@@ -17,6 +17,9 @@ namespace GameServer
 		public Dictionary<string, int> StageRecords = new Dictionary<string, int>();
 		/// <summary>Each mail as JSON, by id.</summary>
 		public Dictionary<string, string> Mails = new Dictionary<string, string>();
+		/// <summary>Each part as JSON, by item id; materials, quantity by id (see Parts.cs).</summary>
+		public Dictionary<string, string> Parts = new Dictionary<string, string>();
+		public Dictionary<string, int> Materials = new Dictionary<string, int>();
 		public int BonusDay;
 		public DateTime BonusCollectedOn;
 	}
