@@ -49,4 +49,23 @@ public static class FacebookManager
         _token = token != null ? token.TokenString : string.Empty;
         return FB.IsLoggedIn;
     }
+
+    /// <summary>
+    /// Puts the Facebook user's profile picture in the image once Facebook sends it; on an error
+    /// the image keeps what it shows.
+    /// </summary>
+    public static void SetProfilePicture(string _fbUid, UnityEngine.UI.Image _image)
+    {
+        FB.API("/" + _fbUid + "/picture?type=square", HttpMethod.GET, (IGraphResult _result) =>
+        {
+            if (!string.IsNullOrEmpty(_result.Error))
+            {
+                UnityEngine.Debug.Log("Facebook picture of " + _fbUid + ": " + _result.Error);
+            }
+            else if (_image != null)
+            {
+                _image.sprite = UnityEngine.Sprite.Create("fb_" + _fbUid, 50, 50);
+            }
+        });
+    }
 }

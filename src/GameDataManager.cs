@@ -11,11 +11,16 @@ public class GameDataManager : MonoBehaviour
 
     public static StoreDataManager StoreDataManager { get; private set; }
 
+    public static SocialManager SocialManager { get; private set; }
+    public static PvpDataManager PvpDataManager { get; private set; }
+
     private void Awake()
     {
         DontDestroyOnLoad(gameObject);
         PlayerDataManager = new PlayerDataManager();
         StoreDataManager = new StoreDataManager();
+        SocialManager = new SocialManager();
+        PvpDataManager = new PvpDataManager();
         PartsDataManager = GetComponent<PartsDataManager>();
         if (PartsDataManager == null)
         {

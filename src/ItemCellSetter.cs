@@ -35,7 +35,7 @@ public class ItemCellSetter : MonoBehaviour
         }
     }
 
-    public void SetItems(int count, ItemSetterDelegate onSetItemCell, System.Action onComplete = null)
+    public virtual void SetItems(int count, ItemSetterDelegate onSetItemCell, System.Action onComplete = null)
     {
         for (int i = 0; i < count; i++)
         {
@@ -59,7 +59,7 @@ public class ItemCellSetter : MonoBehaviour
         }
     }
 
-    public ItemCell GetItem(int idx)
+    public virtual ItemCell GetItem(int idx)
     {
         return this.itemList[idx];
     }

@@ -21,7 +21,26 @@ public class MainUIController : MonoBehaviour
         AvatarSelect,
         PartDetail,
         PartUpgrade,
-        ModPartConfirmPopPanel
+        ModPartConfirmPopPanel,
+        SocialGroup,
+        SocialFriend,
+        SocialAddFriend,
+        SocialSearchFriendPop,
+        SocialSearchFriendResultPop,
+        CarInfo,
+        Loader,
+        Mails
+    }
+
+    /// <summary>
+    /// The pages a group action puts over its state, each the panel of the same name.
+    /// </summary>
+    public enum PageEnum
+    {
+        Loader,
+        CarInfo,
+        SocialSearchFriendPop,
+        SocialSearchFriendResultPop
     }
 
     public static MainUIController Instance { get; private set; }
@@ -237,4 +256,26 @@ public class MainUIController : MonoBehaviour
         }
         this.MoveToAction("BACK");
     }
+
+    #region Pages (issue 14)
+    public static PanelViewID GetPageView(PageEnum _page)
+    {
+        return (PanelViewID)Enum.Parse(typeof(PanelViewID), _page.ToString());
+    }
+
+    /// <summary>
+    /// The loader covers the screen while data loads.
+    /// </summary>
+    public void SetLoaderVisible(bool _isVisible)
+    {
+        if (_isVisible)
+        {
+            this.AddPanelView(PanelViewID.Loader);
+        }
+        else
+        {
+            this.DestroyPanelView(PanelViewID.Loader);
+        }
+    }
+    #endregion
 }

@@ -21,6 +21,10 @@ public class PartItemCell : ItemCell
     [SerializeField]
     protected Text text;
 
+    [Tooltip("Drawn over the icon: a skin's sticker.")]
+    [SerializeField]
+    protected Image iconCoverImg;
+
     [SerializeField]
     protected Button button;
 
@@ -34,6 +38,8 @@ public class PartItemCell : ItemCell
         get { return this.rankImage.sprite; }
         set { this.rankImage.sprite = value; }
     }
+
+    public Image IconCoverImg { get { return this.iconCoverImg; } }
 
     public string Text
     {

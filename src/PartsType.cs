@@ -14,5 +14,6 @@ public enum PartsType
     frontstay,
     midstay,
     rearstay,
-    roller
+    roller,
+    SKIN
 }

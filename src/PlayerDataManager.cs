@@ -268,4 +268,45 @@ public class PlayerDataManager
         return this.materials.TryGetValue(_matId, out qty) ? qty : 0;
     }
     #endregion
+
+    #region Cars (issue 14; the car room issue completes them)
+    /// <summary>
+    /// The player's main car: the car of the first part fitted to one, or null.
+    /// </summary>
+    public string MainCarId
+    {
+        get
+        {
+            foreach (Dictionary<string, object> part in this.parts.Values)
+            {
+                if (part.ContainsKey("carId"))
+                {
+                    return (string)part["carId"];
+                }
+            }
+            return null;
+        }
+    }
+
+    /// <summary>
+    /// The car as race data take it: its carId and each part fitted to it, by part type.
+    /// </summary>
+    public Dictionary<string, object> GetCar(string _carId)
+    {
+        Dictionary<string, object> car = new Dictionary<string, object> { { "carId", _carId } };
+        foreach (Dictionary<string, object> part in this.parts.Values)
+        {
+            if (part.ContainsKey("carId") && (string)part["carId"] == _carId)
+            {
+                car[(string)part[PART_KEY_PART_TYPE]] = part;
+            }
+        }
+        return car;
+    }
+
+    public RaceCarData GetMainRaceCarData()
+    {
+        return GameDataManager.PartsDataManager.GetRaceCarData(this.GetCar(this.MainCarId));
+    }
+    #endregion
 }

@@ -128,4 +128,24 @@ public static class PopupController
             next.gameObject.SetActive(true);
         }
     }
+
+    #region Social (issue 14)
+    /// <summary>
+    /// Another player's card (Popups/PlayerInfoPopup): _onButton gets each action button's
+    /// PlayerInfoPopup.ButtonIdx, _onResponded the close; _onCreated runs once it is made.
+    /// </summary>
+    public static PopupPanel AddPlayerInfoPopup(Dictionary<string, object> _info, bool _isRaceable, string _title,
+        System.Action<int> _onButton, System.Action<PopupPanel.ResponseEnum> _onResponded, System.Action<PopupPanel> _onCreated)
+    {
+        PlayerInfoPopup popup = (PlayerInfoPopup)Create("PlayerInfoPopup", PopupActionEnum.Default);
+        popup.SetPlayerInfo(_info, _isRaceable, _title);
+        popup.onClickButton = _onButton;
+        popup.onResponded = _onResponded;
+        if (_onCreated != null)
+        {
+            _onCreated(popup);
+        }
+        return popup;
+    }
+    #endregion
 }

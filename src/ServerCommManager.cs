@@ -115,5 +115,14 @@ public static class ServerCommManager
     public static string Session { get { return session; } }
     public static void GetTeamInfo(string _teamId, Action<bool, Dictionary<string, object>> _callback) { Send("GetTeamInfo", Args("teamId", _teamId), _callback); }
     #endregion
-}
 
+    #region Social
+    public static void GetFriendList(Action<bool, Dictionary<string, object>> _callback) { Send("GetFriendList", Args(), _callback); }
+    public static void SearchFriend(string _friendCode, Action<bool, Dictionary<string, object>> _callback) { Send("SearchFriend", Args("friendCode", _friendCode), _callback); }
+    public static void AddFriend(string _friendCode, Action<bool, Dictionary<string, object>> _callback) { Send("AddFriend", Args("friendCode", _friendCode), _callback); }
+    public static void AcceptFriendRequest(string _friendCode, Action<bool, Dictionary<string, object>> _callback) { Send("AcceptFriendRequest", Args("friendCode", _friendCode), _callback); }
+    public static void RejectFriendRequest(string _friendCode, Action<bool, Dictionary<string, object>> _callback) { Send("RejectFriendRequest", Args("friendCode", _friendCode), _callback); }
+    public static void RemoveFriend(string _friendCode, string _friendId, Action<bool, Dictionary<string, object>> _callback) { Send("RemoveFriend", Args("friendCode", _friendCode, "friendId", _friendId), _callback); }
+    public static void SendGiftPoints(string _friendCode, string _friendId, Action<bool, Dictionary<string, object>> _callback) { Send("SendGiftPoints", Args("friendCode", _friendCode, "friendId", _friendId), _callback); }
+    #endregion
+}

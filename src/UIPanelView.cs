@@ -30,6 +30,10 @@ public class UIPanelView : RalmeroObject
     [SerializeField]
     protected bool isWillPlayLeavePanelAnimation = true;
 
+    [Tooltip("The panel's own animations (PlayAnimation), each with state 0 off and 1 on.")]
+    [SerializeField]
+    protected RalmeroAnimation[] animations = new RalmeroAnimation[0];
+
     [SerializeField]
     protected Sprite backgroundSprite;
 
@@ -139,6 +143,14 @@ public class UIPanelView : RalmeroObject
         if (this.panelChangeAnimationController != null)
         {
             this.panelChangeAnimationController.AcceptResetLayeredAnimations();
+        }
+    }
+
+    public void PlayAnimation(int _idx, bool _isOn)
+    {
+        if (_idx < this.animations.Length)
+        {
+            this.animations[_idx].RequestedStateIndex = _isOn ? 1 : 0;
         }
     }
 

@@ -19,4 +19,31 @@ public static class UIResourceManager
         _image.sprite = Resources.Load<Sprite>("UI/Materials/" + _matId);
         _image.enabled = _isShow;
     }
+
+    #region Social and mail (issue 14)
+    public static Sprite GetCurrencyIcon(StoreDataManager.Currency _currency)
+    {
+        return Resources.Load<Sprite>("UI/Currency/" + _currency);
+    }
+
+    public static Sprite GetStaminaIcon(StaminaType _type)
+    {
+        return Resources.Load<Sprite>("UI/Stamina/" + _type);
+    }
+
+    /// <summary>
+    /// Shows the part's icon (by model id, under its part type) in the image, made visible when _isShow.
+    /// </summary>
+    public static void SetPartIcon(string _modelId, Image _image, PartsType _type, bool _isShow = true)
+    {
+        _image.sprite = Resources.Load<Sprite>("UI/Parts/" + _type + "/" + _modelId);
+        _image.enabled = _isShow;
+    }
+
+    public static void SetDrawTicketIcon(string _ticketId, Image _image, bool _isShow = true)
+    {
+        _image.sprite = Resources.Load<Sprite>("UI/DrawTickets/" + _ticketId);
+        _image.enabled = _isShow;
+    }
+    #endregion
 }

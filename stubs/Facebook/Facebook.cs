@@ -26,6 +26,23 @@ namespace Facebook.Unity
 		public string TokenString { get; internal set; }
 	}
 
+	public interface IGraphResult : IResult
+	{
+	}
+
+	public enum HttpMethod
+	{
+		GET,
+		POST,
+		DELETE
+	}
+
+	class GraphResult : IGraphResult
+	{
+		public string Error { get; set; }
+		public bool Cancelled { get; set; }
+	}
+
 	class LoginResult : ILoginResult
 	{
 		public string Error { get; set; }
@@ -51,5 +68,9 @@ namespace Facebook.Unity
 		}
 
 		public static void LogOut() => AccessToken.CurrentAccessToken = null;
+
+		/// <summary>A Graph API request: with no Facebook app or network here, every one is answered with an error.</summary>
+		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback) =>
+			callback(new GraphResult { Error = "No Graph API service on this device: " + query });
 	}
 }

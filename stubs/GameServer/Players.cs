@@ -7,7 +7,7 @@ using System.Linq;
 namespace GameServer
 {
 	/// <summary>A player as the server keeps it.</summary>
-	public class Player
+	public partial class Player
 	{
 		public string Id, Secret, Name, Avatar, FriendCode, StartPack, FbId;
 		public int Exp;
@@ -46,7 +46,7 @@ namespace GameServer
 				FriendCode = random.Next(10000000, 99999999).ToString(),
 			};
 			Players[p.Id] = p;
-			SendMail(p, "system", Ok("title", "WELCOME_MAIL", "rewards", new List<object> { Reward("gems", 50) }));
+			SendMail(p, "system", Ok("reason", "WELCOME_MAIL", "rewards", new List<object> { Reward("gems", 50) }));
 			OnSignup(p);
 			return LoginReply(p);
 		}
@@ -112,7 +112,7 @@ namespace GameServer
 
 		protected static Dictionary<string, object> Info(Player p)
 		{
-			var info = Ok("name", p.Name, "avatar", p.Avatar, "exp", p.Exp);
+			var info = Ok("name", p.Name, "avatar", p.Avatar, "exp", p.Exp, "friendLimit", FriendLimit);
 			foreach (var cur in p.Currencies) info[cur.Key] = cur.Value;
 			return info;
 		}

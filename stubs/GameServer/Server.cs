@@ -128,6 +128,7 @@ namespace GameServer
 		{
 			string token = NewToken();
 			sessions[token] = p;
+			p.LastLogin = DateTime.UtcNow;
 			return token;
 		}
 	}
