@@ -11,11 +11,14 @@ public class GameDataManager : MonoBehaviour
 
     public static StoreDataManager StoreDataManager { get; private set; }
 
+    public static SystemSettingManager SystemSettingManager { get; private set; }
+
     private void Awake()
     {
         DontDestroyOnLoad(gameObject);
         PlayerDataManager = new PlayerDataManager();
         StoreDataManager = new StoreDataManager();
+        SystemSettingManager = new SystemSettingManager(Table("FunctionUnlock"));
         PartsDataManager = GetComponent<PartsDataManager>();
         if (PartsDataManager == null)
         {

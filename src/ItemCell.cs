@@ -12,5 +12,11 @@ public class ItemCell : MonoBehaviour
 
     public Image IconImage { get { return this.iconImage; } }
 
+    public Sprite icon
+    {
+        get { return this.iconImage.sprite; }
+        set { this.iconImage.sprite = value; }
+    }
+
     public RectTransform rectTransform { get { return (RectTransform)this.transform; } }
 }

@@ -37,18 +37,39 @@ public class ItemCellSetter : MonoBehaviour
 
     public void SetItems(int count, ItemSetterDelegate onSetItemCell, System.Action onComplete = null)
     {
+        this.usedCount = 0;
+        this.AddItems(count, onSetItemCell, onComplete);
+    }
+
+    public ItemCell GetItem(int idx)
+    {
+        return this.itemList[idx];
+    }
+
+    #region AddItems
+    /// <summary>The cells the calls since the last SetItems have filled.</summary>
+    protected int usedCount;
+
+    /// <summary>
+    /// Fills count more cells after those filled since the last SetItems; the setter's index
+    /// starts at 0 for this batch.
+    /// </summary>
+    public void AddItems(int count, ItemSetterDelegate onSetItemCell, System.Action onComplete = null)
+    {
+        int start = this.usedCount;
+        this.usedCount += count;
         for (int i = 0; i < count; i++)
         {
-            if (i == this.itemList.Count)
+            if (start + i == this.itemList.Count)
             {
                 this.itemList.Add(Instantiate(this.cellPrefab, this.Container, false));
             }
 
-            ItemCell cell = this.itemList[i];
+            ItemCell cell = this.itemList[start + i];
             cell.gameObject.SetActive(onSetItemCell(i, cell));
         }
 
-        for (int i = count; i < this.itemList.Count; i++)
+        for (int i = this.usedCount; i < this.itemList.Count; i++)
         {
             this.itemList[i].gameObject.SetActive(false);
         }
@@ -58,9 +79,5 @@ public class ItemCellSetter : MonoBehaviour
             onComplete();
         }
     }
-
-    public ItemCell GetItem(int idx)
-    {
-        return this.itemList[idx];
-    }
+    #endregion
 }

@@ -21,7 +21,10 @@ public class MainUIController : MonoBehaviour
         AvatarSelect,
         PartDetail,
         PartUpgrade,
-        ModPartConfirmPopPanel
+        ModPartConfirmPopPanel,
+        // Shop
+        Shop,
+        ShopItems
     }
 
     public static MainUIController Instance { get; private set; }
@@ -237,4 +240,30 @@ public class MainUIController : MonoBehaviour
         }
         this.MoveToAction("BACK");
     }
+
+    #region Shop
+    /// <summary>
+    /// The menu bar's title, a text key when _isLocalized; this menu bar has no use for the other
+    /// two flags.
+    /// </summary>
+    public void SetMenuTitle(string _title, bool _isLocalized, bool _flag2, bool _flag3)
+    {
+        this.SetMenuTitle(_isLocalized ? Ralmero.Localization.RalmeroDynamicLocalizer.Get(_title) : _title);
+    }
+
+    /// <summary>
+    /// Follows a deep link: its first step is the event sent to the state machine, the next one the
+    /// shop category to open ("SHOP/CURRENCY").
+    /// </summary>
+    public void MoveTo(string _path)
+    {
+        string[] steps = _path.Split('/');
+        this.MoveToAction(steps[0]);
+        ShopPanelView shop = this.GetPanelView(PanelViewID.Shop) as ShopPanelView;
+        if (steps.Length > 1 && shop != null)
+        {
+            shop.SelectShop(steps[1]);
+        }
+    }
+    #endregion
 }

@@ -22,12 +22,18 @@ public class PartItemCell : ItemCell
     protected Text text;
 
     [SerializeField]
+    protected Image iconCoverImg;
+
+    [SerializeField]
     protected Button button;
 
     protected int index;
     protected Action<int, ItemCell> onClick;
 
     public ItemType Type { get; set; }
+
+    /// <summary>The cover drawn over the icon (a body's sticker).</summary>
+    public Image IconCoverImg { get { return this.iconCoverImg; } }
 
     public Sprite rank
     {

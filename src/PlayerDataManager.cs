@@ -169,6 +169,10 @@ public class PlayerDataManager
             {
                 AddCurrency(currency, qty);
             }
+            else if (type == "frag")
+            {
+                AddFragments((string)reward["id"], qty);
+            }
             else if (Stamina.ContainsKey(type))
             {
                 var stamina = (Dictionary<string, object>)Stamina[type];
@@ -266,6 +270,24 @@ public class PlayerDataManager
     {
         int qty;
         return this.materials.TryGetValue(_matId, out qty) ? qty : 0;
+    }
+    #endregion
+
+    #region Shop
+    private readonly Dictionary<string, int> fragments = new Dictionary<string, int>();
+
+    /// <summary>
+    /// The fragments of that part the player holds.
+    /// </summary>
+    public int GetFragmentsCount(string _partId)
+    {
+        int count;
+        return this.fragments.TryGetValue(_partId, out count) ? count : 0;
+    }
+
+    private void AddFragments(string _partId, int _qty)
+    {
+        this.fragments[_partId] = GetFragmentsCount(_partId) + _qty;
     }
     #endregion
 }

@@ -115,5 +115,9 @@ public static class ServerCommManager
     public static string Session { get { return session; } }
     public static void GetTeamInfo(string _teamId, Action<bool, Dictionary<string, object>> _callback) { Send("GetTeamInfo", Args("teamId", _teamId), _callback); }
     #endregion
+
+    #region Shop
+    public static void GetStoreData(Action<bool, Dictionary<string, object>> _callback) { Send("GetStoreData", Args(), _callback); }
+    #endregion
 }
 

@@ -89,13 +89,12 @@ public class ShopPanelView : UIPanelView
 
 	public void DisableItemShop()
 	{
-		// Index 3 matches ButtonIdx.Parts under the declared order (Draw 0, Currency 1, Parts 2,
-		// Stamina 3, Inventory 4), so this greys out the Stamina button.
-		ColorBlock tmpCB = ButtonList[3].colors;
+		// The item shop is the Parts button (PackageType.ITEM).
+		ColorBlock tmpCB = ButtonList[(int)ButtonIdx.Parts].colors;
 		tmpCB.normalColor = Color.gray;
-		ButtonList [3].colors = tmpCB;
+		ButtonList [(int)ButtonIdx.Parts].colors = tmpCB;
 
-        Image[] buttonImages = ButtonList[3].GetComponentsInChildren<Image>();
+        Image[] buttonImages = ButtonList[(int)ButtonIdx.Parts].GetComponentsInChildren<Image>();
 
         foreach (Image image in buttonImages)
         {

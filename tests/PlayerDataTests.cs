@@ -223,21 +223,21 @@ namespace Game.Tests
 			Assert.Equal(2000, Player.GetCurrency(StoreDataManager.Currency.coins));
 
 			Assert.True(Await<bool>(StoreAPIHandler.GetItemShop));
-			Assert.Contains("stamina_pack", GameDataManager.StoreDataManager.ItemData.Keys);
-			// The item reply holds no "stamina": the reward is added by the game itself.
-			Assert.True(Await<List<object>>(cb => StoreAPIHandler.PurchaseItem("stamina_pack", 2, cb)).ok);
-			Assert.Equal(50, Convert.ToInt32(((Dictionary<string, object>)Player.Stamina["Stamina"])["value"]));
-			Assert.Equal(30, Player.GetCurrency(StoreDataManager.Currency.gems));
+			Assert.Equal(3, ((List<object>)GameDataManager.StoreDataManager.ItemData["items"]).Count);
+			// The item reply holds no fragment count: the reward is added by the game itself.
+			Assert.True(Await<List<object>>(cb => StoreAPIHandler.PurchaseItem("frag_m_02", 2, cb)).ok);
+			Assert.Equal(2, Player.GetFragmentsCount("m_02"));
+			Assert.Equal(1580, Player.GetCurrency(StoreDataManager.Currency.coins));
 
 			server.Players.Values.Single().Stamina["Stamina"][0] = 0;
 			Assert.True(Await<bool>(cb => StoreAPIHandler.RefillStamina("Stamina", cb)));
 			Assert.Equal(30, Convert.ToInt32(((Dictionary<string, object>)Player.Stamina["Stamina"])["value"]));
-			Assert.Equal(20, Player.GetCurrency(StoreDataManager.Currency.gems));
+			Assert.Equal(30, Player.GetCurrency(StoreDataManager.Currency.gems));
 
 			server.Players.Values.Single().Currencies["gems"] = 500;
-			Player.AddCurrency(StoreDataManager.Currency.gems, 480);
-			Assert.True(Await<bool>(cb => StoreAPIHandler.UpgradePartLimit("BODY", 50, StoreDataManager.Currency.gems, cb)));
-			Assert.Equal(30L, Player.Inventory["BODY"]);
+			Player.AddCurrency(StoreDataManager.Currency.gems, 470);
+			Assert.True(Await<bool>(cb => StoreAPIHandler.UpgradePartLimit("body", 50, StoreDataManager.Currency.gems, cb)));
+			Assert.Equal(30L, Player.Inventory["body"]);
 			Assert.Equal(450, Player.GetCurrency(StoreDataManager.Currency.gems));
 
 			var (drawn, draw) = Await<Dictionary<string, object>>(cb => StoreAPIHandler.DrawGashapon("draw_premium", "", cb));

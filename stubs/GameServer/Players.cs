@@ -7,13 +7,13 @@ using System.Linq;
 namespace GameServer
 {
 	/// <summary>A player as the server keeps it.</summary>
-	public class Player
+	public partial class Player
 	{
 		public string Id, Secret, Name, Avatar, FriendCode, StartPack, FbId;
 		public int Exp;
 		public Dictionary<string, int> Currencies = new Dictionary<string, int> { { "coins", 1000 }, { "gems", 50 }, { "giftpoints", 0 } };
 		public Dictionary<string, int[]> Stamina = new Dictionary<string, int[]> { { "Stamina", new[] { 30, 30 } }, { "EventKey", new[] { 3, 3 } }, { "PVCTicket", new[] { 5, 5 } } };
-		public Dictionary<string, int> Inventory = new Dictionary<string, int>();
+		public Dictionary<string, int> Inventory = Server.StartingInventory();
 		public Dictionary<string, int> StageRecords = new Dictionary<string, int>();
 		/// <summary>Each mail as JSON, by id.</summary>
 		public Dictionary<string, string> Mails = new Dictionary<string, string>();
@@ -117,7 +117,7 @@ namespace GameServer
 			return info;
 		}
 
-		protected static Dictionary<string, object> StaminaData(Player p) => p.Stamina.ToDictionary(s => s.Key, s => (object)Ok("value", s.Value[0], "max", s.Value[1]));
+		protected static Dictionary<string, object> StaminaData(Player p) => p.Stamina.ToDictionary(s => s.Key, s => (object)Ok("value", s.Value[0], "max", s.Value[1], "refills", p.Refills.TryGetValue(s.Key, out int r) ? r : 0));
 
 		protected static Dictionary<string, object> Reward(string type, int qty) => Ok("type", type, "qty", qty);
 

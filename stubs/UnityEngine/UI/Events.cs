@@ -83,6 +83,9 @@ namespace UnityEngine.EventSystems
 		public virtual bool IsActive() => isActiveAndEnabled;
 	}
 
+	/// <summary>Unity's EventTrigger component; the files only name it.</summary>
+	public class EventTrigger : MonoBehaviour { }
+
 	public class BaseEventData
 	{
 		public bool used { get; private set; }

@@ -146,8 +146,18 @@ namespace UnityEngine.UI
 
 	public class Outline : Shadow { }
 
+	/// <summary>A selectable's tint for its states (the normal one is what the files set).</summary>
+	[Serializable]
+	public struct ColorBlock
+	{
+		public Color normalColor, highlightedColor, pressedColor, disabledColor;
+		public static ColorBlock defaultColorBlock => new ColorBlock { normalColor = Color.white, highlightedColor = Color.white, pressedColor = Color.white, disabledColor = Color.gray };
+	}
+
 	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
 	{
+		[SerializeField] ColorBlock m_Colors = ColorBlock.defaultColorBlock;
+		public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; } }
 		[SerializeField] bool m_Interactable = true;
 		[SerializeField] Graphic m_TargetGraphic;
 		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
