@@ -19,6 +19,7 @@ public class MainUIController : MonoBehaviour
         Society,
         Option,
         AvatarSelect,
+        NewPlayer,
         PartDetail,
         PartUpgrade,
         ModPartConfirmPopPanel

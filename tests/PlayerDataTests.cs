@@ -10,14 +10,14 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The player and store calls on the game server stand-in, with the boot scene's managers and UI.
+	/// A game server stand-in for each test, with the boot scene's managers and UI.
 	/// </summary>
-	public class PlayerDataTests : SceneTest
+	public abstract class ServerTest : SceneTest
 	{
 		protected readonly GameServer.Server server = new GameServer.Server();
 		protected MainUIController ui;
 
-		public PlayerDataTests()
+		protected ServerTest()
 		{
 			Environment.SetEnvironmentVariable(ServerCommManager.SERVER_URL_SETTING, server.Url);
 			FB.DeviceUserId = null;
@@ -71,6 +71,15 @@ namespace Game.Tests
 		}
 
 		protected static bool ShowsPopup => MainUIController.Instance.FrontUICanvas.GetComponentsInChildren<PopupPanel>().Any();
+
+		protected static void Tap(string path) => ExecuteEvents.Execute(GameObject.Find(path), new PointerEventData(), ExecuteEvents.pointerClickHandler);
+	}
+
+	/// <summary>
+	/// The player and store calls on the game server stand-in.
+	/// </summary>
+	public class PlayerDataTests : ServerTest
+	{
 
 		[Fact]
 		public void SignupStoresTheCredentialsAndTheNextStartLogsInWithThem()
@@ -258,8 +267,6 @@ namespace Game.Tests
 			Assert.Equal(gems, Player.GetCurrency(StoreDataManager.Currency.gems));
 		}
 	
-		static void Tap(string path) => ExecuteEvents.Execute(GameObject.Find(path), new PointerEventData(), ExecuteEvents.pointerClickHandler);
-
 		[Fact]
 		public void OptionsKeepVolumesAndSkipDialogAndShowIdVersionAndLinks()
 		{

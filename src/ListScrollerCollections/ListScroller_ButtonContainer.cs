@@ -1582,7 +1582,8 @@ namespace ListScrollerCollections
 			}
 
 			// The boundaries are read from the finished logical positions, so this must run after
-			// layout and after the index reassignment.
+			// layout and after the index reassignment. An empty list has neither.
+			if (buttons.Count == 0) return;
 			SetBoundary();
 			ShowButtons ();
 

@@ -208,7 +208,8 @@ namespace UnityEngine
 				return null;
 			}
 
-			/// <summary>A field value from its data: number, bool, string, enum name, node, array, colour/vector, event wiring.</summary>
+			/// <summary>A field value from its data: number, bool, string, enum name, node, array, colour/vector, event wiring,
+			/// a serializable class's fields.</summary>
 			object Value(JsonElement v, Type t, string name, Component owner, int depth, object current)
 			{
 				if (typeof(UnityEventBase).IsAssignableFrom(t))
@@ -223,6 +224,14 @@ namespace UnityEngine
 					string fallback = v.ValueKind == JsonValueKind.String ? v.GetString() : name;
 					GameObject go = Node(v, owner.transform, fallback, t == typeof(GameObject) ? null : t, depth + 1);
 					return t == typeof(GameObject) ? go : (object)go.GetComponent(t);
+				}
+				if (v.ValueKind == JsonValueKind.Object && t.IsClass && t.IsDefined(typeof(SerializableAttribute), false))
+				{
+					object o = current ?? Activator.CreateInstance(t);
+					foreach (JsonProperty p in v.EnumerateObject())
+						if (t.GetField(p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) is FieldInfo f)
+							f.SetValue(o, Value(p.Value, f.FieldType, name + "." + p.Name, owner, depth, f.GetValue(o)));
+					return o;
 				}
 				if (v.ValueKind == JsonValueKind.Array)
 				{

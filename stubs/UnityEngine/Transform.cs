@@ -136,6 +136,7 @@ namespace UnityEngine
 		public void Translate(Vector3 d) => localPosition += m_LocalRotation * d;
 		public void Rotate(Vector3 euler) => m_LocalRotation = m_LocalRotation * Quaternion.Euler(euler);
 		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
+		public void Rotate(Vector3 axis, float angle) => m_LocalRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis);
 		public void LookAt(Vector3 target) { }
 	}
 

@@ -14,6 +14,10 @@ namespace Ralmero.Math
         protected readonly List<float> frameTimes = new List<float>();
         protected readonly float startTime;
 
+        public DragAnalyser(Vector2 _firstDelta) : this(_firstDelta, 10)
+        {
+        }
+
         public DragAnalyser(Vector2 _firstDelta, int _sampleFrameNum)
         {
             this.sampleFrameNum = Mathf.Max(1, _sampleFrameNum);

@@ -56,6 +56,8 @@ namespace UnityEngine
 		public bool orthographic { get; set; } = true;
 		public float fieldOfView { get; set; } = 60f;
 		public Color backgroundColor { get; set; }
+		public int pixelWidth => Screen.width;
+		public int pixelHeight => Screen.height;
 
 		/// <summary>Orthographic: the screen's height spans 2 × orthographicSize world units around the camera.</summary>
 		float UnitsPerPixel => 2f * orthographicSize / Screen.height;
