@@ -307,7 +307,8 @@ namespace Game.Tests
 			var panel = (AvatarSelectPanel)ui.GetPanelView(MainUIController.PanelViewID.AvatarSelect);
 			Action<string> setAvatar = panel.onCharacterSelected;
 			panel.onCharacterSelected = id => { selected = id; setAvatar(id); };
-			panel.handleOnListScrollerButtonFocused(1);
+			Tap("UI/Canvas/AvatarSelect/Prev/Button");
+			Engine.RunFor(2f);
 			Tap("UI/Canvas/AvatarSelect/Select/Button");
 			Engine.RunFrames(3);
 			Assert.Equal("AVATAR_02", selected);
