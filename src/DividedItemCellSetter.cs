@@ -37,7 +37,7 @@ public class DividedItemCellSetter : ItemCellSetter
         this.AddItems(count, onSetItemCell, onComplete);
     }
 
-    public void AddItems(int count, ItemSetterDelegate onSetItemCell, System.Action onComplete = null)
+    public override void AddItems(int count, ItemSetterDelegate onSetItemCell, System.Action onComplete = null)
     {
         this.newDividers.Clear();
         for (int i = 0; i < count; i++)

@@ -13,6 +13,7 @@ public class GameDataManager : MonoBehaviour
 
     public static SocialManager SocialManager { get; private set; }
     public static PvpDataManager PvpDataManager { get; private set; }
+    public static SystemSettingManager SystemSettingManager { get; private set; }
 
     private void Awake()
     {
@@ -21,6 +22,7 @@ public class GameDataManager : MonoBehaviour
         StoreDataManager = new StoreDataManager();
         SocialManager = new SocialManager();
         PvpDataManager = new PvpDataManager();
+        SystemSettingManager = new SystemSettingManager(Table("FunctionUnlock"));
         PartsDataManager = GetComponent<PartsDataManager>();
         if (PartsDataManager == null)
         {

@@ -21,7 +21,6 @@ public class PartItemCell : ItemCell
     [SerializeField]
     protected Text text;
 
-    [Tooltip("Drawn over the icon: a skin's sticker.")]
     [SerializeField]
     protected Image iconCoverImg;
 
@@ -33,13 +32,14 @@ public class PartItemCell : ItemCell
 
     public ItemType Type { get; set; }
 
+    /// <summary>The cover drawn over the icon (a body's sticker).</summary>
+    public Image IconCoverImg { get { return this.iconCoverImg; } }
+
     public Sprite rank
     {
         get { return this.rankImage.sprite; }
         set { this.rankImage.sprite = value; }
     }
-
-    public Image IconCoverImg { get { return this.iconCoverImg; } }
 
     public string Text
     {

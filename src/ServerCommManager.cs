@@ -116,6 +116,10 @@ public static class ServerCommManager
     public static void GetTeamInfo(string _teamId, Action<bool, Dictionary<string, object>> _callback) { Send("GetTeamInfo", Args("teamId", _teamId), _callback); }
     #endregion
 
+    #region Shop
+    public static void GetStoreData(Action<bool, Dictionary<string, object>> _callback) { Send("GetStoreData", Args(), _callback); }
+    #endregion
+
     #region Social
     public static void GetFriendList(Action<bool, Dictionary<string, object>> _callback) { Send("GetFriendList", Args(), _callback); }
     public static void SearchFriend(string _friendCode, Action<bool, Dictionary<string, object>> _callback) { Send("SearchFriend", Args("friendCode", _friendCode), _callback); }

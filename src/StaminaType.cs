@@ -1,5 +1,5 @@
 /// <summary>
-/// The player's stamina kinds (the keys of the player's stamina data).
+/// The player's stamina kinds, as the game server names them (the shop's stamina icons are in this order).
 /// </summary>
 public enum StaminaType
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The UI's art: grade stars and material icons, under Resources/UI.
+/// The UI's art: grade stars, material, part, currency and stamina icons, under Resources/UI.
 /// </summary>
 public static class UIResourceManager
 {
@@ -20,7 +20,12 @@ public static class UIResourceManager
         _image.enabled = _isShow;
     }
 
-    #region Social and mail (issue 14)
+    #region Shop
+    public static Sprite GetEditablePartTypesSprite(EditablePartTypeEnum _type)
+    {
+        return Resources.Load<Sprite>("UI/PartTypes/" + _type);
+    }
+
     public static Sprite GetCurrencyIcon(StoreDataManager.Currency _currency)
     {
         return Resources.Load<Sprite>("UI/Currency/" + _currency);
@@ -32,11 +37,11 @@ public static class UIResourceManager
     }
 
     /// <summary>
-    /// Shows the part's icon (by model id, under its part type) in the image, made visible when _isShow.
+    /// Shows the part's art (its model's id) in the image, made visible when _isShow.
     /// </summary>
-    public static void SetPartIcon(string _modelId, Image _image, PartsType _type, bool _isShow = true)
+    public static void SetPartIcon(string _resId, Image _image, PartsType _type, bool _isShow = true)
     {
-        _image.sprite = Resources.Load<Sprite>("UI/Parts/" + _type + "/" + _modelId);
+        _image.sprite = Resources.Load<Sprite>("UI/Parts/" + _type + "/" + _resId);
         _image.enabled = _isShow;
     }
 

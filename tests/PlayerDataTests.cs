@@ -10,14 +10,14 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The player and store calls on the game server stand-in, with the boot scene's managers and UI.
+	/// A game server stand-in for each test, with the boot scene's managers and UI.
 	/// </summary>
-	public class PlayerDataTests : SceneTest
+	public abstract class ServerTest : SceneTest
 	{
 		protected readonly GameServer.Server server = new GameServer.Server();
 		protected MainUIController ui;
 
-		public PlayerDataTests()
+		protected ServerTest()
 		{
 			Environment.SetEnvironmentVariable(ServerCommManager.SERVER_URL_SETTING, server.Url);
 			FB.DeviceUserId = null;
@@ -71,6 +71,15 @@ namespace Game.Tests
 		}
 
 		protected static bool ShowsPopup => MainUIController.Instance.FrontUICanvas.GetComponentsInChildren<PopupPanel>().Any();
+
+		protected static void Tap(string path) => ExecuteEvents.Execute(GameObject.Find(path), new PointerEventData(), ExecuteEvents.pointerClickHandler);
+	}
+
+	/// <summary>
+	/// The player and store calls on the game server stand-in.
+	/// </summary>
+	public class PlayerDataTests : ServerTest
+	{
 
 		[Fact]
 		public void SignupStoresTheCredentialsAndTheNextStartLogsInWithThem()
@@ -223,21 +232,21 @@ namespace Game.Tests
 			Assert.Equal(2000, Player.GetCurrency(StoreDataManager.Currency.coins));
 
 			Assert.True(Await<bool>(StoreAPIHandler.GetItemShop));
-			Assert.Contains("stamina_pack", GameDataManager.StoreDataManager.ItemData.Keys);
-			// The item reply holds no "stamina": the reward is added by the game itself.
-			Assert.True(Await<List<object>>(cb => StoreAPIHandler.PurchaseItem("stamina_pack", 2, cb)).ok);
-			Assert.Equal(50, Convert.ToInt32(((Dictionary<string, object>)Player.Stamina["Stamina"])["value"]));
-			Assert.Equal(30, Player.GetCurrency(StoreDataManager.Currency.gems));
+			Assert.Equal(3, ((List<object>)GameDataManager.StoreDataManager.ItemData["items"]).Count);
+			// The item reply holds no fragment count: the reward is added by the game itself.
+			Assert.True(Await<List<object>>(cb => StoreAPIHandler.PurchaseItem("frag_m_02", 2, cb)).ok);
+			Assert.Equal(2, Player.GetFragmentsCount("m_02"));
+			Assert.Equal(1580, Player.GetCurrency(StoreDataManager.Currency.coins));
 
 			server.Players.Values.Single().Stamina["Stamina"][0] = 0;
 			Assert.True(Await<bool>(cb => StoreAPIHandler.RefillStamina("Stamina", cb)));
 			Assert.Equal(30, Convert.ToInt32(((Dictionary<string, object>)Player.Stamina["Stamina"])["value"]));
-			Assert.Equal(20, Player.GetCurrency(StoreDataManager.Currency.gems));
+			Assert.Equal(30, Player.GetCurrency(StoreDataManager.Currency.gems));
 
 			server.Players.Values.Single().Currencies["gems"] = 500;
-			Player.AddCurrency(StoreDataManager.Currency.gems, 480);
-			Assert.True(Await<bool>(cb => StoreAPIHandler.UpgradePartLimit("BODY", 50, StoreDataManager.Currency.gems, cb)));
-			Assert.Equal(30L, Player.Inventory["BODY"]);
+			Player.AddCurrency(StoreDataManager.Currency.gems, 470);
+			Assert.True(Await<bool>(cb => StoreAPIHandler.UpgradePartLimit("body", 50, StoreDataManager.Currency.gems, cb)));
+			Assert.Equal(30L, Player.Inventory["body"]);
 			Assert.Equal(450, Player.GetCurrency(StoreDataManager.Currency.gems));
 
 			var (drawn, draw) = Await<Dictionary<string, object>>(cb => StoreAPIHandler.DrawGashapon("draw_premium", "", cb));
@@ -258,8 +267,6 @@ namespace Game.Tests
 			Assert.Equal(gems, Player.GetCurrency(StoreDataManager.Currency.gems));
 		}
 	
-		static void Tap(string path) => ExecuteEvents.Execute(GameObject.Find(path), new PointerEventData(), ExecuteEvents.pointerClickHandler);
-
 		[Fact]
 		public void OptionsKeepVolumesAndSkipDialogAndShowIdVersionAndLinks()
 		{
@@ -300,7 +307,8 @@ namespace Game.Tests
 			var panel = (AvatarSelectPanel)ui.GetPanelView(MainUIController.PanelViewID.AvatarSelect);
 			Action<string> setAvatar = panel.onCharacterSelected;
 			panel.onCharacterSelected = id => { selected = id; setAvatar(id); };
-			panel.handleOnListScrollerButtonFocused(1);
+			Tap("UI/Canvas/AvatarSelect/Prev/Button");
+			Engine.RunFor(2f);
 			Tap("UI/Canvas/AvatarSelect/Select/Button");
 			Engine.RunFrames(3);
 			Assert.Equal("AVATAR_02", selected);

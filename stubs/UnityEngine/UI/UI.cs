@@ -56,6 +56,8 @@ namespace UnityEngine
 		public bool orthographic { get; set; } = true;
 		public float fieldOfView { get; set; } = 60f;
 		public Color backgroundColor { get; set; }
+		public int pixelWidth => Screen.width;
+		public int pixelHeight => Screen.height;
 
 		/// <summary>Orthographic: the screen's height spans 2 × orthographicSize world units around the camera.</summary>
 		float UnitsPerPixel => 2f * orthographicSize / Screen.height;
@@ -146,8 +148,18 @@ namespace UnityEngine.UI
 
 	public class Outline : Shadow { }
 
+	/// <summary>A selectable's tint for its states (the normal one is what the files set).</summary>
+	[Serializable]
+	public struct ColorBlock
+	{
+		public Color normalColor, highlightedColor, pressedColor, disabledColor;
+		public static ColorBlock defaultColorBlock => new ColorBlock { normalColor = Color.white, highlightedColor = Color.white, pressedColor = Color.white, disabledColor = Color.gray };
+	}
+
 	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
 	{
+		[SerializeField] ColorBlock m_Colors = ColorBlock.defaultColorBlock;
+		public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; } }
 		[SerializeField] bool m_Interactable = true;
 		[SerializeField] Graphic m_TargetGraphic;
 		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
