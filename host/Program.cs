@@ -51,6 +51,14 @@ namespace Host
 						Console.WriteLine("nothing to tap at " + rest);
 					Engine.RunFrames(1);
 					break;
+				case "press":
+					if (!ExecuteEvents.Execute(Find(rest), new PointerEventData(), ExecuteEvents.pointerDownHandler)) Console.WriteLine("nothing to press at " + rest);
+					Engine.RunFrames(1);
+					break;
+				case "release":
+					if (!ExecuteEvents.Execute(Find(rest), new PointerEventData(), ExecuteEvents.pointerUpHandler)) Console.WriteLine("nothing to release at " + rest);
+					Engine.RunFrames(1);
+					break;
 				case "type":
 				{
 					int cut = rest.IndexOf(' ');
@@ -75,7 +83,7 @@ namespace Host
 					Engine.RunFrames(1);
 					break;
 				default:
-					Console.WriteLine("commands: wait SECONDS, show, tap PATH, type PATH TEXT, slide PATH VALUE, event NAME, quit");
+					Console.WriteLine("commands: wait SECONDS, show, tap PATH, press PATH, release PATH, type PATH TEXT, slide PATH VALUE, event NAME, quit");
 					break;
 			}
 		}

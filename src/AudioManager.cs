@@ -26,7 +26,10 @@ public class AudioManager : MonoBehaviour
 
     public enum BGMEnum
     {
-        Main
+        Main,
+        RaceStory,
+        RacePvp,
+        RaceTa
     }
 
     private const string BGMVolumeKey = "BGM_VOLUME";

@@ -22,7 +22,8 @@ public class MainUIController : MonoBehaviour
         NewPlayer,
         PartDetail,
         PartUpgrade,
-        ModPartConfirmPopPanel
+        ModPartConfirmPopPanel,
+        RaceStatus
     }
 
     public static MainUIController Instance { get; private set; }

@@ -67,14 +67,7 @@ namespace UnityEngine
 		{
 			foreach (FieldInfo f in SerializedFields(from.GetType()))
 			{
-				if (f.GetValue(from) is Events.UnityEventBase ev)
-				{
-					var copy = (Events.UnityEventBase)Activator.CreateInstance(ev.GetType());
-					foreach (var (target, method, arg, scenePath) in ev.persistentCalls)
-						copy.persistentCalls.Add(((Object)CopyValue(target, map), method, arg, scenePath));
-					f.SetValue(to, copy);
-				}
-				else f.SetValue(to, CopyValue(f.GetValue(from), map));
+				f.SetValue(to, CopyValue(f.GetValue(from), map));
 			}
 		}
 
@@ -96,6 +89,11 @@ namespace UnityEngine
 				case null: return null;
 				case Object o: return map.TryGetValue(o, out object m) ? m : o;
 				case string _: return v;
+				case Events.UnityEventBase ev:
+					var copy = (Events.UnityEventBase)Activator.CreateInstance(ev.GetType());
+					foreach (var (target, method, arg, scenePath) in ev.persistentCalls)
+						copy.persistentCalls.Add(((Object)CopyValue(target, map), method, arg, scenePath));
+					return copy;
 				case Array a:
 					Array na = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
 					for (int i = 0; i < a.Length; i++) na.SetValue(CopyValue(a.GetValue(i), map), i);

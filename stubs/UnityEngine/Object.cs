@@ -183,6 +183,7 @@ namespace UnityEngine
 
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
+		public NetworkView networkView => GetComponent<NetworkView>();
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }

@@ -137,4 +137,20 @@ namespace UnityEngine.EventSystems
 		public static readonly Action<IDragHandler, PointerEventData> dragHandler = (h, d) => h.OnDrag(d);
 		public static readonly Action<IEndDragHandler, PointerEventData> endDragHandler = (h, d) => h.OnEndDrag(d);
 	}
+	public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick }
+
+	/// <summary>Calls what the scene data wires to each pointer event on its object (press and release, for a hold).</summary>
+	public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
+	{
+		[Serializable] public class TriggerEvent : Events.UnityEvent<BaseEventData> { }
+		[Serializable] public class Entry { public EventTriggerType eventID; public TriggerEvent callback = new TriggerEvent(); }
+		public List<Entry> triggers = new List<Entry>();
+		void Raise(EventTriggerType type, BaseEventData data)
+		{
+			foreach (Entry entry in triggers.ToArray()) if (entry.eventID == type) entry.callback.Invoke(data);
+		}
+		public virtual void OnPointerDown(PointerEventData eventData) => Raise(EventTriggerType.PointerDown, eventData);
+		public virtual void OnPointerUp(PointerEventData eventData) => Raise(EventTriggerType.PointerUp, eventData);
+		public virtual void OnPointerClick(PointerEventData eventData) => Raise(EventTriggerType.PointerClick, eventData);
+	}
 }

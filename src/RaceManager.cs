@@ -1,0 +1,183 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Runs a race's HUD. SetupData gives it the mode, the racers (the player first; each with its
+/// "car") and the stage before the race state opens; once the state shows the race HUD
+/// (PanelViewID.RaceStatus) it plays the start (the lanes, hold-to-start, the countdown, the launch
+/// grade from the reaction time), keeps the race clock (stopped by pause, doubled by speed-up) and
+/// shows the result. The race itself (cars on a track) is not here: it reports its end through
+/// ShowResult.
+/// </summary>
+public class RaceManager : MonoBehaviour
+{
+	/// <summary>
+	/// The launch grades' upper bounds, in seconds between the green light and the release; a
+	/// release before the green light fails.
+	/// </summary>
+	public const float PERFECT_REACTION = 0.1f;
+	public const float GOOD_REACTION = 0.3f;
+
+	/// <summary>
+	/// The event the race state gets when the player leaves the result.
+	/// </summary>
+	public const string RACE_END_EVENT = "DONE";
+
+	public static RaceManager Instance { get; private set; }
+
+	public Action onShowResult;
+
+	[SerializeField]
+	protected int numLap = 3;
+
+	[SerializeField]
+	protected float[] lapLengths = { 1f, 1f, 1f };
+
+	[SerializeField]
+	protected float[] stabSetting = { 0.3f, 0.7f, 1f };
+
+	[SerializeField]
+	protected float[] enSetting = { 0.2f, 0.5f, 1f };
+
+	protected RaceStatusPanelView hud;
+
+	protected bool isSetUp;
+
+	protected bool isRacing;
+
+	protected float raceTime;
+
+	public RaceMode Mode { get; private set; }
+	public List<RaceCarData> Cars { get; private set; }
+	public List<Dictionary<string, object>> Players { get; private set; }
+	public Dictionary<string, object> StageData { get; private set; }
+	public bool Pause { get; private set; }
+	public bool IsSpeedUp { get; private set; }
+	public int CameraIndex { get; private set; }
+	public float ReactionTime { get; private set; }
+	public CarSteer.SteerGrade StartGrade { get; private set; }
+
+	public static CarSteer.SteerGrade GradeOfReaction(float _reaction)
+	{
+		if (_reaction < 0f)
+		{
+			return CarSteer.SteerGrade.FAIL;
+		}
+		if (_reaction <= PERFECT_REACTION)
+		{
+			return CarSteer.SteerGrade.PERFECT;
+		}
+		return _reaction <= GOOD_REACTION ? CarSteer.SteerGrade.GOOD : CarSteer.SteerGrade.NORMAL;
+	}
+
+	protected void Awake()
+	{
+		Instance = this;
+	}
+
+	public void SetupData(RaceMode _mode, List<Dictionary<string, object>> _players, Dictionary<string, object> _stageData, bool _isTutorial, int _level)
+	{
+		this.Mode = _mode;
+		this.Players = _players;
+		this.Cars = _players.ConvertAll(p => GameDataManager.PartsDataManager.GetRaceCarData((Dictionary<string, object>)p["car"]));
+		this.StageData = _stageData;
+		this.isSetUp = true;
+	}
+
+	/// <summary>
+	/// A set-up race starts when the HUD opens; while it runs the clock shows on the HUD in
+	/// milliseconds.
+	/// </summary>
+	protected void Update()
+	{
+		if (this.hud == null)
+		{
+			this.isRacing = false;
+			if (this.isSetUp && MainUIController.Instance != null)
+			{
+				this.hud = MainUIController.Instance.GetPanelView(MainUIController.PanelViewID.RaceStatus) as RaceStatusPanelView;
+				if (this.hud != null)
+				{
+					this.StartRace();
+				}
+			}
+			return;
+		}
+		if (this.isRacing && !this.Pause)
+		{
+			this.raceTime += Time.deltaTime * (this.IsSpeedUp ? 2f : 1f);
+			this.hud.TimePass = Mathf.FloorToInt(this.raceTime * 1000f);
+		}
+	}
+
+	protected void StartRace()
+	{
+		this.isSetUp = false;
+		this.hud.OnPaused = (bool _paused) => { this.Pause = !_paused; };
+		this.hud.OnSpeedUp = () => { this.IsSpeedUp = !this.IsSpeedUp; };
+		this.hud.OnClickChangeCam = (int _idx) => { this.CameraIndex = _idx; };
+		this.hud.OnClickRepeatRace = () =>
+		{
+			this.hud.Reset();
+			this.PlayStart();
+		};
+		this.hud.Setup(this.Mode.ToString(), this.numLap, this.stabSetting, this.enSetting, this.lapLengths);
+		this.hud.SetupCarProgress(this.Players.Count, 0);
+		HashSet<PowerupsTypeEnum> powerups = this.Cars[0].powerups;
+		this.hud.SetupPowerups(powerups.Contains(PowerupsTypeEnum.boost), powerups.Contains(PowerupsTypeEnum.brake), powerups.Contains(PowerupsTypeEnum.shield));
+		// A test race against a friend's car keeps no best time.
+		this.hud.InitTaResult(0, this.numLap);
+		this.PlayStart();
+	}
+
+	protected void PlayStart()
+	{
+		this.Pause = false;
+		this.IsSpeedUp = false;
+		this.isRacing = false;
+		this.raceTime = 0f;
+		this.hud.PlayViewEnterAnimation(() => this.hud.ShowLaneInfos(this.Players, 0, () => this.hud.ShowCarControl(() =>
+			this.hud.ReadyToCountDown(false, () => { this.isRacing = true; }, this.HandleOnReleaseCar))));
+	}
+
+	protected void HandleOnReleaseCar(float _reaction)
+	{
+		this.ReactionTime = _reaction;
+		this.StartGrade = GradeOfReaction(_reaction);
+		switch (this.StartGrade)
+		{
+			case CarSteer.SteerGrade.PERFECT:
+				this.hud.PlayerPerfectStart();
+				break;
+			case CarSteer.SteerGrade.GOOD:
+				this.hud.PlayerGoodStart();
+				break;
+			case CarSteer.SteerGrade.NORMAL:
+				this.hud.PlayerNormalStart();
+				break;
+			default:
+				this.hud.PlayerFailStart();
+				break;
+		}
+		this.hud.PlayGradeAnimation(this.StartGrade, (CarSteer.SteerGrade _grade) => this.hud.HideStartButton());
+	}
+
+	/// <summary>
+	/// The race's end: the clock stops and the mode's result box opens (OK leaves the race state);
+	/// onShowResult is told.
+	/// </summary>
+	public void ShowResult(bool _isWin)
+	{
+		this.isRacing = false;
+		if (_isWin)
+		{
+			this.hud.PlayerGoal();
+		}
+		this.hud.ShowTaResultBox(_isWin, Mathf.FloorToInt(this.raceTime * 1000f), () => MainUIController.Instance.MoveToAction(RACE_END_EVENT));
+		if (this.onShowResult != null)
+		{
+			this.onShowResult();
+		}
+	}
+}
