@@ -25,7 +25,8 @@ public class MainUIController : MonoBehaviour
         ModPartConfirmPopPanel,
         // Shop
         Shop,
-        ShopItems
+        ShopItems,
+        RaceStatus
     }
 
     public static MainUIController Instance { get; private set; }
