@@ -33,7 +33,8 @@ public class MainUIController : MonoBehaviour
         Mails,
         // Shop
         Shop,
-        ShopItems
+        ShopItems,
+        RaceStatus
     }
 
     /// <summary>

@@ -83,9 +83,6 @@ namespace UnityEngine.EventSystems
 		public virtual bool IsActive() => isActiveAndEnabled;
 	}
 
-	/// <summary>Unity's EventTrigger component; the files only name it.</summary>
-	public class EventTrigger : MonoBehaviour { }
-
 	public class BaseEventData
 	{
 		public bool used { get; private set; }
@@ -139,5 +136,21 @@ namespace UnityEngine.EventSystems
 		public static readonly Action<IBeginDragHandler, PointerEventData> beginDragHandler = (h, d) => h.OnBeginDrag(d);
 		public static readonly Action<IDragHandler, PointerEventData> dragHandler = (h, d) => h.OnDrag(d);
 		public static readonly Action<IEndDragHandler, PointerEventData> endDragHandler = (h, d) => h.OnEndDrag(d);
+	}
+	public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick }
+
+	/// <summary>Calls what the scene data wires to each pointer event on its object (press and release, for a hold).</summary>
+	public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
+	{
+		[Serializable] public class TriggerEvent : Events.UnityEvent<BaseEventData> { }
+		[Serializable] public class Entry { public EventTriggerType eventID; public TriggerEvent callback = new TriggerEvent(); }
+		public List<Entry> triggers = new List<Entry>();
+		void Raise(EventTriggerType type, BaseEventData data)
+		{
+			foreach (Entry entry in triggers.ToArray()) if (entry.eventID == type) entry.callback.Invoke(data);
+		}
+		public virtual void OnPointerDown(PointerEventData eventData) => Raise(EventTriggerType.PointerDown, eventData);
+		public virtual void OnPointerUp(PointerEventData eventData) => Raise(EventTriggerType.PointerUp, eventData);
+		public virtual void OnPointerClick(PointerEventData eventData) => Raise(EventTriggerType.PointerClick, eventData);
 	}
 }
