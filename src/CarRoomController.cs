@@ -34,12 +34,12 @@ public class CarRoomController : MonoBehaviour
 
     #region Friend car preview (issue 14; the car room issue completes the room)
     [SerializeField]
-    protected ModelCar customModelCar;
+    protected CustomModelCar customModelCar;
 
     [SerializeField]
     protected CarUIInterface customModelCarUIInterface;
 
-    public ModelCar CustomModelCar { get { return this.customModelCar; } }
+    public CustomModelCar CustomModelCar { get { return this.customModelCar; } }
 
     public CarUIInterface CustomModelCarUIInterface { get { return this.customModelCarUIInterface; } }
 
@@ -72,6 +72,75 @@ public class CarRoomController : MonoBehaviour
     public void LookAtPoint(CustomizingRoom.CameraPointID _point)
     {
         this.CameraPoint = _point;
+    }
+    #endregion
+
+    #region Car edit (issue 16)
+    /// <summary>
+    /// The part the camera looks at, and the screen point it is brought to.
+    /// </summary>
+    public EditablePartTypeEnum? LookedAtPart { get; private set; }
+
+    public Vector3 LookedAtScreenPoint { get; private set; }
+
+    /// <summary>
+    /// The part types of the car that cannot be edited, by their index among the editable types,
+    /// with the reason's text key: those with no part fitted.
+    /// </summary>
+    public static void RetrieveUneditablePartType(RaceCarData _car, out System.Collections.Generic.Dictionary<int, string> _uneditable)
+    {
+        _uneditable = new System.Collections.Generic.Dictionary<int, string>();
+        EditablePartTypeEnum[] types = GameDataManager.PartsDataManager.GetEditablePartTypes();
+        for (int i = 0; i < types.Length; i++)
+        {
+            if (_car == null || !_car.partsDict.ContainsKey(types[i]))
+            {
+                _uneditable[i] = "PART_NOT_FITTED";
+            }
+        }
+    }
+
+    public static PartsType ConvertEditablePartTypeNameToPartType(EditablePartTypeEnum _type)
+    {
+        return PartsDataManager.GetPartsTypeInMountPoint(_type);
+    }
+
+    /// <summary>
+    /// Highlights the part and turns the camera, over _time seconds, so the part shows at the
+    /// screen point.
+    /// </summary>
+    public void SelectAndLookAtCarPart(EditablePartTypeEnum _type, float _time, Vector3 _screenPoint)
+    {
+        this.customModelCar.SelectedParts = new System.Collections.Generic.List<EditablePartTypeEnum> { _type };
+        this.LookedAtPart = _type;
+        this.LookedAtScreenPoint = _screenPoint;
+    }
+
+    /// <summary>
+    /// The camera looks at the room's numbered point (CustomizingRoom.CameraPointID).
+    /// </summary>
+    public void LookAt(int _pointNo)
+    {
+        this.LookedAtPart = null;
+        this.CameraPoint = (CustomizingRoom.CameraPointID)_pointNo;
+    }
+
+    /// <summary>
+    /// Puts the resource at _path on the car's part (the body's sticker material), then calls back.
+    /// </summary>
+    public void SetCarPart(EditablePartTypeEnum _type, string _target, string _path, System.Action _onSet)
+    {
+        ResourcesManager.LoadPartsResource(_target, _path, _res =>
+        {
+            if (_type == EditablePartTypeEnum.body)
+            {
+                this.customModelCar.GetPart(PartsID.Body).PartsMaterial = new Material(_res.mat);
+            }
+            if (_onSet != null)
+            {
+                _onSet();
+            }
+        });
     }
     #endregion
 }

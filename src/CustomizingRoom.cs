@@ -8,6 +8,10 @@ public class CustomizingRoom : MonoBehaviour
     public enum CameraPointID
     {
         TimeAttack,
-        FriendCar
+        FriendCar,
+        /// <summary>
+        /// The view of the whole car while its parts are edited (CarRoomController.LookAt(6)).
+        /// </summary>
+        CarEdit = 6
     }
 }

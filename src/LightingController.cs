@@ -15,4 +15,9 @@ public static class LightingController
     {
         Current = LightingSet.SelectCar;
     }
+
+    public static void SetMainMenu()
+    {
+        Current = LightingSet.MainMenu;
+    }
 }

@@ -34,7 +34,12 @@ public class MainUIController : MonoBehaviour
         // Shop
         Shop,
         ShopItems,
-        RaceStatus
+        RaceStatus,
+        // Car room
+        CarSelect3DWorld,
+        TypeSelect,
+        ShellStickerEditor,
+        ShellEditorMiniGroup
     }
 
     /// <summary>
@@ -45,7 +50,8 @@ public class MainUIController : MonoBehaviour
         Loader,
         CarInfo,
         SocialSearchFriendPop,
-        SocialSearchFriendResultPop
+        SocialSearchFriendResultPop,
+        ShellEditorMiniGroup
     }
 
     public static MainUIController Instance { get; private set; }
@@ -292,6 +298,14 @@ public class MainUIController : MonoBehaviour
     public static PanelViewID GetPageView(PageEnum _page)
     {
         return (PanelViewID)Enum.Parse(typeof(PanelViewID), _page.ToString());
+    }
+
+    /// <summary>
+    /// Removes a page's panel at once.
+    /// </summary>
+    public void DestoryPage(PageEnum _page)
+    {
+        this.DestroyPanelView(GetPageView(_page));
     }
 
     /// <summary>

@@ -274,13 +274,24 @@ public class PlayerDataManager
     #endregion
 
     #region Cars (issue 14; the car room issue completes them)
+    private string mainCarId;
+
     /// <summary>
-    /// The player's main car: the car of the first part fitted to one, or null.
+    /// The player's main car: the one chosen in the garage while the player still has it, else
+    /// the car of the first part fitted to one, or null.
     /// </summary>
     public string MainCarId
     {
+        set
+        {
+            this.mainCarId = value;
+        }
         get
         {
+            if (this.mainCarId != null && this.GetCarsData().ContainsKey(this.mainCarId))
+            {
+                return this.mainCarId;
+            }
             foreach (Dictionary<string, object> part in this.parts.Values)
             {
                 if (part.ContainsKey("carId"))
@@ -311,6 +322,50 @@ public class PlayerDataManager
     public RaceCarData GetMainRaceCarData()
     {
         return GameDataManager.PartsDataManager.GetRaceCarData(this.GetCar(this.MainCarId));
+    }
+
+    /// <summary>
+    /// The player's cars by carId, each as its carId and the item id of each part fitted to it,
+    /// by part type (ToCarPartDict turns one into the car's race data form).
+    /// </summary>
+    public Dictionary<string, Dictionary<string, string>> GetCarsData()
+    {
+        Dictionary<string, Dictionary<string, string>> cars = new Dictionary<string, Dictionary<string, string>>();
+        foreach (Dictionary<string, object> part in this.parts.Values)
+        {
+            if (!part.ContainsKey("carId"))
+            {
+                continue;
+            }
+            string carId = (string)part["carId"];
+            if (!cars.ContainsKey(carId))
+            {
+                cars[carId] = new Dictionary<string, string> { { "carId", carId } };
+            }
+            cars[carId][(string)part[PART_KEY_PART_TYPE]] = (string)part[PART_KEY_ITEM_ID];
+        }
+        return cars;
+    }
+
+    /// <summary>
+    /// A car of GetCarsData with each part's item id replaced by the part's data.
+    /// </summary>
+    public Dictionary<string, object> ToCarPartDict(Dictionary<string, string> _carData)
+    {
+        Dictionary<string, object> car = new Dictionary<string, object>();
+        foreach (KeyValuePair<string, string> entry in _carData)
+        {
+            car[entry.Key] = entry.Key == "carId" || entry.Key == "name" ? (object)entry.Value : this.GetPlayerPart(entry.Value);
+        }
+        return car;
+    }
+
+    /// <summary>
+    /// A part's data as the server now holds it.
+    /// </summary>
+    public void UpdatePart(Dictionary<string, object> _part)
+    {
+        this.parts[(string)_part[PART_KEY_ITEM_ID]] = _part;
     }
     #endregion
 

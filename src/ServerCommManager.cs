@@ -129,4 +129,8 @@ public static class ServerCommManager
     public static void RemoveFriend(string _friendCode, string _friendId, Action<bool, Dictionary<string, object>> _callback) { Send("RemoveFriend", Args("friendCode", _friendCode, "friendId", _friendId), _callback); }
     public static void SendGiftPoints(string _friendCode, string _friendId, Action<bool, Dictionary<string, object>> _callback) { Send("SendGiftPoints", Args("friendCode", _friendCode, "friendId", _friendId), _callback); }
     #endregion
+
+    #region Customization
+    public static void UpdateBodySticker(string _itemId, string _sticker, int _color, Action<bool, Dictionary<string, object>> _callback) { Send("UpdateBodySticker", Args("itemId", _itemId, "sticker", _sticker, "color", _color), _callback); }
+    #endregion
 }

@@ -58,8 +58,9 @@ public class ShellStickerEditorAction : ShellEditorMiniGroupAction
 
         newSticker = startingSticker;
 
-        moveToShellStickerEditorPage();
+        // The base loads the sticker list when entering from outside the group, which the page needs.
         base.firstPageEntering();
+        moveToShellStickerEditorPage();
     }
 
     protected void atStickerPicked(string _sticker) 

@@ -47,6 +47,44 @@ namespace UnityEngine
 			QueueTouches(new Touch { position = pos, phase = TouchPhase.Ended, deltaTime = Engine.FrameTime });
 		}
 
+		/// <summary>One finger pressing at `at` and lifting on the next frame.</summary>
+		public static void QueueTap(Vector2 at)
+		{
+			QueueTouches(new Touch { position = at, phase = TouchPhase.Began, deltaTime = Engine.FrameTime });
+			QueueTouches(new Touch { position = at, phase = TouchPhase.Ended, deltaTime = Engine.FrameTime });
+		}
+
+		/// <summary>Two fingers on either side of `center`, their distance going from `from` to `to` over `frames` frames, then lifting.</summary>
+		public static void QueuePinch(Vector2 center, float from, float to, int frames)
+		{
+			for (int i = 0; i <= frames; i++)
+			{
+				float half = Mathf.Lerp(from, to, (float)i / frames) / 2f;
+				TouchPhase phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved;
+				QueueTouches(new Touch { fingerId = 0, position = center - new Vector2(half, 0), phase = phase }, new Touch { fingerId = 1, position = center + new Vector2(half, 0), phase = phase });
+			}
+		}
+
+		/// <summary>
+		/// A finger dragging on a UI object, as Unity's event system reports it: the touch goes to
+		/// Input frame by frame, and the object's drag handlers get each step, then the end of the drag.
+		/// </summary>
+		public static void DragOn(GameObject target, Vector2 from, Vector2 delta, int frames)
+		{
+			QueueDrag(from, delta, frames);
+			Engine.RunFrames(1);
+			var data = new EventSystems.PointerEventData { pointerDrag = target, pressPosition = from, position = from };
+			for (int i = 0; i <= frames; i++)
+			{
+				Engine.RunFrames(1);
+				data.position = current[0].position;
+				data.delta = current[0].deltaPosition;
+				data.dragging = i < frames;
+				if (i < frames) EventSystems.ExecuteEvents.Execute(target, data, EventSystems.ExecuteEvents.dragHandler);
+				else EventSystems.ExecuteEvents.Execute(target, data, EventSystems.ExecuteEvents.endDragHandler);
+			}
+		}
+
 		internal static void NextFrame() => current = queued.Count > 0 ? queued.Dequeue() : new Touch[0];
 		internal static void Clear() { queued.Clear(); current = new Touch[0]; }
 	}

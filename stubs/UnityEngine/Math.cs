@@ -292,6 +292,7 @@ namespace UnityEngine
 		public static float Sin(float v) => (float)Math.Sin(v);
 		public static float Cos(float v) => (float)Math.Cos(v);
 		public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
+		public static float Tan(float f) => (float)Math.Tan(f);
 		public static float Floor(float v) => (float)Math.Floor(v);
 		public static float Ceil(float v) => (float)Math.Ceiling(v);
 		public static float Round(float v) => (float)Math.Round(v, MidpointRounding.ToEven);

@@ -154,6 +154,8 @@ namespace UnityEngine
 				if (Get(n, "size") is JsonElement size) { float[] s = Floats(size); rt.sizeDelta = new Vector2(s[0], s[1]); }
 				if (Str(n, "anchors") == "stretch") { rt.anchorMin = Vector2.zero; rt.anchorMax = Vector2.one; rt.sizeDelta = Vector2.zero; }
 				if (Get(n, "position") is JsonElement pos) { float[] p = Floats(pos); rt.anchoredPosition = new Vector2(p[0], p[1]); }
+				if (Get(n, "localPosition") is JsonElement local) { float[] p = Floats(local); rt.localPosition = new Vector3(p[0], p[1], p[2]); }
+				if (Get(n, "localEulerAngles") is JsonElement euler) { float[] e = Floats(euler); rt.localEulerAngles = new Vector3(e[0], e[1], e[2]); }
 			}
 
 			/// <summary>Sets the fields the data names ("@path" names another object of the prefab), then gives the
@@ -208,7 +210,7 @@ namespace UnityEngine
 				return null;
 			}
 
-			/// <summary>A field value from its data: number, bool, string, enum name, node, array, colour/vector, event wiring,
+			/// <summary>A field value from its data: number, bool, string, enum name, node, another prefab ({"prefab": path}), array, colour/vector, event wiring,
 			/// a serializable class's fields.</summary>
 			object Value(JsonElement v, Type t, string name, Component owner, int depth, object current)
 			{
@@ -219,6 +221,7 @@ namespace UnityEngine
 					return ev;
 				}
 				if (v.ValueKind == JsonValueKind.Null) return null;
+				if (IsObjectType(t) && Str(v, "prefab") is string prefab) return Load(prefab, t);
 				if (IsObjectType(t))
 				{
 					string fallback = v.ValueKind == JsonValueKind.String ? v.GetString() : name;

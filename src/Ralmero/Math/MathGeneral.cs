@@ -31,6 +31,21 @@ namespace Ralmero.Math
             int index = (_start + _offset) % _count;
             return index < 0 ? index + _count : index;
         }
+
+        /// <summary>
+        /// The part of a circle cut into _partNum equal parts that the angle (degrees, clockwise
+        /// from 0) falls in; part 0 is centred on 0, so with 8 parts it covers -22.5 to 22.5.
+        /// </summary>
+        public static int GetCirclePartWithAngleNo(int _partNum, float _angle)
+        {
+            float partAngle = 360f / _partNum;
+            float angle = (_angle + partAngle / 2f) % 360f;
+            if (angle < 0)
+            {
+                angle += 360f;
+            }
+            return Mathf.Min(_partNum - 1, (int)(angle / partAngle));
+        }
     }
 
     public static class MathExtensions

@@ -52,9 +52,12 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public static Camera main { get; set; }
-		public float orthographicSize { get; set; } = 5f;
-		public bool orthographic { get; set; } = true;
-		public float fieldOfView { get; set; } = 60f;
+		[SerializeField] float m_OrthographicSize = 5f;
+		[SerializeField] bool m_Orthographic = true;
+		[SerializeField] float m_FieldOfView = 60f;
+		public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
+		public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
+		public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
 		public Color backgroundColor { get; set; }
 		public int pixelWidth => Screen.width;
 		public int pixelHeight => Screen.height;
@@ -69,7 +72,23 @@ namespace UnityEngine
 		public Vector3 WorldToScreenPoint(Vector3 p)
 		{
 			Vector3 c = transform.position;
+			if (!orthographic)
+			{
+				Vector3 v = Quaternion.Inverse(transform.rotation) * (p - c);
+				return new Vector3(v.x / v.z / PerspectiveSlope + Screen.width / 2f, v.y / v.z / PerspectiveSlope + Screen.height / 2f, v.z);
+			}
 			return new Vector3((p.x - c.x) / UnitsPerPixel + Screen.width / 2f, (p.y - c.y) / UnitsPerPixel + Screen.height / 2f, p.z - c.z);
+		}
+
+		/// <summary>Perspective: the view's slope per pixel from the screen's centre (fieldOfView spans the height).</summary>
+		float PerspectiveSlope => 2f * Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2f) / Screen.height;
+
+		/// <summary>The ray from the camera through a screen point (orthographic: along the camera's forward from that point).</summary>
+		public Ray ScreenPointToRay(Vector3 p)
+		{
+			float dx = p.x - Screen.width / 2f, dy = p.y - Screen.height / 2f;
+			if (orthographic) return new Ray(transform.position + transform.rotation * new Vector3(dx * UnitsPerPixel, dy * UnitsPerPixel, 0), transform.forward);
+			return new Ray(transform.position, transform.rotation * new Vector3(dx * PerspectiveSlope, dy * PerspectiveSlope, 1f));
 		}
 	}
 }
