@@ -126,11 +126,13 @@ public class CarRoomController : MonoBehaviour
     }
 
     /// <summary>
-    /// Puts the resource at _path on the car's part (the body's sticker material), then calls back.
+    /// Puts a resource on the car's part (for the body, the sticker _resId of the body model
+    /// _target), then calls back.
     /// </summary>
-    public void SetCarPart(EditablePartTypeEnum _type, string _target, string _path, System.Action _onSet)
+    public void SetCarPart(EditablePartTypeEnum _type, string _target, string _resId, System.Action _onSet)
     {
-        ResourcesManager.LoadPartsResource(_target, _path, _res =>
+        string path = _type == EditablePartTypeEnum.body ? ResourcesManager.GetStickerResList(_target)[_resId].texture : _resId;
+        ResourcesManager.LoadPartsResource(_target, path, _res =>
         {
             if (_type == EditablePartTypeEnum.body)
             {

@@ -253,14 +253,16 @@ public class MainUIController : MonoBehaviour
     }
 
     /// <summary>
-    /// The Back button: the panel opened last handles it, or the state machine gets BACK.
+    /// The Back button: the open panels are asked from the one opened last (a page with no Back
+    /// of its own passes it on to the panel under it); the first that handles it takes it, or the
+    /// state machine gets BACK.
     /// </summary>
     public void AcceptGlobalBackButtonClick()
     {
-        if (this.panelOrder.Count > 0)
+        for (int i = this.panelOrder.Count - 1; i >= 0; i--)
         {
-            UIPanelView top = this.GetPanelView(this.panelOrder[this.panelOrder.Count - 1]);
-            if (top != null && top.AcceptGlobalBackButtonClick(true, null))
+            UIPanelView view = this.GetPanelView(this.panelOrder[i]);
+            if (view != null && view.AcceptGlobalBackButtonClick(true, null))
             {
                 return;
             }

@@ -18,6 +18,22 @@ namespace Ralmero.Animation
         protected Vector3 startPosition;
         protected Quaternion startRotation;
 
+        /// <summary>
+        /// Starts in the state of the point the target sits at.
+        /// </summary>
+        protected override void Set()
+        {
+            for (int i = 0; i < this.statePoints.Count; i++)
+            {
+                if (this.statePoints[i].localPosition == this.target.localPosition)
+                {
+                    this.currentStateIndex = i;
+                    this.requestedStateIndex = i;
+                }
+            }
+            base.Set();
+        }
+
         protected override void ReportState()
         {
             this.target.localPosition = this.statePoints[this.CurrentStateIndex].localPosition;

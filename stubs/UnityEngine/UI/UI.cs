@@ -288,7 +288,8 @@ namespace UnityEngine.UI
 			}
 		}
 		/// <summary>The host's keyboard: types the text, then ends the edit.</summary>
-		public void Type(string value) { text = value; onEndEdit.Invoke(m_Text); }
+		/// <summary>Typing into the field (a field that is not interactable takes none).</summary>
+		public void Type(string value) { if (!interactable) return; text = value; onEndEdit.Invoke(m_Text); }
 		public bool isFocused => false;
 		public void ActivateInputField() { }
 	}
