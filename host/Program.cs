@@ -78,15 +78,39 @@ namespace Host
 					Engine.RunFrames(1);
 					break;
 				}
+				case "touch":
+				{
+					float[] v = Floats(rest);
+					Input.QueueTap(new Vector2(v[0], v[1]));
+					Engine.RunFrames(3);
+					break;
+				}
+				case "drag":
+				{
+					string[] a = rest.Split(' ');
+					float[] v = Floats(string.Join(" ", a.Skip(1)));
+					GameObject go = Find(a[0]);
+					Input.DragOn(go, new Vector2(Screen.width / 2f, Screen.height / 2f), new Vector2(v[0], v[1]), v.Length > 2 ? (int)v[2] : 5);
+					break;
+				}
+				case "pinch":
+				{
+					float[] v = Floats(rest);
+					Input.QueuePinch(new Vector2(Screen.width / 2f, Screen.height / 2f), v[0], v[1], 10);
+					Engine.RunFrames(12);
+					break;
+				}
 				case "event":
 					SendEvent(rest);
 					Engine.RunFrames(1);
 					break;
 				default:
-					Console.WriteLine("commands: wait SECONDS, show, tap PATH, press PATH, release PATH, type PATH TEXT, slide PATH VALUE, event NAME, quit");
+					Console.WriteLine("commands: wait SECONDS, show, tap PATH, press PATH, release PATH, type PATH TEXT, slide PATH VALUE, touch X Y, drag PATH DX DY [FRAMES], pinch FROM TO, event NAME, quit");
 					break;
 			}
 		}
+
+		static float[] Floats(string text) => text.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
 
 		static GameObject Find(string path)
 		{
