@@ -14,6 +14,7 @@ public class GameDataManager : MonoBehaviour
     public static SocialManager SocialManager { get; private set; }
     public static PvpDataManager PvpDataManager { get; private set; }
     public static SystemSettingManager SystemSettingManager { get; private set; }
+    public static StageDataManager StageDataManager { get; private set; }
 
     private void Awake()
     {
@@ -23,6 +24,7 @@ public class GameDataManager : MonoBehaviour
         SocialManager = new SocialManager();
         PvpDataManager = new PvpDataManager();
         SystemSettingManager = new SystemSettingManager(Table("FunctionUnlock"));
+        StageDataManager = new StageDataManager(Table("StageInfo"), Table("Dialogs"));
         PartsDataManager = GetComponent<PartsDataManager>();
         if (PartsDataManager == null)
         {

@@ -86,6 +86,19 @@ public static class GameLocalSaveManager
         PlayerPrefs.Save();
     }
 
+    /// <summary>
+    /// Every option, by its key's name.
+    /// </summary>
+    public static Dictionary<string, object> GetOptionData()
+    {
+        Dictionary<string, object> options = new Dictionary<string, object>();
+        foreach (OptionKey key in Enum.GetValues(typeof(OptionKey)))
+        {
+            options[key.ToString()] = GetOptionData(key);
+        }
+        return options;
+    }
+
     public static bool GetOptionData(OptionKey _key)
     {
         return PlayerPrefs.GetInt(OptionKeyPrefix + _key, 0) == 1;

@@ -34,7 +34,8 @@ public class MainUIController : MonoBehaviour
         // Shop
         Shop,
         ShopItems,
-        RaceStatus
+        RaceStatus,
+        Dialog
     }
 
     /// <summary>
@@ -45,7 +46,8 @@ public class MainUIController : MonoBehaviour
         Loader,
         CarInfo,
         SocialSearchFriendPop,
-        SocialSearchFriendResultPop
+        SocialSearchFriendResultPop,
+        Dialog
     }
 
     public static MainUIController Instance { get; private set; }

@@ -164,12 +164,17 @@ public class RaceManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The race's end: the clock stops and the mode's result box opens (OK leaves the race state);
-	/// onShowResult is told.
+	/// The race's end: the clock stops, the UI state machine's winRace takes the result and the
+	/// mode's result box opens (OK leaves the race state); onShowResult is told.
 	/// </summary>
 	public void ShowResult(bool _isWin)
 	{
 		this.isRacing = false;
+		HutongGames.PlayMaker.FsmBool winRace = MainUIController.Instance.UIFsm.Fsm.Variables.GetFsmBool("winRace");
+		if (winRace != null)
+		{
+			winRace.Value = _isWin;
+		}
 		if (_isWin)
 		{
 			this.hud.PlayerGoal();

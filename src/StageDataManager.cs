@@ -2,10 +2,40 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The story's acts and their stages (Resources/Data/Stages: act id to its stage ids, in order).
+/// The story's acts and their stages (Resources/Data/Stages: act id to its stage ids, in order),
+/// each stage's data (Data/StageInfo: its dialogs before and after the race) and the dialogs
+/// (Data/Dialogs: each a list of acts, a speaker and a line, both text keys).
 /// </summary>
 public class StageDataManager
 {
+    private readonly Dictionary<string, object> stageInfo;
+    private readonly Dictionary<string, object> dialogs;
+
+    public StageDataManager(string _stageInfoJson, string _dialogsJson)
+    {
+        stageInfo = (Dictionary<string, object>)MiniJSON.Json.Deserialize(_stageInfoJson);
+        dialogs = (Dictionary<string, object>)MiniJSON.Json.Deserialize(_dialogsJson);
+    }
+
+    /// <summary>
+    /// The stage's data, empty for an unknown stage.
+    /// </summary>
+    public Dictionary<string, object> GetStageData(string _stageId)
+    {
+        object data;
+        return _stageId != null && stageInfo.TryGetValue(_stageId, out data) ? (Dictionary<string, object>)data : new Dictionary<string, object>();
+    }
+
+    public bool HasDialog(string _dialogId)
+    {
+        return dialogs.ContainsKey(_dialogId);
+    }
+
+    public List<object> GetDialogActList(string _dialogId)
+    {
+        return (List<object>)dialogs[_dialogId];
+    }
+
     private static Dictionary<string, object> acts;
 
     private static Dictionary<string, object> Acts

@@ -77,6 +77,11 @@ public abstract class WDGroupedAction : FsmStateAction
         this.changeAction(this.groupInternalEvents[_idx].Name, null, _flag);
     }
 
+    protected void changeAction(FsmEvent _fsmEvent, Action _onChanged, ChangePanelSubmission.ChangeActionFlag _flag)
+    {
+        this.changeAction(_fsmEvent.Name, _onChanged, _flag);
+    }
+
     protected void changeAction(string _fsmEvent, Action _onChanged, ChangePanelSubmission.ChangeActionFlag _flag)
     {
         leavingEvent = _fsmEvent;
