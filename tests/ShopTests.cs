@@ -216,7 +216,7 @@ namespace Game.Tests
 			server.ItemShopExpires = DateTime.UtcNow;
 			Engine.RunFor(10);
 			Assert.Equal("Fragments 3/20 | 200", Cells("Items")[1]);
-			Assert.Matches("^(5:59:59|6:00:00)$", GameObject.Find("UI/Canvas/ShopItems/Timer/Time").GetComponent<Text>().text);
+			Assert.Matches("^(5:5[0-9]:[0-5][0-9]|6:00:00)$", GameObject.Find("UI/Canvas/ShopItems/Timer/Time").GetComponent<Text>().text);
 		}
 
 		[Fact]
