@@ -12,14 +12,17 @@ namespace Game.Tests
 	/// <summary>
 	/// A game server stand-in for each test, with the boot scene's managers and UI.
 	/// </summary>
-	public abstract class ServerTest : SceneTest
+	public abstract class ServerTest : SceneTest, IDisposable
 	{
 		protected readonly GameServer.Server server = new GameServer.Server();
+		readonly TeamServer.Server teams;
 		protected MainUIController ui;
 
 		protected ServerTest()
 		{
 			Environment.SetEnvironmentVariable(ServerCommManager.SERVER_URL_SETTING, server.Url);
+			teams = new TeamServer.Server(server);
+			Environment.SetEnvironmentVariable(ADI.RPCManager.PORT_SETTING, teams.Port.ToString());
 			FB.DeviceUserId = null;
 			FB.DeviceError = null;
 			FB.LogOut();
@@ -27,9 +30,11 @@ namespace Game.Tests
 			Boot();
 		}
 
-		public new void Dispose()
+		void IDisposable.Dispose()
 		{
+			TeamManager.Disconnect();
 			base.Dispose();
+			teams.Dispose();
 			server.Dispose();
 		}
 
@@ -37,6 +42,7 @@ namespace Game.Tests
 		protected void Boot()
 		{
 			Engine.Reset();
+			Host.BootScene.AddTeamManager();
 			Host.BootScene.AddManagers();
 			Host.BootScene.AddCarRoom();
 			ui = Host.BootScene.AddUI();
