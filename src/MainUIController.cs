@@ -35,6 +35,7 @@ public class MainUIController : MonoBehaviour
         Shop,
         ShopItems,
         RaceStatus,
+        Dialog,
         // Car room
         CarSelect3DWorld,
         TypeSelect,
@@ -51,6 +52,7 @@ public class MainUIController : MonoBehaviour
         CarInfo,
         SocialSearchFriendPop,
         SocialSearchFriendResultPop,
+        Dialog,
         ShellEditorMiniGroup
     }
 
