@@ -75,6 +75,7 @@ public static class GameLocalSaveManager
         PlayerPrefs.DeleteKey(PlayerCredentialKey);
         PlayerPrefs.DeleteKey(FacebookAccessKey);
         PlayerPrefs.DeleteKey(TutorialStepKey);
+        PlayerPrefs.DeleteKey("TutorialDone");
         PlayerPrefs.DeleteKey(MailReadKey);
         PlayerPrefs.Save();
     }
@@ -158,6 +159,14 @@ public static class GameLocalSaveManager
     public static bool IsNewPart(string _itemId)
     {
         return LoadIds(NewPartsKey).Contains(_itemId);
+    }
+
+    /// <summary>
+    /// The parts new to the player, the newest last.
+    /// </summary>
+    public static List<string> LastNewParts
+    {
+        get { return LoadIds(NewPartsKey); }
     }
 
     public static void RemoveNewParts(string _itemId)

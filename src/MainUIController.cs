@@ -40,7 +40,16 @@ public class MainUIController : MonoBehaviour
         CarSelect3DWorld,
         TypeSelect,
         ShellStickerEditor,
-        ShellEditorMiniGroup
+        ShellEditorMiniGroup,
+        // Tutorial (the panels its steps name; ShortcutMenu, PartSelect, PartMod, Draw and
+        // DrawConfirmPopPanel have no prefab: no state of this program shows them)
+        Tutorial,
+        PopPanelDimBackground,
+        ShortcutMenu,
+        PartSelect,
+        PartMod,
+        Draw,
+        DrawConfirmPopPanel
     }
 
     /// <summary>
@@ -90,6 +99,20 @@ public class MainUIController : MonoBehaviour
     public UIBackgroundController BackgroundController { get { return this.backgroundController; } }
     public static MenuPairView MenuPair { get { return Instance.menuPair; } }
 
+    /// <summary>
+    /// Raised after panels were added: once a move to a state has entered it, else at the end of
+    /// the frame.
+    /// </summary>
+    public Action onPanelsAdded;
+
+    protected bool isPanelAdded;
+
+    public bool TutorialDone
+    {
+        get { return GameDataManager.PlayerDataManager.TutorialDone; }
+        set { GameDataManager.PlayerDataManager.TutorialDone = value; }
+    }
+
     protected void Awake()
     {
         Instance = this;
@@ -120,7 +143,23 @@ public class MainUIController : MonoBehaviour
         this.panels[_id] = view;
         this.panelOrder.Remove(_id);
         this.panelOrder.Add(_id);
+        this.isPanelAdded = true;
         return view;
+    }
+
+    /// <summary>
+    /// Raises onPanelsAdded if panels were added since it was last raised.
+    /// </summary>
+    protected void LateUpdate()
+    {
+        if (this.isPanelAdded)
+        {
+            this.isPanelAdded = false;
+            if (this.onPanelsAdded != null)
+            {
+                this.onPanelsAdded();
+            }
+        }
     }
 
     /// <summary>
@@ -161,6 +200,7 @@ public class MainUIController : MonoBehaviour
             this.ShowStatePanels(target);
         }
         this.uiFsm.SendEvent(_eventName);
+        this.LateUpdate();
     }
 
     protected void ShowStatePanels(string _stateName)

@@ -78,6 +78,22 @@ public class PartSelectCell : ItemCell, IPointerDownHandler, IPointerUpHandler, 
         this.onHeld = _onHeld;
     }
 
+    /// <summary>
+    /// The cell's Button, where it has one (the tutorial highlights it).
+    /// </summary>
+    public Button Button
+    {
+        get { return this.GetComponent<Button>(); }
+    }
+
+    /// <summary>
+    /// Picks the cell as a tap does.
+    /// </summary>
+    public void InvokeClickButton()
+    {
+        Raise(this.onClick);
+    }
+
     public void OnPointerDown(PointerEventData _eventData)
     {
         this.isHeld = false;

@@ -82,6 +82,11 @@ public class PartsDetailsBox : MonoBehaviour
         this.SetButtonInteractable(MenuBtnIdx.Decompose, !_locked);
     }
 
+    public Button GetButton(MenuBtnIdx _idx)
+    {
+        return this.menuButtons[(int)_idx];
+    }
+
     public void SetButtonInteractable(MenuBtnIdx _idx, bool _interactable)
     {
         this.menuButtons[(int)_idx].interactable = _interactable;

@@ -266,6 +266,22 @@ public class PlayerDataManager
         return part == null ? null : GameDataManager.PartsDataManager.CreatePartsData(part);
     }
 
+    /// <summary>
+    /// The item ids of the player's parts of that type fitted to no car.
+    /// </summary>
+    public List<string> GetFreeParts(PartsType _type)
+    {
+        List<string> free = new List<string>();
+        foreach (Dictionary<string, object> part in this.parts.Values)
+        {
+            if (!part.ContainsKey("carId") && ((string)part[PART_KEY_PART_TYPE]).ToLower() == _type.ToString().ToLower())
+            {
+                free.Add((string)part[PART_KEY_ITEM_ID]);
+            }
+        }
+        return free;
+    }
+
     public int GetMaterialQty(string _matId)
     {
         int qty;
@@ -366,6 +382,23 @@ public class PlayerDataManager
     public void UpdatePart(Dictionary<string, object> _part)
     {
         this.parts[(string)_part[PART_KEY_ITEM_ID]] = _part;
+    }
+    #endregion
+
+    #region Tutorial
+    private const string TutorialDoneKey = "TutorialDone";
+
+    /// <summary>
+    /// Whether the player on this device has finished the tutorial (kept beside its saved step).
+    /// </summary>
+    public bool TutorialDone
+    {
+        get { return PlayerPrefs.GetInt(TutorialDoneKey, 0) == 1; }
+        set
+        {
+            PlayerPrefs.SetInt(TutorialDoneKey, value ? 1 : 0);
+            PlayerPrefs.Save();
+        }
     }
     #endregion
 

@@ -106,6 +106,14 @@ public static class PopupController
         }
     }
 
+    /// <summary>
+    /// The popup shown last, or null.
+    /// </summary>
+    public static PopupPanel GetCurrentTopPupup()
+    {
+        return IsShowingPopup ? shown[shown.Count - 1] : null;
+    }
+
     public static void RemoveTopPopup()
     {
         if (IsShowingPopup)
