@@ -67,6 +67,7 @@ public class TutorialPopup : PopPanel
     /// </summary>
     public void RunDialogTutorial(string _text)
     {
+        this.transform.SetAsLastSibling();
         this.highlight.gameObject.SetActive(false);
         this.dialogText.text = _text;
         this.dialogBox.SetActive(true);
@@ -78,6 +79,7 @@ public class TutorialPopup : PopPanel
     /// </summary>
     public void RunButtonTutorial(Button _target, bool _isShowArrow = true, bool _isArrowBelow = false)
     {
+        this.transform.SetAsLastSibling();
         this.dialogBox.SetActive(false);
         RectTransform target = (RectTransform)_target.transform;
         RectTransform rect = (RectTransform)this.highlight.transform;
