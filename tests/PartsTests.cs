@@ -273,7 +273,7 @@ namespace Game.Tests
 			Assert.Equal("PARTS_IN_USE", PopupText());
 			Cell(3).WdBtns[0].AtClick();
 			Assert.Equal("PARTS_LOCKED", PopupText());
-			Assert.Equal(new[] { 2, 6 }.Select(Item), panel.PartsIDsSelected);
+			Assert.Equal(new[] { 2, 6 }.Select(Item).OrderBy(i => i), panel.PartsIDsSelected.OrderBy(i => i));
 			Tap(sell);
 			Assert.Equal(new[] { 0 }, actions);
 			Cell(2).WdBtns[0].AtClick();

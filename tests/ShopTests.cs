@@ -11,7 +11,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>The shop from the main menu: its categories, their lists and purchases on the game server stand-in.</summary>
-	public class ShopTests : SceneTest
+	public class ShopTests : SceneTest, IDisposable
 	{
 		readonly GameServer.Server server = new GameServer.Server();
 		readonly MainUIController ui;
@@ -28,7 +28,7 @@ namespace Game.Tests
 			Engine.RunFrames(2);
 		}
 
-		public new void Dispose()
+		void IDisposable.Dispose()
 		{
 			base.Dispose();
 			server.Dispose();

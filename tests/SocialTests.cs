@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>Friends and mail: Ann plays; Bob, Cara and Dan are other players on the game server stand-in.</summary>
-	public class SocialTests : SceneTest
+	public class SocialTests : SceneTest, IDisposable
 	{
 		readonly GameServer.Server server = new GameServer.Server();
 		readonly MainUIController ui;
@@ -30,7 +30,7 @@ namespace Game.Tests
 			ann = Named("Ann");
 		}
 
-		public new void Dispose()
+		void IDisposable.Dispose()
 		{
 			base.Dispose();
 			server.Dispose();
