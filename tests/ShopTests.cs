@@ -1,46 +1,22 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
 {
 	/// <summary>The shop from the main menu: its categories, their lists and purchases on the game server stand-in.</summary>
-	public class ShopTests : SceneTest, IDisposable
+	public class ShopTests : ServerTest
 	{
-		readonly GameServer.Server server = new GameServer.Server();
-		readonly MainUIController ui;
 		GameServer.Player player;
-
-		public ShopTests()
-		{
-			Environment.SetEnvironmentVariable(ServerCommManager.SERVER_URL_SETTING, server.Url);
-			FB.DeviceUserId = null;
-			UnityPurchasing.DevicePays = false;
-			Host.BootScene.AddManagers();
-			Host.BootScene.AddCarRoom();
-			ui = Host.BootScene.AddUI();
-			Engine.RunFrames(2);
-		}
-
-		void IDisposable.Dispose()
-		{
-			base.Dispose();
-			server.Dispose();
-		}
 
 		/// <summary>A new player at that exp, loaded by the game.</summary>
 		void SignUp(int exp = 0)
 		{
-			bool done = false;
-			PlayerAPIHandler.Signup("Ann", "AVATAR_01", "PACK_A", ok => done = ok);
-			Engine.RunFrames(5);
-			Assert.True(done);
+			ServerTest.SignUp();
 			player = server.Players.Values.Single();
 			player.Exp = exp;
 			LogIn();
@@ -59,7 +35,7 @@ namespace Game.Tests
 			Engine.RunFrames(8);
 		}
 
-		static void Tap(string path) => Tap(GameObject.Find(path));
+		static new void Tap(string path) => Tap(GameObject.Find(path));
 
 		void Open(string category)
 		{
@@ -73,12 +49,11 @@ namespace Game.Tests
 
 		static void Buy(string list, int idx) => Tap(GameObject.Find("UI/Canvas/ShopItems/" + list).GetComponentsInChildren<StoreCell>()[idx].transform.Find("Buy").gameObject);
 
-		/// <summary>The top popup's message, then a tap on its button.</summary>
-		static string Answer(string button)
+		/// <summary>The top popup's message, then a tap on its button and the frames the purchase takes.</summary>
+		static new string Answer(string button)
 		{
-			PopupPanel popup = MainUIController.Instance.FrontUICanvas.GetComponentsInChildren<PopupPanel>().Last();
-			string message = popup.transform.Find("Message").GetComponent<Text>().text;
-			Tap(popup.transform.Find(button).gameObject);
+			string message = ServerTest.Answer(button);
+			Engine.RunFrames(8);
 			return message;
 		}
 

@@ -9,31 +9,18 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>Friends and mail: Ann plays; Bob, Cara and Dan are other players on the game server stand-in.</summary>
-	public class SocialTests : SceneTest, IDisposable
+	public class SocialTests : ServerTest
 	{
-		readonly GameServer.Server server = new GameServer.Server();
-		readonly MainUIController ui;
 		readonly GameServer.Player ann, bob, cara;
 
 		public SocialTests()
 		{
-			Environment.SetEnvironmentVariable(ServerCommManager.SERVER_URL_SETTING, server.Url);
-			Host.BootScene.AddManagers();
-			Host.BootScene.AddCarRoom();
-			ui = Host.BootScene.AddUI();
-			Engine.RunFrames(2);
 			bob = Other("Bob");
 			cara = Other("Cara");
 			bool done = false;
 			PlayerAPIHandler.Signup("Ann", "AVATAR_01", "PACK_A", ok => PlayerAPIHandler.ReloadPlayerPartsData(loaded => done = loaded));
 			Until(() => done);
 			ann = Named("Ann");
-		}
-
-		void IDisposable.Dispose()
-		{
-			base.Dispose();
-			server.Dispose();
 		}
 
 		GameServer.Player Other(string name) => server.Players[server.Handle("Signup", "{\"name\":\"" + name + "\",\"avatar\":\"AVATAR_02\"}")["playerId"].ToString()];
@@ -71,15 +58,6 @@ namespace Game.Tests
 		}
 
 		static PopupPanel TopPopup() => MainUIController.Instance.FrontUICanvas.GetComponentsInChildren<PopupPanel>().LastOrDefault();
-
-		static string Answer(string button)
-		{
-			Engine.RunFrames(1);
-			PopupPanel popup = TopPopup();
-			string message = Text(popup, "Message");
-			Tap(popup, button);
-			return message;
-		}
 
 		[Fact]
 		public void FriendListShowsRequestsAndFriendsGiftsAndRemovesAfterConfirming()
