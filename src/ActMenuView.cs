@@ -136,6 +136,9 @@ public class ActMenuView : UIPanelView {
 
 	private void HandleOnActSelect(int integer) {
 		AudioManager.PlaySFX(AudioManager.SFXEnum.GeneralBtnClick);
+		// The act's stage menu opens in place of the act list, until Back closes it.
+		actListScroller.gameObject.SetActive(false);
+		stageMenuPanel = (StageMenuView)MainUIController.Instance.AddPanelView(MainUIController.PanelViewID.StageMenu);
 		// The index from the scroller maps directly into orderedActIDs, so button order must match
 		// the ID order.
 		OnActChoose(orderedActIDs[integer]);

@@ -2,8 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The story's acts and their stages (Resources/Data/Stages: act id to its stage ids, in order),
-/// each stage's data (Data/StageInfo: its dialogs before and after the race) and the dialogs
+/// The story's acts (Resources/Data/Stages: act id to its NAME, a text key, and its STAGES, the
+/// stage ids in order),
+/// each stage's data (Data/StageInfo: its dialogs before and after the race, its opponents) and the dialogs
 /// (Data/Dialogs: each a list of acts, a speaker and a line, both text keys).
 /// </summary>
 public class StageDataManager
@@ -38,7 +39,10 @@ public class StageDataManager
 
     private static Dictionary<string, object> acts;
 
-    private static Dictionary<string, object> Acts
+    /// <summary>
+    /// The act table, in the story's order.
+    /// </summary>
+    public static Dictionary<string, object> Acts
     {
         get
         {
@@ -57,11 +61,16 @@ public class StageDataManager
     {
         foreach (KeyValuePair<string, object> act in Acts)
         {
-            if (((List<object>)act.Value).Contains(_stageId))
+            if (GetActStages(act.Key).Contains(_stageId))
             {
                 return act.Key;
             }
         }
         return null;
+    }
+
+    public static List<object> GetActStages(string _actId)
+    {
+        return (List<object>)((Dictionary<string, object>)Acts[_actId])["STAGES"];
     }
 }

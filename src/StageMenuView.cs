@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine.UI;
 
 /// <summary>
@@ -10,6 +11,21 @@ public class StageMenuView : UIPanelView
     public Button GetFocusStageButton()
     {
         return this.buttonList[this.focusedStageIdx];
+    }
+
+    /// <summary>
+    /// A button for each stage, its text the stage id (a text key); the other buttons are hidden.
+    /// </summary>
+    public void SetStages(List<object> _stageIds)
+    {
+        for (int i = 0; i < this.buttonList.Count; i++)
+        {
+            this.buttonList[i].gameObject.SetActive(i < _stageIds.Count);
+            if (i < _stageIds.Count)
+            {
+                this.buttonList[i].GetComponent<Text>().text = (string)_stageIds[i];
+            }
+        }
     }
 
     /// <summary>

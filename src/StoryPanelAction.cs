@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Stores;
 
@@ -12,6 +13,7 @@ public class StoryPanelAction : FsmStateAction
 	[UIHint(UIHint.Variable)] public FsmString lastSelectRace;
 	[UIHint(UIHint.Variable)] public FsmString lastSelectStory;
 	[UIHint(UIHint.Variable)] public FsmString lastSelectCar;
+	[UIHint(UIHint.Variable)] public FsmString stageIDSelected;
 
 	public override void OnEnter ()
 	{
@@ -35,6 +37,18 @@ public class StoryPanelAction : FsmStateAction
 		};
 
 		ActMenuView actMenu = (ActMenuView)MainUIController.Instance.AddPanelView (MainUIController.PanelViewID.ActMenu);
+		// The chosen act's stages are the stage menu's buttons; a stage button plays that stage.
+		actMenu.OnActChoose = (string actID) => {
+			lastSelectStory.Value = actID;
+			List<object> stageIDs = StageDataManager.GetActStages (actID);
+			StageMenuView stageMenu = (StageMenuView)MainUIController.Instance.GetPanelView (MainUIController.PanelViewID.StageMenu);
+			stageMenu.SetStages (stageIDs);
+			stageMenu.OnClickPanelButton = (int idx) => {
+				stageIDSelected.Value = (string)stageIDs [idx];
+				Fsm.Event ("STAGE");
+			};
+		};
+		actMenu.SetStartingState (StageDataManager.Acts, new List<string> (StageDataManager.Acts.Keys).ToArray (), lastSelectStory.Value);
 		
 		Finish ();
 	}
