@@ -3,7 +3,8 @@ using HutongGames.PlayMaker;
 
 /// <summary>
 /// The Mails state: loads the friend list (to name the senders who are friends) and the mailbox,
-/// fills the mail panel; a tapped mail is reported read to the game server and loses its new mark.
+/// fills the mail panel; a tapped mail is reported read to the game server and loses its new mark,
+/// or, when it carries rewards, is redeemed: the rewards reach the player's data and the mail leaves.
 /// </summary>
 [ActionCategory("GameUI")]
 public class MailsAction : FsmStateAction
@@ -33,6 +34,15 @@ public class MailsAction : FsmStateAction
     void HandleOnClickSystemMail(int _idx, ItemCell _cell)
     {
         List<string> mailIds = new List<string> { GameDataManager.PlayerDataManager.MailIds[_idx] };
+        var payload = (Dictionary<string, object>)GameDataManager.PlayerDataManager.MailData[mailIds[0]]["payload"];
+        if (payload.ContainsKey("rewards")) {
+            PlayerAPIHandler.RedeemMail(mailIds, (bool _isSuccess, List<object> _rewards) => {
+                if (_isSuccess && mailsPanel != null) {
+                    mailsPanel.RemoveMail(_idx);
+                }
+            });
+            return;
+        }
         PlayerAPIHandler.ReadMail(mailIds, (bool _isSuccess, Dictionary<string, object> _reply) => {
             if (_isSuccess) {
                 GameDataManager.PlayerDataManager.ReadMail(mailIds);

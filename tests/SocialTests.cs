@@ -246,9 +246,9 @@ namespace Game.Tests
 			// The unknown reward type keeps a blank cell.
 			Assert.Equal(new[] { "", "7" }, Shown<PartItemCell>(mails[3]).Select(r => r.Text));
 
-			Tap(mails[1], "Open");
-			Assert.False(Active(mails[1], "New"));
-			Assert.True(GameLocalSaveManager.IsMailRead(GameDataManager.PlayerDataManager.MailIds[1]));
+			Tap(mails[2], "Open");
+			Assert.False(Active(mails[2], "New"));
+			Assert.True(GameLocalSaveManager.IsMailRead(GameDataManager.PlayerDataManager.MailIds[2]));
 		}
 
 		/// <summary>A session of another player, as its login hands out.</summary>

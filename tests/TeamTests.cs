@@ -305,6 +305,7 @@ namespace Game.Tests
 		[Fact]
 		public void GetTeamInfoFetchesOverHttpCachesForAMinuteAndOffersARetryOnFailure()
 		{
+			Host.BootScene.AddManagers();
 			Host.BootScene.AddUI();
 			Login();
 			lock (game) game.Teams["7"] = new GameServer.Team { Id = "7", Name = "Racers" };
