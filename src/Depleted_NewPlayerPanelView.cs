@@ -98,6 +98,7 @@ public class Depleted_NewPlayerPanelView : UIPanelView {
         this.characterListScroller.Can = MainUIController.Instance.FrontUICanvas;
         this.characterListScroller.onButtonFocused = this.SelectCharactor;
         this.characterListScroller.AcceptCreateButtons(this.buttonsData);
+        base.Set();
     }
 
     protected override void OnEnable() {

@@ -1,8 +1,9 @@
+using Ralmero.Localization;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// A box with a title and a description; hidden until it has text.
+/// A box with a title and a description (text keys, shown localized); hidden until it has text.
 /// </summary>
 public class UITextBox : MonoBehaviour
 {
@@ -15,8 +16,8 @@ public class UITextBox : MonoBehaviour
     public void ShowText(string _title, string _desc)
     {
         gameObject.SetActive(true);
-        titleText.text = _title;
-        descText.text = _desc;
+        titleText.text = RalmeroDynamicLocalizer.Get(_title);
+        descText.text = RalmeroDynamicLocalizer.Get(_desc);
     }
 
     public void ShowText(string _text)

@@ -44,8 +44,10 @@ namespace Game.Tests
 			TypeName("Ann");
 			Assert.Null(GameObject.Find(Panel + "NameDialog"));
 			Assert.Equal("CHOOSE YOUR AVATAR", Text("TitleBox/Title"));
+			Assert.Equal(("Rookie", "A new racer.", "Next", "Back"), (Text("DataBox/Title"), Text("DataBox/Desc"), Text("Next"), Text("Back")));
 			Assert.Equal(Depleted_NewPlayerPanelView.NewPlayerMode.CarPack, Step("Next"));
 			Assert.Equal("SELECT YOUR CAR", Text("TitleBox/Title"));
+			Assert.Equal("Sprinter", Text("DataBox/Title"));
 			Assert.Equal(Depleted_NewPlayerPanelView.NewPlayerMode.Confirm, Step("Next"));
 			Assert.Equal("Ann", Text("DataBox/Title"));
 
