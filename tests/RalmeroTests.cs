@@ -283,6 +283,7 @@ namespace Game.Tests
 		[Fact]
 		public void BackgroundCrossFadesToTheNewSpriteAndCallsBack()
 		{
+			Host.BootScene.AddManagers();
 			UIBackgroundController bg = Host.BootScene.AddUI().BackgroundController;
 			Image main = bg.MainBG;
 			Image overlay = bg.transform.Find("ChangeBG").GetComponent<Image>();

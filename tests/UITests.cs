@@ -17,9 +17,10 @@ namespace Game.Tests
 	{
 		readonly MainUIController ui;
 
-		/// <summary>The boot scene's UI root and car room, as the host builds them.</summary>
+		/// <summary>The boot scene's managers, UI root and car room, as the host builds them.</summary>
 		public UITests()
 		{
+			Host.BootScene.AddManagers();
 			Host.BootScene.AddCarRoom();
 			ui = Host.BootScene.AddUI();
 			Engine.RunFrames(2);
