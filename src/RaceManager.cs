@@ -7,8 +7,9 @@ using UnityEngine;
 /// "car") and the stage before the race state opens; once the state shows the race HUD
 /// (PanelViewID.RaceStatus) it plays the start (the lanes, hold-to-start, the countdown, the launch
 /// grade from the reaction time), keeps the race clock (stopped by pause, doubled by speed-up) and
-/// shows the result. The race itself (cars on a track) is not here: it reports its end through
-/// ShowResult.
+/// shows the result. The race itself (the cars on the track) is the race scene's: it starts when the
+/// player's car is released, runs on the race clock and shows on the HUD, and the player's finish
+/// ends the race.
 /// </summary>
 public class RaceManager : MonoBehaviour
 {
@@ -47,6 +48,12 @@ public class RaceManager : MonoBehaviour
 	protected bool isRacing;
 
 	protected float raceTime;
+
+	protected RaceScene.Track track;
+
+	protected int lapsRecorded;
+
+	protected int lastLapEnd;
 
 	public RaceMode Mode { get; private set; }
 	public List<RaceCarData> Cars { get; private set; }
@@ -106,8 +113,43 @@ public class RaceManager : MonoBehaviour
 		}
 		if (this.isRacing && !this.Pause)
 		{
-			this.raceTime += Time.deltaTime * (this.IsSpeedUp ? 2f : 1f);
+			float seconds = Time.deltaTime * (this.IsSpeedUp ? 2f : 1f);
+			this.raceTime += seconds;
 			this.hud.TimePass = Mathf.FloorToInt(this.raceTime * 1000f);
+			if (this.track != null)
+			{
+				this.track.Step(seconds);
+				this.ShowTrack();
+			}
+		}
+	}
+
+	/// <summary>
+	/// Each car's progress, the player's speed (km/h) and lap go to the HUD, each lap the player
+	/// finishes to the lap records; the player's finish shows the result.
+	/// </summary>
+	protected void ShowTrack()
+	{
+		for (int i = 0; i < this.Cars.Count; i++)
+		{
+			this.hud.UpdateCarProgress(i, this.track.Progress(i));
+		}
+		this.hud.Speed = this.track.Speed(0) * 3.6f;
+		int laps = this.track.LapsDone(0);
+		while (this.lapsRecorded < laps)
+		{
+			int now = Mathf.FloorToInt(this.raceTime * 1000f);
+			this.lapsRecorded++;
+			this.hud.LastLapTime = now - this.lastLapEnd;
+			this.hud.AddLapRecord(this.lapsRecorded, now - this.lastLapEnd);
+			this.lastLapEnd = now;
+		}
+		this.hud.Lap = Mathf.Min(laps + 1, this.numLap);
+		if (laps >= this.numLap)
+		{
+			bool isWin = this.track.IsFirst(0);
+			this.track = null;
+			this.ShowResult(isWin);
 		}
 	}
 
@@ -137,6 +179,9 @@ public class RaceManager : MonoBehaviour
 		this.IsSpeedUp = false;
 		this.isRacing = false;
 		this.raceTime = 0f;
+		this.track = null;
+		this.lapsRecorded = 0;
+		this.lastLapEnd = 0;
 		this.hud.PlayViewEnterAnimation(() => this.hud.ShowLaneInfos(this.Players, 0, () => this.hud.ShowCarControl(() =>
 			this.hud.ReadyToCountDown(false, () => { this.isRacing = true; }, this.HandleOnReleaseCar))));
 	}
@@ -145,6 +190,7 @@ public class RaceManager : MonoBehaviour
 	{
 		this.ReactionTime = _reaction;
 		this.StartGrade = GradeOfReaction(_reaction);
+		this.track = new RaceScene.Track(this.Cars, this.lapLengths, this.numLap, this.StartGrade);
 		switch (this.StartGrade)
 		{
 			case CarSteer.SteerGrade.PERFECT:

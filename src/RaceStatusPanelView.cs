@@ -417,6 +417,8 @@ public class RaceStatusPanelView : UIPanelView
 	private void StartCountDown()
 	{
 		countDownLightBox.SetLightStep(4);
+		// When the lights will reach zero, until the count ends and sets the time it did.
+		countEndTime = Time.time + 3f;
 		// The callback runs once, when the lights reach zero; releasing before that in the
 		// tutorial stops this coroutine and restores the lights.
 		StartCoroutine(UpdateCountDown(3f, delegate(bool b)
@@ -482,8 +484,8 @@ public class RaceStatusPanelView : UIPanelView
 			if (heldCar)
 			{
 				// Seconds between the green light and the release, passed to releaseCarCallback as
-				// the launch reaction time. It is measured from the previous countEndTime if the
-				// count has not ended.
+				// the launch reaction time. Before the count ends it is measured from when the count
+				// will end, so an early release is negative.
 				float num = Time.time - countEndTime;
 				// Only the tutorial forgives an early release by resetting to the pre-countdown
 				// state; outside it, an early release launches with a negative reaction time.

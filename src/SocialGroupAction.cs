@@ -51,6 +51,8 @@ public class SocialGroupAction : WDGroupedAction
 
 	protected override void groupFirstPageEntering ()
 	{
+		// The menu bar a test race hid (HideMenuPair) shows again.
+		MainUIController.MenuPair.gameObject.SetActive (true);
         MainUIController.MenuPair.PlayerInfo.ShowGiftPoints (GameDataManager.PlayerDataManager.GetCurrency (StoreDataManager.Currency.giftpoints));
 		base.groupFirstPageEntering ();
 	}

@@ -32,15 +32,19 @@ namespace Game.Tests
 			Engine.RunFrames(1);
 		}
 
+		/// <summary>A body, a chassis and the motor, new parts of the shipped table.</summary>
+		static Dictionary<string, object> Car(string motor) => new[] { ("body", "sh_01"), ("chassis", "c_01"), ("motor", motor) }.ToDictionary(p => p.Item1,
+			p => (object)new Dictionary<string, object> { { "itemId", "" }, { "partId", p.Item2 }, { "partType", p.Item1 }, { "exp", 0 }, { "slot", new List<object>() } });
+
 		/// <summary>A test race from the team screen: SetupData, then the TEST_RACE event opens the HUD.</summary>
-		RaceStatusPanelView StartTestRace()
+		RaceStatusPanelView StartTestRace(Dictionary<string, object> annCar = null, Dictionary<string, object> boCar = null)
 		{
 			ui.MoveToAction("SOCIETY");
 			ui.MoveToAction("GROUP");
 			var players = new List<Dictionary<string, object>>
 			{
-				new Dictionary<string, object> { { "name", "Ann" }, { "car", new Dictionary<string, object> { { "powerups", new List<object> { "boost" } } } } },
-				new Dictionary<string, object> { { "name", "Bo" }, { "car", new Dictionary<string, object> { { "shadow", true } } } }
+				new Dictionary<string, object> { { "name", "Ann" }, { "car", annCar ?? new Dictionary<string, object> { { "powerups", new List<object> { "boost" } } } } },
+				new Dictionary<string, object> { { "name", "Bo" }, { "car", boCar ?? new Dictionary<string, object> { { "shadow", true } } } }
 			};
 			RaceManager.Instance.SetupData(RaceMode.TEST_TA, players, new Dictionary<string, object>(), false, 0);
 			ui.MoveToAction("TEST_RACE");
@@ -92,7 +96,66 @@ namespace Game.Tests
 			Assert.StartsWith("BEST ", At(hud, "Result/Detail").GetComponent<Text>().text);
 			Assert.Contains("NEW RECORD", At(hud, "Result/Detail").GetComponent<Text>().text);
 			Send<IPointerClickHandler>(At(hud, "Result/Ok"), ExecuteEvents.pointerClickHandler);
-			Assert.Equal("Group", ui.UIFsm.ActiveStateName);
+			Assert.Equal("Friends", ui.UIFsm.ActiveStateName);
+		}
+
+		/// <summary>Holds the start for the seconds given, lets go, then runs the race to its result box.</summary>
+		static void RunRace(RaceStatusPanelView hud, float hold, System.Action onRelease = null)
+		{
+			Engine.RunFor(2.2f);
+			Send<IPointerDownHandler>(At(hud, "Start"), ExecuteEvents.pointerDownHandler);
+			Engine.RunFor(hold);
+			Send<IPointerUpHandler>(At(hud, "Start"), ExecuteEvents.pointerUpHandler);
+			onRelease?.Invoke();
+			for (int i = 0; i < 6000 && !At(hud, "Result").activeSelf; i++) Engine.RunFrames(1);
+			Assert.True(At(hud, "Result").activeSelf);
+		}
+
+		[Fact]
+		public void PauseStopsTheCarsAndTheClockAndSpeedUpHalvesTheTimeTheRaceTakes()
+		{
+			RaceStatusPanelView hud = StartTestRace(Car("m_01"), Car("m_01"));
+			float start = Time.time;
+			RunRace(hud, 3.2f, () => start = Time.time);
+			float normal = Time.time - start;
+			int clock = hud.TimePass;
+			Assert.Equal(1f, hud.GetComponentInChildren<ProgressBox>().CarProgress[0]);
+			Assert.All(hud.GetComponentInChildren<LapRecordBox>().GetLapTimes(), lap => Assert.InRange(lap, 1000, clock));
+
+			Send<IPointerClickHandler>(At(hud, "Result/Repeat"), ExecuteEvents.pointerClickHandler);
+			RunRace(hud, 3.2f, () =>
+			{
+				start = Time.time;
+				Send<IPointerClickHandler>(hud.ButtonList[1].gameObject, ExecuteEvents.pointerClickHandler);
+				Engine.RunFor(1f);
+				float[] moved = hud.GetComponentInChildren<ProgressBox>().CarProgress;
+				Assert.All(moved, p => Assert.InRange(p, 0.01f, 0.5f));
+				Assert.True(hud.Speed > 0f);
+				Send<IPointerClickHandler>(hud.ButtonList[0].gameObject, ExecuteEvents.pointerClickHandler);
+				int paused = hud.TimePass;
+				Engine.RunFor(1f);
+				Assert.Equal(moved, hud.GetComponentInChildren<ProgressBox>().CarProgress);
+				Assert.Equal(paused, hud.TimePass);
+				Send<IPointerClickHandler>(hud.ButtonList[0].gameObject, ExecuteEvents.pointerClickHandler);
+			});
+			Assert.InRange(Time.time - start - 1f, normal / 2 - 0.1f, normal / 2 + 0.1f);
+			Assert.InRange(hud.TimePass, clock - 50, clock + 50);
+		}
+
+		[Fact]
+		public void AFailStartLosesTimeAgainstTheSameCarThatAPerfectStartBeats()
+		{
+			RaceStatusPanelView hud = StartTestRace(Car("m_01"), Car("m_01"));
+			RunRace(hud, 1.5f);
+			Assert.Equal(CarSteer.SteerGrade.FAIL, RaceManager.Instance.StartGrade);
+			Assert.Equal("LOSE", At(hud, "Result/Title").GetComponent<Text>().text);
+			int fail = hud.TimePass;
+
+			Send<IPointerClickHandler>(At(hud, "Result/Repeat"), ExecuteEvents.pointerClickHandler);
+			RunRace(hud, 3.05f);
+			Assert.Equal(CarSteer.SteerGrade.PERFECT, RaceManager.Instance.StartGrade);
+			Assert.Equal("WIN", At(hud, "Result/Title").GetComponent<Text>().text);
+			Assert.InRange(fail - hud.TimePass, 1900, 2000);
 		}
 
 		[Theory]
