@@ -136,6 +136,24 @@ public abstract class CarEditGroupAction : WDGroupedAction
         view.PlayViewEnterAnimation(_onShown);
     }
 
+    /// <summary>
+    /// After the game server changed the part being modified: the reply's basic data is kept, the
+    /// player's parts reload, and the part (on the edited car too) is read again.
+    /// </summary>
+    protected void reloadPartModifying(Dictionary<string, object> _reply, Action _onReloaded)
+    {
+        GameDataManager.PlayerDataManager.UpdateInfo((Dictionary<string, object>)((Dictionary<string, object>)_reply["data"])["info"]);
+        PlayerAPIHandler.ReloadPlayerPartsData(_isLoaded =>
+        {
+            if (_isLoaded)
+            {
+                partModifying = GameDataManager.PlayerDataManager.GetPartsData(partModifying.id);
+                ModifiedCarDetail.partsDict[editablePartType] = partModifying;
+                _onReloaded();
+            }
+        });
+    }
+
     protected string getEventName(FsmEvent _event)
     {
         return _event.Name;

@@ -120,6 +120,11 @@ public static class ServerCommManager
     public static void GetStoreData(Action<bool, Dictionary<string, object>> _callback) { Send("GetStoreData", Args(), _callback); }
     #endregion
 
+    #region Parts
+    public static void UpgradePart(string _itemId, List<string> _fodderIds, Action<bool, Dictionary<string, object>> _callback) { Send("UpgradePart", Args("itemId", _itemId, "fodder", _fodderIds), _callback); }
+    public static void ModPart(string _itemId, int _slotIdx, Action<bool, Dictionary<string, object>> _callback) { Send("ModPart", Args("itemId", _itemId, "slot", _slotIdx), _callback); }
+    #endregion
+
     #region Social
     public static void GetFriendList(Action<bool, Dictionary<string, object>> _callback) { Send("GetFriendList", Args(), _callback); }
     public static void SearchFriend(string _friendCode, Action<bool, Dictionary<string, object>> _callback) { Send("SearchFriend", Args("friendCode", _friendCode), _callback); }

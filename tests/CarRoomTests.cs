@@ -13,14 +13,14 @@ namespace Game.Tests
 	{
 		string car1, car2, car3;
 
-		/// <summary>A player with three cars: the starting car (body and a motor), a motor car and a chassis car.</summary>
+		/// <summary>A player with three cars: the starting car (less its chassis), a motor car and a chassis car.</summary>
 		void PlayerWithThreeCars()
 		{
 			SignUp();
 			GameServer.Player p = server.Players.Values.Single();
 			car1 = p.Id + "-car1"; car2 = p.Id + "-car2"; car3 = p.Id + "-car3";
-			foreach (var (itemId, carId) in new[] { (p.Id + "-1", car1), (p.Id + "-3", car2), (p.Id + "-5", car3) })
-				p.Parts[itemId] = p.Parts[itemId].Replace("\"exp\"", "\"carId\":\"" + carId + "\",\"exp\"");
+			foreach (var (itemId, carId) in new[] { (p.Id + "-3", car2), (p.Id + "-5", car3) })
+				p.Parts[itemId] = p.Parts[itemId].Replace("\"exp\"", "\"carId\":\"" + carId + "\",\"exp\"").Replace(",\"carId\":\"" + car1 + "\"", "");
 			Assert.True(Await<bool>(PlayerAPIHandler.ReloadPlayerPartsData));
 		}
 
@@ -120,7 +120,7 @@ namespace Game.Tests
 		{
 			PlayerWithThreeCars();
 			CarSelect3DWorldPanel panel = OpenGarage();
-			Assert.Equal(("sh_01", "80", "12333"), (GameObject.Find("UI/Canvas/CarSelect3DWorld/Detail/Name").GetComponent<InputField>().text, Text("UI/Canvas/CarSelect3DWorld/Detail/Weight"), Text("UI/Canvas/CarSelect3DWorld/Detail/Rpm")));
+			Assert.Equal(("sh_01", "104", "12333"), (GameObject.Find("UI/Canvas/CarSelect3DWorld/Detail/Name").GetComponent<InputField>().text, Text("UI/Canvas/CarSelect3DWorld/Detail/Weight"), Text("UI/Canvas/CarSelect3DWorld/Detail/Rpm")));
 			Assert.Equal((false, false, false), (Enabled("Delete"), Enabled("Revert"), Enabled("MainCar")));
 			InputField name = GameObject.Find("UI/Canvas/CarSelect3DWorld/Detail/Name").GetComponent<InputField>();
 			name.Type("Bolt");
@@ -156,7 +156,7 @@ namespace Game.Tests
 			Engine.RunFrames(1);
 			var types = GameObject.Find("UI/Canvas/TypeSelect/Types").GetComponentsInChildren<Button>();
 			Assert.Equal(GameDataManager.PartsDataManager.GetEditablePartTypeNames(), types.Select(b => b.name));
-			Assert.Equal(new[] { "body", "motor" }, types.Where(b => b.interactable).Select(b => b.name));
+			Assert.Equal(new[] { "body", "motor", "gearset", "wheel", "tire" }, types.Where(b => b.interactable).Select(b => b.name));
 			Assert.All(types, b => Assert.NotNull(b.GetComponent<Image>().sprite));
 			Assert.Equal((CustomizingRoom.CameraPointID.CarEdit, (EditablePartTypeEnum?)EditablePartTypeEnum.body), (CarRoomController.Instance.CameraPoint, CarRoomController.Instance.LookedAtPart));
 
@@ -174,6 +174,7 @@ namespace Game.Tests
 			OpenGarage();
 			Tap("UI/Canvas/CarSelect3DWorld/Edit/Button");
 			((TypeSelectPanel)ui.GetPanelView(MainUIController.PanelViewID.TypeSelect)).ForceTypeSelect(0);
+			Engine.RunFrames(1);
 			Tap("UI/Canvas/PartDetail/Details/ShellEdit");
 			Engine.RunFrames(2);
 			Assert.Equal("BodySticker", ui.UIFsm.Fsm.ActiveState.Name);

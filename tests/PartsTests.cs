@@ -38,6 +38,8 @@ namespace Game.Tests
 			});
 			for (int i = 0; i < 50 && !done; i++) Engine.RunFrames(1);
 			Assert.True(done);
+			// These tests take the starting car with only its body fitted.
+			foreach (int n in new[] { 1, 5, 6, 7, 8, 9 }) GameDataManager.PlayerDataManager.GetPlayerPart(Item(n)).Remove("carId");
 		}
 
 		string Item(int n) => playerId + "-" + n;
@@ -141,7 +143,7 @@ namespace Game.Tests
 		public void PartDetailShowsAPartWithItsMenu()
 		{
 			LoadPlayerParts();
-			ui.MoveToAction("PART_DETAIL");
+			ui.AddPanelView(MainUIController.PanelViewID.PartDetail);
 			Engine.RunFrames(1);
 			var panel = (PartDetailPanel)ui.GetPanelView(MainUIController.PanelViewID.PartDetail);
 			panel.SetStartingState(GameDataManager.PlayerDataManager.GetPartsData(Item(5)));
@@ -166,8 +168,7 @@ namespace Game.Tests
 		public void UpgradePicksUpToFiveFodderPartsAndPreviewsTheResult()
 		{
 			LoadPlayerParts();
-			ui.MoveToAction("PART_DETAIL");
-			ui.MoveToAction("UPGRADE");
+			ui.AddPanelView(MainUIController.PanelViewID.PartUpgrade);
 			Engine.RunFrames(1);
 			var panel = (PartUpgradePanel)ui.GetPanelView(MainUIController.PanelViewID.PartUpgrade);
 			var ids = Enumerable.Range(2, 8).Select(Item).ToList();
@@ -196,8 +197,7 @@ namespace Game.Tests
 		{
 			LoadPlayerParts();
 			PlayerPrefs.SetString("NEW_PARTS", Item(6));
-			ui.MoveToAction("PART_DETAIL");
-			ui.MoveToAction("UPGRADE");
+			ui.AddPanelView(MainUIController.PanelViewID.PartUpgrade);
 			Engine.RunFrames(1);
 			var panel = (PartUpgradePanel)ui.GetPanelView(MainUIController.PanelViewID.PartUpgrade);
 			var ids = Enumerable.Range(2, 8).Select(Item).ToList();
@@ -224,8 +224,7 @@ namespace Game.Tests
 		public void ModConfirmNeedsTheMaterialsAndTheCoins()
 		{
 			LoadPlayerParts();
-			ui.MoveToAction("PART_DETAIL");
-			ui.MoveToAction("MOD");
+			ui.AddPanelView(MainUIController.PanelViewID.ModPartConfirmPopPanel);
 			Engine.RunFrames(1);
 			var panel = (ModPartConfirmPopPanel)ui.GetPanelView(MainUIController.PanelViewID.ModPartConfirmPopPanel);
 			PartsData motor = GameDataManager.PlayerDataManager.GetPartsData(Item(2));
