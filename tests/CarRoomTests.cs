@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -150,6 +151,8 @@ namespace Game.Tests
 		[Fact]
 		public void TypeSelectListsThePartTypesLooksAtTheFocusedPartAndPicksIt()
 		{
+			// The type select opens on the type edited last (kept by the edit actions); this is a first visit.
+			typeof(CarEditGroupAction).GetProperty("editablePartType", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, EditablePartTypeEnum.body);
 			PlayerWithThreeCars();
 			OpenGarage();
 			Tap("UI/Canvas/CarSelect3DWorld/Edit/Button");
@@ -166,6 +169,106 @@ namespace Game.Tests
 			Assert.Equal(EditablePartTypeEnum.motor, CarRoomController.Instance.LookedAtPart);
 			Tap("UI/Canvas/TypeSelect/Types/motor");
 			Assert.Equal("CarPart", ui.UIFsm.Fsm.ActiveState.Name);
+		}
+
+		/// <summary>A new player's fitted motor in the part detail: Garage, Edit, Motor picked.</summary>
+		GameServer.Player OpenMotor()
+		{
+			SignUp();
+			Assert.True(Await<bool>(PlayerAPIHandler.ReloadPlayerPartsData));
+			OpenGarage();
+			Tap("UI/Canvas/CarSelect3DWorld/Edit/Button");
+			Tap("UI/Canvas/TypeSelect/Types/motor");
+			Tap("UI/Canvas/TypeSelect/Types/motor");
+			Engine.RunFrames(1);
+			return server.Players.Values.Single();
+		}
+
+		static void TapAndWait(string path)
+		{
+			Tap(path);
+			Engine.RunFrames(3);
+		}
+
+		static string Cells(string path) => string.Join(",", GameObject.Find(path).GetComponentsInChildren<ItemCell>().Select(c => c is PartItemCell m ? m.Text : c.name));
+
+		[Fact]
+		public void PartDetailShowsTheCarsPartOfThePickedType()
+		{
+			OpenMotor();
+			Assert.Equal(new[] { "m_01", "2/10", "140/150", "50" }, new[] { "Name", "Level", "Exp", "Weight" }.Select(t => Text("UI/Canvas/PartDetail/Details/" + t)));
+			Assert.Equal(new[] { true, true, false, false }, GameObject.Find("UI/Canvas/PartDetail/Details").GetComponentsInChildren<Button>().Select(b => b.interactable));
+		}
+
+		[Fact]
+		public void UpgradeUsesUpThePickedFreePartsForTheCostAndIsRefusedWithoutTheCoins()
+		{
+			GameServer.Player p = OpenMotor();
+			TapAndWait("UI/Canvas/PartDetail/Details/Upgrade");
+			Tap("UI/Canvas/PartUpgrade/Sort/Order/Button");
+			Tap("UI/Canvas/PartUpgrade/Sort/Order/Button");
+			Assert.Equal(p.Id + "-3," + p.Id + "-2", Cells("UI/Canvas/PartUpgrade/Cells"));
+			Tap("UI/Canvas/PartUpgrade/Cells/container/" + p.Id + "-2");
+			Tap("UI/Canvas/PartUpgrade/Cells/container/" + p.Id + "-3");
+			Assert.Equal(("3/10", "300"), (Text("UI/Canvas/PartUpgrade/After/Level").Substring(4), Text("UI/Canvas/PartUpgrade/Cost")));
+
+			p.Currencies["coins"] = 100;
+			Tap("UI/Canvas/PartUpgrade/Upgrade/Button");
+			Answer("Yes");
+			Engine.RunFrames(2);
+			Assert.Equal("Not enough currency.", Answer("Ok"));
+			Assert.Equal((2, 240L), (Player.GetFreeParts(PartsType.motor).Count, Player.GetPlayerPart(p.Id + "-1")["exp"]));
+
+			p.Currencies["coins"] = 1000;
+			Tap("UI/Canvas/PartUpgrade/Upgrade/Button");
+			Assert.Equal("Upgrade with 2 parts for 300 coins?", Answer("Yes"));
+			Engine.RunFrames(5);
+			Assert.Equal(("3/10", "20/200", 700), (Text("UI/Canvas/PartUpgrade/Level"), Text("UI/Canvas/PartUpgrade/Exp"), Player.GetCurrency(StoreDataManager.Currency.coins)));
+			Assert.Equal((0, false), (Player.GetFreeParts(PartsType.motor).Count, p.Parts.ContainsKey(p.Id + "-2")));
+			TapAndWait("UI/Canvas/Back");
+			Assert.Equal(("3/10", true), (Text("UI/Canvas/PartDetail/Details/Level"), CarRoomController.Instance.CustomModelCar.gameObject.activeSelf));
+		}
+
+		[Fact]
+		public void ModShowsTheSlotsMaterialsAndUsesThemAndTheCoins()
+		{
+			GameServer.Player p = OpenMotor();
+			TapAndWait("UI/Canvas/PartDetail/Details/Mod");
+			Assert.Equal(("3/3,5/3", "100", true), (Cells("UI/Canvas/ModPartConfirmPopPanel/Materials"), Text("UI/Canvas/ModPartConfirmPopPanel/Cost"),
+				GameObject.Find("UI/Canvas/ModPartConfirmPopPanel/Yes/Button").GetComponent<Button>().interactable));
+			TapAndWait("UI/Canvas/ModPartConfirmPopPanel/Yes/Button");
+			Assert.Equal(("CarPart", 0, 2, 900), (ui.UIFsm.Fsm.ActiveState.Name, p.Materials["mat_coil"], p.Materials["mat_gear"], p.Currencies["coins"]));
+			Assert.Equal(1, Player.GetPartsData(p.Id + "-1").modSlots[0].count);
+
+			TapAndWait("UI/Canvas/PartDetail/Details/Mod");
+			Assert.Equal(("<color=#ff0000>0</color>/3,<color=#ff0000>2</color>/3", false), (Cells("UI/Canvas/ModPartConfirmPopPanel/Materials"),
+				GameObject.Find("UI/Canvas/ModPartConfirmPopPanel/Yes/Button").GetComponent<Button>().interactable));
+		}
+
+		[Fact]
+		public void ServerRefusalsOfUpgradesAndModsReachTheirPopups()
+		{
+			GameServer.Player p = OpenMotor();
+			TapAndWait("UI/Canvas/PartDetail/Details/Upgrade");
+			var panel = (PartUpgradePanel)ui.GetPanelView(MainUIController.PanelViewID.PartUpgrade);
+			foreach (var (fodder, error) in new[] { (p.Id + "-4", "A part fitted to a car can't be used up."), ("100999-1", "The part was not found.") })
+			{
+				panel.OnPartsSelected(new List<string> { fodder });
+				Answer("Yes");
+				Engine.RunFrames(2);
+				Assert.Equal(error, Answer("Ok"));
+			}
+			TapAndWait("UI/Canvas/Back");
+
+			foreach (var (mat, coins, error) in new[] { (1, 1000, "Not enough materials."), (3, 0, "Not enough currency.") })
+			{
+				TapAndWait("UI/Canvas/PartDetail/Details/Mod");
+				(p.Materials["mat_coil"], p.Currencies["coins"]) = (mat, coins);
+				TapAndWait("UI/Canvas/ModPartConfirmPopPanel/Yes/Button");
+				Assert.Equal(error, Answer("Ok"));
+				Engine.RunFrames(1);
+				Assert.Equal(("CarPart", mat, 5), (ui.UIFsm.Fsm.ActiveState.Name, p.Materials["mat_coil"], p.Materials["mat_gear"]));
+			}
 		}
 
 		CustomModelCar.ModelPart OpenBodyEditor()
