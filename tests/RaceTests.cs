@@ -99,31 +99,19 @@ namespace Game.Tests
 			Assert.Equal("Friends", ui.UIFsm.ActiveStateName);
 		}
 
-		/// <summary>Holds the start for the seconds given, lets go, then runs the race to its result box.</summary>
-		static void RunRace(RaceStatusPanelView hud, float hold, System.Action onRelease = null)
-		{
-			Engine.RunFor(2.2f);
-			Send<IPointerDownHandler>(At(hud, "Start"), ExecuteEvents.pointerDownHandler);
-			Engine.RunFor(hold);
-			Send<IPointerUpHandler>(At(hud, "Start"), ExecuteEvents.pointerUpHandler);
-			onRelease?.Invoke();
-			for (int i = 0; i < 6000 && !At(hud, "Result").activeSelf; i++) Engine.RunFrames(1);
-			Assert.True(At(hud, "Result").activeSelf);
-		}
-
 		[Fact]
 		public void PauseStopsTheCarsAndTheClockAndSpeedUpHalvesTheTimeTheRaceTakes()
 		{
 			RaceStatusPanelView hud = StartTestRace(Car("m_01"), Car("m_01"));
 			float start = Time.time;
-			RunRace(hud, 3.2f, () => start = Time.time);
+			RunRace(3.2f, () => start = Time.time);
 			float normal = Time.time - start;
 			int clock = hud.TimePass;
 			Assert.Equal(1f, hud.GetComponentInChildren<ProgressBox>().CarProgress[0]);
 			Assert.All(hud.GetComponentInChildren<LapRecordBox>().GetLapTimes(), lap => Assert.InRange(lap, 1000, clock));
 
 			Send<IPointerClickHandler>(At(hud, "Result/Repeat"), ExecuteEvents.pointerClickHandler);
-			RunRace(hud, 3.2f, () =>
+			RunRace(3.2f, () =>
 			{
 				start = Time.time;
 				Send<IPointerClickHandler>(hud.ButtonList[1].gameObject, ExecuteEvents.pointerClickHandler);
@@ -146,13 +134,13 @@ namespace Game.Tests
 		public void AFailStartLosesTimeAgainstTheSameCarThatAPerfectStartBeats()
 		{
 			RaceStatusPanelView hud = StartTestRace(Car("m_01"), Car("m_01"));
-			RunRace(hud, 1.5f);
+			RunRace(1.5f);
 			Assert.Equal(CarSteer.SteerGrade.FAIL, RaceManager.Instance.StartGrade);
 			Assert.Equal("LOSE", At(hud, "Result/Title").GetComponent<Text>().text);
 			int fail = hud.TimePass;
 
 			Send<IPointerClickHandler>(At(hud, "Result/Repeat"), ExecuteEvents.pointerClickHandler);
-			RunRace(hud, 3.05f);
+			RunRace(3.05f);
 			Assert.Equal(CarSteer.SteerGrade.PERFECT, RaceManager.Instance.StartGrade);
 			Assert.Equal("WIN", At(hud, "Result/Title").GetComponent<Text>().text);
 			Assert.InRange(fail - hud.TimePass, 1900, 2000);

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -27,6 +28,20 @@ namespace Game.Tests
 			var go = new GameObject(name);
 			if (parent != null) go.transform.SetParent(parent, false);
 			return go.AddComponent<T>();
+		}
+
+		/// <summary>Holds the race HUD's start for the seconds given, lets go, then runs the race to its result box.</summary>
+		protected static void RunRace(float hold, Action onRelease = null)
+		{
+			Engine.RunFor(2.2f);
+			GameObject start = GameObject.Find("UI/Canvas/RaceStatus/Start");
+			ExecuteEvents.Execute(start, new PointerEventData(), ExecuteEvents.pointerDownHandler);
+			Engine.RunFor(hold);
+			ExecuteEvents.Execute(start, new PointerEventData(), ExecuteEvents.pointerUpHandler);
+			Engine.RunFrames(1);
+			onRelease?.Invoke();
+			for (int i = 0; i < 6000 && GameObject.Find("UI/Canvas/RaceStatus/Result") == null; i++) Engine.RunFrames(1);
+			Assert.NotNull(GameObject.Find("UI/Canvas/RaceStatus/Result"));
 		}
 
 		protected static RectTransform Rect(string name, Transform parent, Vector2 size)

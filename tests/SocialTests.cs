@@ -189,6 +189,9 @@ namespace Game.Tests
 		public void AFriendsCarShowsBesideThePlayersAndATestRaceRunsAgainstItsGhost()
 		{
 			Befriend(ann, bob, 2);
+			// Bob's car has the faster motor.
+			string bobMotor = bob.Parts.Keys.Single(id => bob.Parts[id].Contains("carId") && bob.Parts[id].Contains("\"motor\""));
+			bob.Parts[bobMotor] = bob.Parts[bobMotor].Replace("m_01", "m_02");
 			Enter("SOCIETY", "FRIENDS");
 			Tap(Panel(MainUIController.PanelViewID.SocialGroup), "Tabs/AddFriends/Button");
 			Enter();
@@ -222,6 +225,21 @@ namespace Game.Tests
 			Assert.Equal(new[] { ann.Id + "-car1", bob.Id + "-car1" }, race.Cars.Select(c => c.id));
 			Assert.Equal(new[] { false, true }, race.Cars.Select(c => c.shadow));
 			Assert.Equal("STAGE_1_2", race.StageData["stageId"]);
+
+			RaceStatusPanelView hud = (RaceStatusPanelView)Panel(MainUIController.PanelViewID.RaceStatus);
+			RunRace(3.2f, () =>
+			{
+				Engine.RunFor(12f);
+				Assert.All(hud.GetComponentInChildren<ProgressBox>().CarProgress, p => Assert.InRange(p, 0.1f, 0.9f));
+				Assert.True(hud.Speed > 0f && hud.Lap == 2);
+				Assert.InRange(hud.GetComponentInChildren<LapRecordBox>().GetLapTimes()[0], 5000, 12000);
+			});
+			Assert.Equal("LOSE", Text(hud, "Result/Title"));
+			Assert.Equal(3, hud.Lap);
+			Tap(hud, "Result/Ok");
+			Assert.Equal("Friends", ui.UIFsm.Fsm.ActiveStateName);
+			Assert.NotNull(Panel(MainUIController.PanelViewID.SocialFriend));
+			Assert.True(MainUIController.MenuPair.gameObject.activeSelf);
 		}
 
 		[Fact]

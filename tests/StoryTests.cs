@@ -75,31 +75,36 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheStageDialogPlaysBeforeTheRaceAndTheAfterDialogOnlyAfterAWin()
+		public void AWonStageRacePlaysItsAfterDialogThenTheMapAndALostOneGoesStraightBack()
 		{
-			Enter("STORY", "STAGE");
-			Assert.Equal("StoryStart", ui.UIFsm.ActiveStateName);
+			SignUp();
+			Assert.True(Await<bool>(PlayerAPIHandler.ReloadPlayerPartsData));
+			OpenAct1();
+			Tap("UI/Canvas/StageMenu/Stage1");
+			Engine.RunFrames(2);
 			Assert.Equal("First race? Show me what that car can do.", Line);
 			Tap("UI/Canvas/Dialog/Next");
 			Assert.Equal("Watch me.", Line);
 			Tap("UI/Canvas/Dialog/Next");
 			Engine.RunFrames(2);
-			Assert.Equal("StoryRace", ui.UIFsm.ActiveStateName);
-			Assert.Null(Line);
-
-			ui.UIFsm.Fsm.Variables.GetFsmBool("winRace").Value = true;
-			Enter("DONE");
+			RunRace(3.2f);
+			Assert.Equal("WIN", Text("UI/Canvas/RaceStatus/Result/Title"));
+			Tap("UI/Canvas/RaceStatus/Result/Ok");
+			Engine.RunFrames(2);
 			Assert.Equal("Not bad for a rookie!", Line);
 			Tap("UI/Canvas/Dialog/Next");
 			Engine.RunFrames(2);
 			Assert.Equal("Story", ui.UIFsm.ActiveStateName);
 
-			ui.UIFsm.Fsm.Variables.GetFsmBool("winRace").Value = false;
-			Enter("STAGE");
-			Tap("UI/Canvas/Dialog/Next");
-			Tap("UI/Canvas/Dialog/Next");
+			// Zoe's car, on STAGE_1_3, is faster than the player's.
+			Tap("UI/Canvas/ActMenu/ActList/Container/ACT_1");
 			Engine.RunFrames(2);
-			Enter("DONE");
+			Tap("UI/Canvas/StageMenu/Stage3");
+			Engine.RunFrames(2);
+			RunRace(3.2f);
+			Assert.Equal("LOSE", Text("UI/Canvas/RaceStatus/Result/Title"));
+			Tap("UI/Canvas/RaceStatus/Result/Ok");
+			Engine.RunFrames(2);
 			Assert.Equal("Story", ui.UIFsm.ActiveStateName);
 			Assert.Null(Line);
 		}

@@ -54,7 +54,6 @@ namespace Game.Tests
 			Tap(Popup + "Dialog/Next");
 			Assert.Equal(3, GameLocalSaveManager.LoadTutorialStep());
 
-			RaceManager.Instance.SetupData(RaceMode.TEST_TA, new List<Dictionary<string, object>> { new Dictionary<string, object> { { "name", "Ann" }, { "car", new Dictionary<string, object>() } } }, new Dictionary<string, object>(), true, 0);
 			Enter("STORY", "STAGE");
 			Tap("UI/Canvas/Dialog/Next");
 			Tap("UI/Canvas/Dialog/Next");
@@ -67,7 +66,8 @@ namespace Game.Tests
 			Engine.RunFor(2.5f);
 			Assert.Null(Shown("Hints"));
 
-			RaceManager.Instance.ShowResult(true);
+			RunRace(3.2f);
+			Assert.Equal(5, tutorial.TutorialStep);
 			Assert.Equal("Well driven!", Shown("Dialog/Text"));
 		}
 
