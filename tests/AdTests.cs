@@ -135,6 +135,7 @@ namespace Game.Tests
 		[InlineData("supersonic_bonus", "supersonic: reward Coins x25 for supersonic_bonus", false)]
 		public void RewardedVideosGrantTheirReward_WhateverTheFinishReport(string placement, string reward, bool reported)
 		{
+			BootScene.AddManagers();
 			BootScene.AddUI();
 			StartAds(SignUp());
 			string log = Log(() =>
