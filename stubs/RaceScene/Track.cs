@@ -19,7 +19,7 @@ namespace RaceScene
 		/// <summary>
 		/// The seconds the player's car gains at the start by launch grade (below zero, loses).
 		/// </summary>
-		public static readonly Dictionary<CarSteer.SteerGrade, float> LaunchGain = new Dictionary<CarSteer.SteerGrade, float>
+		static readonly Dictionary<CarSteer.SteerGrade, float> LaunchGain = new Dictionary<CarSteer.SteerGrade, float>
 		{
 			{ CarSteer.SteerGrade.PERFECT, 0.5f }, { CarSteer.SteerGrade.GOOD, 0.2f }, { CarSteer.SteerGrade.NORMAL, 0f }, { CarSteer.SteerGrade.FAIL, -1.5f }
 		};
