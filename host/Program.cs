@@ -121,7 +121,7 @@ namespace Host
 
 		static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 
-		/// <summary>The display: every active object that shows a text, a button or a value.</summary>
+		/// <summary>The display: every active object that shows a text, a button, a value or an image.</summary>
 		public static string Show()
 		{
 			var sb = new StringBuilder();
@@ -147,6 +147,7 @@ namespace Host
 				case Slider s when s.enabled: return "slider " + s.value.ToString("0.##", CultureInfo.InvariantCulture);
 				case InputField f when f.enabled: return "input \"" + f.text + "\"";
 				case ScrollRect sr when sr.enabled && sr.content != null: return "scroll " + sr.verticalNormalizedPosition.ToString("0.##", CultureInfo.InvariantCulture);
+				case Image img when img.enabled && img.GetComponent<Selectable>() == null: return "image";
 				default: return null;
 			}
 		}

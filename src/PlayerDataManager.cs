@@ -42,6 +42,11 @@ public class PlayerDataManager
         get { return GetLevel(GetInt("exp")); }
     }
 
+    public int Exp
+    {
+        get { return GetInt("exp"); }
+    }
+
     public void SetFriendCode(string _friendCode)
     {
         FriendCode = _friendCode;
@@ -116,17 +121,31 @@ public class PlayerDataManager
     /// </summary>
     public int GetLevel(int _exp)
     {
-        if (levelExp == null)
-        {
-            var table = (Dictionary<string, object>)MiniJSON.Json.Deserialize(Resources.Load<TextAsset>("Data/PlayerLevel").text);
-            levelExp = ((List<object>)table["exp"]).ConvertAll(Convert.ToInt32).ToArray();
-        }
+        LoadLevelExp();
         int level = 1;
         while (level < levelExp.Length && _exp >= levelExp[level])
         {
             level++;
         }
         return level;
+    }
+
+    /// <summary>
+    /// The exp the level starts at (past the last level, the last level's).
+    /// </summary>
+    public int GetLevelExp(int _level)
+    {
+        LoadLevelExp();
+        return levelExp[Mathf.Clamp(_level, 1, levelExp.Length) - 1];
+    }
+
+    private static void LoadLevelExp()
+    {
+        if (levelExp == null)
+        {
+            var table = (Dictionary<string, object>)MiniJSON.Json.Deserialize(Resources.Load<TextAsset>("Data/PlayerLevel").text);
+            levelExp = ((List<object>)table["exp"]).ConvertAll(Convert.ToInt32).ToArray();
+        }
     }
 
     public int GetStageRank(string _stageId)

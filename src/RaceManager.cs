@@ -9,7 +9,8 @@ using UnityEngine;
 /// grade from the reaction time), keeps the race clock (stopped by pause, doubled by speed-up) and
 /// shows the result. The race itself (the cars on the track) is the race scene's: it starts when the
 /// player's car is released, runs on the race clock and shows on the HUD, and the player's finish
-/// ends the race.
+/// ends the race. A story race's end is the stage's: the game server is told its stars and the story
+/// result shows what the player gained.
 /// </summary>
 public class RaceManager : MonoBehaviour
 {
@@ -64,6 +65,7 @@ public class RaceManager : MonoBehaviour
 	public int CameraIndex { get; private set; }
 	public float ReactionTime { get; private set; }
 	public CarSteer.SteerGrade StartGrade { get; private set; }
+	public int Stars { get; private set; }
 
 	public static CarSteer.SteerGrade GradeOfReaction(float _reaction)
 	{
@@ -148,6 +150,7 @@ public class RaceManager : MonoBehaviour
 		if (laps >= this.numLap)
 		{
 			bool isWin = this.track.IsFirst(0);
+			this.Stars = this.track.Stars();
 			this.track = null;
 			this.ShowResult(isWin);
 		}
@@ -168,8 +171,6 @@ public class RaceManager : MonoBehaviour
 		this.hud.SetupCarProgress(this.Players.Count, 0);
 		HashSet<PowerupsTypeEnum> powerups = this.Cars[0].powerups;
 		this.hud.SetupPowerups(powerups.Contains(PowerupsTypeEnum.boost), powerups.Contains(PowerupsTypeEnum.brake), powerups.Contains(PowerupsTypeEnum.shield));
-		// A test race against a friend's car keeps no best time.
-		this.hud.InitTaResult(0, this.numLap);
 		this.PlayStart();
 	}
 
@@ -182,6 +183,17 @@ public class RaceManager : MonoBehaviour
 		this.track = null;
 		this.lapsRecorded = 0;
 		this.lastLapEnd = 0;
+		// The result box starts from the player's data as each run starts.
+		if (this.Mode == RaceMode.STORY)
+		{
+			PlayerDataManager player = GameDataManager.PlayerDataManager;
+			this.hud.InitStoryResult(player.PlayerLevel, player.Exp, player.GetLevelExp);
+		}
+		else
+		{
+			// A test race against a friend's car keeps no best time.
+			this.hud.InitTaResult(0, this.numLap);
+		}
 		this.hud.PlayViewEnterAnimation(() => this.hud.ShowLaneInfos(this.Players, 0, () => this.hud.ShowCarControl(() =>
 			this.hud.ReadyToCountDown(false, () => { this.isRacing = true; }, this.HandleOnReleaseCar))));
 	}
@@ -211,7 +223,8 @@ public class RaceManager : MonoBehaviour
 
 	/// <summary>
 	/// The race's end: the clock stops, the UI state machine's winRace takes the result and the
-	/// mode's result box opens (OK leaves the race state); onShowResult is told.
+	/// mode's result box opens (OK leaves the race state): the story's for a story race, else the
+	/// time attack's; onShowResult is told.
 	/// </summary>
 	public void ShowResult(bool _isWin)
 	{
@@ -225,10 +238,48 @@ public class RaceManager : MonoBehaviour
 		{
 			this.hud.PlayerGoal();
 		}
-		this.hud.ShowTaResultBox(_isWin, Mathf.FloorToInt(this.raceTime * 1000f), () => MainUIController.Instance.MoveToAction(RACE_END_EVENT));
+		int time = Mathf.FloorToInt(this.raceTime * 1000f);
+		Action leave = () => MainUIController.Instance.MoveToAction(RACE_END_EVENT);
+		if (this.Mode == RaceMode.STORY)
+		{
+			this.ShowStoryResult(_isWin, time, leave);
+		}
+		else
+		{
+			this.hud.ShowTaResultBox(_isWin, time, leave);
+		}
 		if (this.onShowResult != null)
 		{
 			this.onShowResult();
 		}
+	}
+
+	/// <summary>
+	/// The game server is told the selected stage's stars; its answer (the player's info, stage
+	/// records and the race's rewards) goes to the player's data, and the story result box shows the
+	/// stars, the time, the score, the player's level and exp, and the rewards.
+	/// </summary>
+	protected void ShowStoryResult(bool _isWin, int _time, Action _callback)
+	{
+		string stageId = MainUIController.Instance.UIFsm.Fsm.Variables.GetFsmString("stageIDSelected").Value;
+		ServerCommManager.FinishStage(stageId, this.Stars, (bool _isSuccess, Dictionary<string, object> _reply) =>
+		{
+			PlayerDataManager player = GameDataManager.PlayerDataManager;
+			Dictionary<string, object> rewards = new Dictionary<string, object>();
+			if (_isSuccess)
+			{
+				Dictionary<string, object> data = (Dictionary<string, object>)_reply["data"];
+				player.SetStartingData(data);
+				foreach (Dictionary<string, object> reward in (List<object>)data["rewards"])
+				{
+					rewards[(string)reward["type"]] = reward["qty"];
+				}
+			}
+			else
+			{
+				PopupController.AddErrorPopup(_reply);
+			}
+			this.hud.ShowStoryResultBox(this.Stars, _isWin, _time, this.hud.Score, player.PlayerLevel, player.Exp, rewards, _callback);
+		});
 	}
 }

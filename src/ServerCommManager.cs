@@ -125,6 +125,10 @@ public static class ServerCommManager
     public static void ModPart(string _itemId, int _slotIdx, Action<bool, Dictionary<string, object>> _callback) { Send("ModPart", Args("itemId", _itemId, "slot", _slotIdx), _callback); }
     #endregion
 
+    #region Story
+    public static void FinishStage(string _stageId, int _stars, Action<bool, Dictionary<string, object>> _callback) { Send("FinishStage", Args("stageId", _stageId, "stars", _stars), _callback); }
+    #endregion
+
     #region Social
     public static void GetFriendList(Action<bool, Dictionary<string, object>> _callback) { Send("GetFriendList", Args(), _callback); }
     public static void SearchFriend(string _friendCode, Action<bool, Dictionary<string, object>> _callback) { Send("SearchFriend", Args("friendCode", _friendCode), _callback); }

@@ -146,6 +146,22 @@ namespace Game.Tests
 			Assert.InRange(fail - hud.TimePass, 1900, 2000);
 		}
 
+		[Fact]
+		public void TheStarsAreNoneForALostRaceElseOnePlusTheLaunchsBonus()
+		{
+			int Stars(string opponentMotor, CarSteer.SteerGrade launch)
+			{
+				var cars = new[] { Car("m_01"), Car(opponentMotor) }.Select(GameDataManager.PartsDataManager.GetRaceCarData).ToList();
+				var track = new RaceScene.Track(cars, new[] { 1f }, 3, launch);
+				track.Step(60f);
+				return track.Stars();
+			}
+			Assert.Equal(0, Stars("m_02", CarSteer.SteerGrade.PERFECT));
+			Assert.Equal(1, Stars("m_01", CarSteer.SteerGrade.NORMAL));
+			Assert.Equal(2, Stars("m_01", CarSteer.SteerGrade.GOOD));
+			Assert.Equal(3, Stars("m_01", CarSteer.SteerGrade.PERFECT));
+		}
+
 		[Theory]
 		[InlineData(-0.001f, CarSteer.SteerGrade.FAIL)]
 		[InlineData(0f, CarSteer.SteerGrade.PERFECT)]

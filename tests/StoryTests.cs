@@ -74,35 +74,56 @@ namespace Game.Tests
 			Assert.Equal("2 Zoe", Text("UI/Canvas/RaceStatus/Lanes/Lane2"));
 		}
 
-		[Fact]
-		public void AWonStageRacePlaysItsAfterDialogThenTheMapAndALostOneGoesStraightBack()
+		/// <summary>Stage 1 of act 1 from the stage menu, through its two dialog lines.</summary>
+		void PlayStage1()
 		{
-			SignUp();
-			Assert.True(Await<bool>(PlayerAPIHandler.ReloadPlayerPartsData));
-			OpenAct1();
 			Tap("UI/Canvas/StageMenu/Stage1");
 			Engine.RunFrames(2);
 			Assert.Equal("First race? Show me what that car can do.", Line);
 			Tap("UI/Canvas/Dialog/Next");
-			Assert.Equal("Watch me.", Line);
 			Tap("UI/Canvas/Dialog/Next");
 			Engine.RunFrames(2);
-			RunRace(3.2f);
-			Assert.Equal("WIN", Text("UI/Canvas/RaceStatus/Result/Title"));
+		}
+
+		static int StarsShown => GameObject.Find("UI/Canvas/RaceStatus/Result").GetComponentsInChildren<UnityEngine.UI.Image>().Count(i => i.name.StartsWith("Star") && i.enabled);
+
+		[Fact]
+		public void AStageWonWithAPerfectStartShowsThreeStarsExpAndCoinsKeepsTheRecordAndPlaysTheAfterDialog()
+		{
+			SignUp();
+			Assert.True(Await<bool>(PlayerAPIHandler.ReloadPlayerPartsData));
+			OpenAct1();
+			PlayStage1();
+			RunRace(3.05f);
+			Assert.Equal("CLEAR", Text("UI/Canvas/RaceStatus/Result/Title"));
+			Assert.Equal(3, StarsShown);
+			Assert.Equal("LV 2  EXP 50/150  +150  LEVEL UP\nexp 150\ncoins 300", Text("UI/Canvas/RaceStatus/Result/Detail"));
+			GameServer.Player p = server.Players.Values.Single();
+			Assert.Equal((3, 150, 1300), (p.StageRecords["STAGE_1_1"], p.Exp, p.Currencies["coins"]));
+			Assert.Equal(3, Player.GetStageRank("STAGE_1_1"));
+
 			Tap("UI/Canvas/RaceStatus/Result/Ok");
 			Engine.RunFrames(2);
 			Assert.Equal("Not bad for a rookie!", Line);
 			Tap("UI/Canvas/Dialog/Next");
 			Engine.RunFrames(2);
 			Assert.Equal("Story", ui.UIFsm.ActiveStateName);
+		}
 
-			// Zoe's car, on STAGE_1_3, is faster than the player's.
-			Tap("UI/Canvas/ActMenu/ActList/Container/ACT_1");
-			Engine.RunFrames(2);
+		[Fact]
+		public void ALostStageShowsNoStarsKeepsNoRecordAndPlaysNoAfterDialog()
+		{
+			SignUp();
+			Assert.True(Await<bool>(PlayerAPIHandler.ReloadPlayerPartsData));
+			OpenAct1();
 			Tap("UI/Canvas/StageMenu/Stage3");
 			Engine.RunFrames(2);
-			RunRace(3.2f);
-			Assert.Equal("LOSE", Text("UI/Canvas/RaceStatus/Result/Title"));
+			RunRace(1.5f);
+			Assert.Equal("FAILED", Text("UI/Canvas/RaceStatus/Result/Title"));
+			Assert.Equal(0, StarsShown);
+			Assert.Equal("LV 1  EXP 0/100  +0", Text("UI/Canvas/RaceStatus/Result/Detail"));
+			Assert.Empty(server.Players.Values.Single().StageRecords);
+			Assert.False(Player.HasStageRecord("STAGE_1_3"));
 			Tap("UI/Canvas/RaceStatus/Result/Ok");
 			Engine.RunFrames(2);
 			Assert.Equal("Story", ui.UIFsm.ActiveStateName);
@@ -110,16 +131,76 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ARepeatedStageSkipsItsDialogOnlyWhenTheOptionIsSet()
+		public void AWonStagePlayedAgainSkipsItsDialogOnlyWithTheOptionAndAStageWithNoRecordStillPlaysIt()
 		{
-			Player.StageRecords["STAGE_1_1"] = 3L;
-			Enter("STORY", "STAGE");
+			SignUp();
+			Assert.True(Await<bool>(PlayerAPIHandler.ReloadPlayerPartsData));
+			OpenAct1();
+			PlayStage1();
+			RunRace(3.2f);
+			Tap("UI/Canvas/RaceStatus/Result/Ok");
+			Engine.RunFrames(2);
+			Tap("UI/Canvas/Dialog/Next");
+			Engine.RunFrames(2);
+
+			Tap("UI/Canvas/ActMenu/ActList/Container/ACT_1");
+			Engine.RunFrames(2);
+			Tap("UI/Canvas/StageMenu/Stage1");
+			Engine.RunFrames(2);
 			Assert.Equal("First race? Show me what that car can do.", Line);
 			Enter("BACK");
 			GameLocalSaveManager.SetOptionData(GameLocalSaveManager.OptionKey.SKIP_DIALOG, true);
-			Enter("STAGE");
+			Tap("UI/Canvas/ActMenu/ActList/Container/ACT_1");
+			Engine.RunFrames(2);
+			Tap("UI/Canvas/StageMenu/Stage2");
+			Engine.RunFrames(2);
+			Assert.Equal("The second track has tighter turns.", Line);
+			Enter("BACK");
+			Tap("UI/Canvas/ActMenu/ActList/Container/ACT_1");
+			Engine.RunFrames(2);
+			Tap("UI/Canvas/StageMenu/Stage1");
+			Engine.RunFrames(2);
 			Assert.Equal("StoryRace", ui.UIFsm.ActiveStateName);
 			Assert.Null(Line);
+		}
+
+		static string[] AvatarBoxes()
+		{
+			return GameObject.Find("UI/Canvas/AvatarSelect/DataBoxes").GetComponentsInChildren<UITextBox>()
+				.Select(b => b.transform.Find("Title").GetComponent<UnityEngine.UI.Text>().text).ToArray();
+		}
+
+		[Fact]
+		public void Stage3WonAtThreeStarsUnlocksItsAvatarAndLevel3UnlocksTheLevelOne()
+		{
+			SignUp();
+			Assert.True(Await<bool>(PlayerAPIHandler.ReloadPlayerPartsData));
+			OpenAct1();
+			Tap("UI/Canvas/StageMenu/Stage3");
+			Engine.RunFrames(2);
+			RunRace(3.05f);
+			Tap("UI/Canvas/RaceStatus/Result/Ok");
+			Engine.RunFrames(2);
+			Tap("UI/Canvas/Dialog/Next");
+			Engine.RunFrames(2);
+			Enter("BACK", "AVATAR");
+			Assert.Equal(new[] { "Rookie", "Mechanic", "???", "Champion" }, AvatarBoxes());
+
+			// Raced again (Repeat), the result counts the exp from where that run started.
+			Enter("BACK");
+			OpenAct1();
+			Tap("UI/Canvas/StageMenu/Stage3");
+			Engine.RunFrames(2);
+			RunRace(3.05f);
+			Tap("UI/Canvas/RaceStatus/Result/Repeat");
+			RunRace(3.05f);
+			Assert.Equal("LV 4  EXP 0/250  +150  LEVEL UP\nexp 150\ncoins 300", Text("UI/Canvas/RaceStatus/Result/Detail"));
+			Tap("UI/Canvas/RaceStatus/Result/Ok");
+			Engine.RunFrames(2);
+			Tap("UI/Canvas/Dialog/Next");
+			Engine.RunFrames(2);
+			Enter("BACK", "AVATAR");
+			Assert.Equal(new[] { "Rookie", "Mechanic", "Veteran", "Champion" }, AvatarBoxes());
 		}
 	}
 }

@@ -10,7 +10,8 @@ namespace RaceScene
 	/// pace from its own specs as the garage shows them (CarSpecs): it speeds up at its motor's torque
 	/// over its weight (m/s²) to a top speed of its motor's rpm over 1000 (m/s); a car with no motor
 	/// stays put. The first car, the player's, starts as its launch grade says: a PERFECT start gains
-	/// time, a FAIL one loses some.
+	/// time, a FAIL one loses some. The player's stars: 0 for a lost race; for a won race 1, plus 1
+	/// for a GOOD launch or 2 for a PERFECT one.
 	/// </summary>
 	public class Track
 	{
@@ -28,6 +29,7 @@ namespace RaceScene
 		readonly float[] accel;
 		readonly float[] top;
 		readonly float[] gain;
+		readonly CarSteer.SteerGrade launch;
 		float time;
 
 		public Track(List<RaceCarData> _cars, float[] _lapLengths, int _numLap, CarSteer.SteerGrade _launch)
@@ -47,6 +49,7 @@ namespace RaceScene
 				this.top[i] = specs.Rpm / 1000f;
 			}
 			this.gain[0] = LaunchGain[_launch];
+			this.launch = _launch;
 		}
 
 		float Length => this.lapEnds[this.lapEnds.Length - 1];
@@ -112,6 +115,16 @@ namespace RaceScene
 				}
 			}
 			return true;
+		}
+
+		/// <summary>The player's stars for the race.</summary>
+		public int Stars()
+		{
+			if (!this.IsFirst(0))
+			{
+				return 0;
+			}
+			return 1 + (this.launch == CarSteer.SteerGrade.PERFECT ? 2 : this.launch == CarSteer.SteerGrade.GOOD ? 1 : 0);
 		}
 	}
 }
