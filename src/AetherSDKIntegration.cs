@@ -75,12 +75,13 @@ public class AetherSDKIntegration : MonoBehaviour
     }
 
     /// <summary>
-    /// Always sends the Android key and secret with no identity, whatever the platform.
+    /// Sends the platform's key and secret (iOS's on iOS, else Android's) with no identity.
     /// </summary>
     private void runAuthentication() {
         Debug.Log("[AetherSDK] RunAuthentication @ " + System.DateTime.UtcNow.ToLongTimeString());
         AuthService svc = SDK.getService("auth") as AuthService;
-        svc.Authenticate(ANDROID_APIKEY, ANDROID_SECRET, AUTHORIZED_SERVICES, null);
+        bool ios = Application.platform == RuntimePlatform.IPhonePlayer;
+        svc.Authenticate(ios ? IOS_APIKEY : ANDROID_APIKEY, ios ? IOS_SECRET : ANDROID_SECRET, AUTHORIZED_SERVICES, null);
     }
 
     private void HandleOnAuthenticated(object sender, AuthEventArgs args) {

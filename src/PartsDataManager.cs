@@ -681,11 +681,11 @@ public class PartsDataManager : MonoBehaviour {
                     }
                     return partDataX.partsId.CompareTo(partDataY.partsId);
                 case "new_parts":
-                    if (GameLocalSaveManager.IsNewPart(partDataX.id))
+                    if (GameLocalSaveManager.IsNewPart(partDataX.id) && !GameLocalSaveManager.IsNewPart(partDataY.id))
                     {
                         return 1;
                     }
-                    else if (GameLocalSaveManager.IsNewPart(partDataY.id))
+                    else if (GameLocalSaveManager.IsNewPart(partDataY.id) && !GameLocalSaveManager.IsNewPart(partDataX.id))
                     {
                         return -1;
                     }

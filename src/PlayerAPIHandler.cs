@@ -191,13 +191,13 @@ public static class PlayerAPIHandler{
                     }
                     
                     HandleLogin(_isSuccess, _returnData, callback, delegate () {
-                        callback(_isSuccess);
+                        LoginWithFacebook(callback);
                     },true);
                 });
             }
             else if (loginState == "ERROR"){
                 HandleLogin(false, null, callback, delegate () {
-                    callback(false);
+                    LoginWithFacebook(callback);
                 },false);
             }
             else{
@@ -326,10 +326,10 @@ public static class PlayerAPIHandler{
 		if(FacebookManager.GetFBSessionDetail(out _fbUId, out _fbToken) == true){
 			ServerCommManager.DisconnectFacebook(_fbUId, _fbToken, delegate (bool _isSuccess, Dictionary<string,object> _returnData)
             {
-				GameLocalSaveManager.RemoveFacebookAccess();
 				RalmeroDebug.Log("DisconnectFacebook:"+_isSuccess);
 				
 				if(_isSuccess){
+					GameLocalSaveManager.RemoveFacebookAccess();
 					// set new player credential
 					Dictionary<string,object> _parsedData = (Dictionary<string,object>)_returnData["data"];
 					if(_parsedData.ContainsKey("playerId") && _parsedData.ContainsKey("secret")){

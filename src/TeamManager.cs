@@ -453,12 +453,8 @@ public class TeamManager : RalmeroSingleton<TeamManager>
 		}
 	}
 	
-	/// <summary>
-	/// The rankings list is private and has no accessor, so subscribers receive these args without
-	/// being able to read the list through this class.
-	/// </summary>
 	public class TeamRankingEventArgs : EventArgs {
-		private List<TeamManager.TeamRanking> rankings;
+		public List<TeamManager.TeamRanking> rankings;
 		
 		public TeamRankingEventArgs(List<TeamManager.TeamRanking> r)
 		{
@@ -504,13 +500,17 @@ public class TeamManager : RalmeroSingleton<TeamManager>
 	}
 	
 	/// <summary>
-	/// Handlers are attached on every call, and they are only removed when a disconnect arrives.
-	/// Calling Connect twice while still connected therefore delivers each message twice.
+	/// Handlers are detached before they are attached, so calling Connect again (while connected, or
+	/// after a connection error) leaves each handler attached once.
 	/// </summary>
 	public static void Connect()
 	{
 		// The singleton instance must already exist, since Awake registers it. Calling before that
 		// point would dereference a missing instance.
+		RPCManager.RPCConnected -= RalmeroSingleton<TeamManager>.instance.OnRPCConnectedHandler;
+		RPCManager.RPCDisconnected -= RalmeroSingleton<TeamManager>.instance.OnRPCDisconnectedHandler;
+		RPCManager.RPCConnectionError -= RalmeroSingleton<TeamManager>.instance.OnRPCConnectionErrorHandler;
+		RPCManager.RPCMessageReceived -= RalmeroSingleton<TeamManager>.instance.OnRPCMessageReceivedHandler;
 		RPCManager.RPCConnected += RalmeroSingleton<TeamManager>.instance.OnRPCConnectedHandler;
 		RPCManager.RPCDisconnected += RalmeroSingleton<TeamManager>.instance.OnRPCDisconnectedHandler;
 		RPCManager.RPCConnectionError += RalmeroSingleton<TeamManager>.instance.OnRPCConnectionErrorHandler;

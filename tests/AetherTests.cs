@@ -146,6 +146,19 @@ namespace Game.Tests
 				account.Identities.Select(i => (i.Type, i.Id, i.Token)));
 		}
 
+		[Fact]
+		public void AnAuthenticatedAccountsCredentialsStayOutOfTheLog()
+		{
+			StartSdk();
+			string log = Log(() =>
+			{
+				AndroidJava.UnitySendMessage("AetherSDK", "dispatch", "auth://onAuthenticated#{\"uid\":\"u-1\",\"ids\":[{\"idType\":\"pw\",\"uid\":\"rider\",\"pw\":\"pw1\"}]}");
+				Engine.RunFrames(1);
+			});
+			Assert.Contains("[Dispatch: AUTH][onAuthenticated]", log);
+			Assert.DoesNotContain("pw1", log);
+		}
+
 		static int raised;
 		static void Raised(object sender, EventArgs e) => raised++;
 

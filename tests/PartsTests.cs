@@ -309,5 +309,13 @@ namespace Game.Tests
 			parts.SetupCarAbilityCurves();
 			Assert.Equal(2.5f, parts.GetCarAbilityGrade(PartsDataManager.CarAbility.Torque, 600));
 		}
+
+		[Fact]
+		public void TwoNewPartsSortByTheirIds()
+		{
+			PlayerPrefs.SetString("NEW_PARTS", "rr_02-x,rr_01-x");
+			PartsData first = parts.CreatePartsData(Part("rr_01", 0)), second = parts.CreatePartsData(Part("rr_02", 0));
+			Assert.Equal((-1, 1), (PartsDataManager.ComparePartData(first, second, "new_parts"), PartsDataManager.ComparePartData(second, first, "new_parts")));
+		}
 	}
 }

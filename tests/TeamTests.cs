@@ -292,15 +292,11 @@ namespace Game.Tests
 			string top = cid.Next(RPCMsg.MsgOneofCase.TeamStatus).TeamStatus.TeamId;
 			lock (game) game.Teams[top].RankingPts = 500;
 			TeamManager.GetTeamRanking(id);
-			TeamManager.TeamRanking mine = Assert.Single(Rankings(Next<TeamManager.TeamRankingEventArgs>("GetTeamRankingResult")));
+			TeamManager.TeamRanking mine = Assert.Single(Next<TeamManager.TeamRankingEventArgs>("GetTeamRankingResult").rankings);
 			Assert.Equal((id, 2, 2), (mine.TeamID, mine.Rank, mine.Members.Count));
 			TeamManager.GetTeamRankingTable();
-			Assert.Equal(new[] { "Top", "Racers" }, Rankings(Next<TeamManager.TeamRankingEventArgs>("GetTeamRankingTableResult")).Select(r => r.Name));
+			Assert.Equal(new[] { "Top", "Racers" }, Next<TeamManager.TeamRankingEventArgs>("GetTeamRankingTableResult").rankings.Select(r => r.Name));
 		}
-
-		/// <summary>The event's rankings (a private field with no accessor).</summary>
-		static List<TeamManager.TeamRanking> Rankings(TeamManager.TeamRankingEventArgs e) =>
-			(List<TeamManager.TeamRanking>)typeof(TeamManager.TeamRankingEventArgs).GetField("rankings", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(e);
 
 		[Fact]
 		public void GetTeamInfoFetchesOverHttpCachesForAMinuteAndOffersARetryOnFailure()

@@ -51,18 +51,18 @@ namespace Aether
         /// standing for null, and a number that fails to parse throws.
         /// </summary>
         public void messageDispatch(string method, string[] args) {
-            UnityEngine.Debug.Log("[Dispatch: AUTH][" + method + "][" + string.Join("|", args) + "]");
+            UnityEngine.Debug.Log("[Dispatch: AUTH][" + method + "]" + (method.EndsWith("Failed") ? "[" + string.Join("|", args) + "]" : ""));
 
             switch(method) {
                 case "onAuthenticated":
                     // The account is parsed only when someone is subscribed, and a payload that
-                    // cannot be parsed is logged rather than raised.
+                    // cannot be parsed gives a warning (without the payload) rather than an event.
                     if (OnAuthenticated != null) {
                         AetherAccount acct = deserializeAccount(args[0]);
                         if (acct != null)
                             OnAuthenticated(this, new AuthEventArgs(acct));
                         else
-                            UnityEngine.Debug.Log("Warning - could not deserialize " + args[0]);
+                            UnityEngine.Debug.Log("Warning - could not deserialize the account");
                     }
                     break;
                 case "onAuthenticationRenewed":
@@ -71,7 +71,7 @@ namespace Aether
                         if (acct != null)
                             OnAuthenticationRenewed(this, new AuthEventArgs(acct));
                         else
-                            UnityEngine.Debug.Log("Warning - could not deserialize " + args[0]);
+                            UnityEngine.Debug.Log("Warning - could not deserialize the account");
                     }
                     break;
                 case "onAuthenticationFailed":
