@@ -130,10 +130,10 @@ namespace Game.Tests
 		}
 
 		[Theory]
-		[InlineData("video_bonus", "admob_rewardedvideo: reward coins x10 for video_bonus", true)]
-		[InlineData("pokkt_bonus", "pokkt: reward gems x3 for pokkt_bonus", true)]
-		[InlineData("supersonic_bonus", "supersonic: reward Coins x25 for supersonic_bonus", false)]
-		public void RewardedVideosGrantTheirReward_WhateverTheFinishReport(string placement, string reward, bool reported)
+		[InlineData("video_bonus", null)]
+		[InlineData("pokkt_bonus", null)]
+		[InlineData("supersonic_bonus", "supersonic: reward Coins x25 for supersonic_bonus")]
+		public void RewardedVideosGrantNoRewardWhenTheFinishIsRefused_SupersonicsIsTheNetworks(string placement, string reward)
 		{
 			BootScene.AddManagers();
 			BootScene.AddUI();
@@ -143,10 +143,10 @@ namespace Game.Tests
 				AdManager.RequestAd(placement);
 				Engine.RunFor(6);
 			});
-			Assert.Contains(reward, log);
+			if (reward != null) Assert.Contains(reward, log); else Assert.DoesNotContain(": reward ", log);
 			Assert.DoesNotContain("Exception", log);
-			Assert.Equal(reported, server.Impressions.Any(v => v.Placement == placement && v.FinishRefused));
-			Assert.True(PopupController.IsShowingPopup);
+			Assert.Equal(reward == null, server.Impressions.Any(v => v.Placement == placement && v.FinishRefused));
+			Assert.Equal(reward != null, PopupController.IsShowingPopup);
 		}
 
 		[Theory]
@@ -160,11 +160,54 @@ namespace Game.Tests
 				AdManager.RequestAd(placement);
 				Engine.RunFor(6);
 			});
-			InOrder(log, module + ": opened " + placement, module + ": closed " + placement);
+			InOrder(log, module + ": opened " + placement, module + ": closed " + placement, "ReportVideoImpressionFinish " + placement);
 			Assert.DoesNotContain("Exception", log);
 			Impression view = Assert.Single(server.Impressions);
 			Assert.Equal((module, placement, true), (view.Module, view.Placement, view.FinishRefused));
 			Assert.DoesNotContain(": reward ", log);
+		}
+
+		[Fact]
+		public void APokktAdRequestedWithItsAdUnitIdLoadsOrFails()
+		{
+			StartAds();
+			string log = Log(() =>
+			{
+				Module("pokkt").RequestAd("pokkt", "pokkt-screen");
+				Module("pokkt").RequestAd("pokkt_none", "pokkt-none");
+				Engine.RunFor(1);
+			});
+			Assert.Contains("pokkt: loaded pokkt", log);
+			Assert.True(Module("pokkt").IsAdReady("pokkt"));
+			Assert.Contains("pokkt: failed to load pokkt_none", log);
+		}
+
+		[Theory]
+		[InlineData("interstitial", "admob_interstitial", "admob-interstitial")]
+		[InlineData("video", "admob_rewardedvideo", "admob-video")]
+		public void AnAdRequestedWhenThePlacementClosesLoads(string placement, string module, string unit)
+		{
+			StartAds();
+			AdModule m = Module(module);
+			m.AdClosed += (s, e) => m.RequestAd(e.PlacementId, unit);
+			AdManager.RequestAd(placement);
+			Engine.RunFor(1);
+			m.ShowAd(placement);
+			Engine.RunFor(3.5f);
+			Assert.True(m.IsAdReady(placement));
+		}
+
+		[Fact]
+		public void OfTwoRewardedVideoPlacementsTheOneRequestedLastLoadsShowsAndCloses()
+		{
+			StartAds();
+			string log = Log(() =>
+			{
+				Module("admob_rewardedvideo").RequestAd("other", "admob-none");
+				AdManager.RequestAd("video_bonus");
+				Engine.RunFor(4);
+			});
+			InOrder(log, "loaded video_bonus", "opened video_bonus", "closed video_bonus");
 		}
 
 		/// <summary>A server whose start report hands out a challenge that is no base64.</summary>

@@ -33,8 +33,8 @@ namespace QuavoLio
 		
 		/// <summary>
 		/// Maps placementId to the request parameters, to which this class adds KEY_ADCONFIG,
-		/// KEY_READY and "prev_autoshow". An entry lives from RequestAd until the ad closes or
-		/// caching fails.
+		/// "adunit", KEY_READY and "prev_autoshow". An entry lives from RequestAd until the ad
+		/// closes or caching fails.
 		/// </summary>
 		private Dictionary<string, object> ads = new Dictionary<string, object>();
 		/// <summary>
@@ -240,6 +240,9 @@ namespace QuavoLio
 				// The caller's dictionary is stored and changed in place. Add throws
 				// ArgumentException if it already holds KEY_ADCONFIG.
 				param.Add(KEY_ADCONFIG, adconfig);
+				// findPlacement maps the SDK's callbacks back to this entry by its "adunit".
+				param.Remove("adunit");
+				param.Add("adunit", adunitId);
 				if(param.ContainsKey("autoshow"))
 				{
 					if(param.ContainsKey("prev_autoshow"))
@@ -318,6 +321,12 @@ namespace QuavoLio
 		{
 			// Pairs with StartSession in Initialize.
 			Pokkt.PokktManager.EndSession();
+			
+			Pokkt.PokktManager.Dispatcher.AdCachingCompletedEvent -= OnPokktAdCachingComplete;
+			Pokkt.PokktManager.Dispatcher.AdCachingFailedEvent -= OnPokktAdCachingFailed;
+			Pokkt.PokktManager.Dispatcher.AdDisplayedEvent -= OnPokktAdDisplayed;
+			Pokkt.PokktManager.Dispatcher.AdClosedEvent -= OnPokktAdClosed;
+			Pokkt.PokktManager.Dispatcher.AdGratifiedEvent -= OnPokktAdGratified;
 		}
 
 		/// <summary>
@@ -328,7 +337,7 @@ namespace QuavoLio
 		protected void ReportVideoImpression(string placementId)
 		{
 			// Non-rewarded placements and unknown ids make no server call.
-			if(ads.ContainsKey(placementId))
+			if(placementId != null && ads.ContainsKey(placementId))
 			{
 				// make sure this ad placement is supposed to give a reward
 				Dictionary<string, object> paramset = ads[placementId] as Dictionary<string, object>;
@@ -410,10 +419,10 @@ namespace QuavoLio
 					token, extra, delegate(bool success, Dictionary<string, object> response)
 					{
 						// Runs for both outcomes of the finish report: it clears the per-view
-						// state and then raises the reward event.
+						// state, and raises the reward event only when the server accepted it.
 						lastExtra = string.Empty;
 						pendingViews.Remove(placementId);
-						if(AdRewardReceived != null)
+						if(success && AdRewardReceived != null)
 							AdRewardReceived(this, new AdRewardEventArgs(placementId, reward["type"] as string, Convert.ToInt32(reward["qty"])));
 					});
 			}
@@ -482,7 +491,8 @@ namespace QuavoLio
 			
 			string placementId = findPlacement(adconfig.ScreenName);	
 			// Dropping the entry lets the next RequestAd for this placement cache again.
-			ads.Remove(placementId);
+			if(placementId != null)
+				ads.Remove(placementId);
 			
 			OnAdFailedToLoad(new AdModuleEventArgs(message, placementId));
 		}
@@ -528,7 +538,7 @@ namespace QuavoLio
 		protected void OnPokktAdGratified(Pokkt.AdConfig adconfig, float points)
 		{
 			string placementId = findPlacement(adconfig.ScreenName);	
-			if(ads.ContainsKey(placementId))
+			if(placementId != null && ads.ContainsKey(placementId))
 			{
 				Dictionary<string, object> adPayload = ads[placementId] as Dictionary<string, object>;
 				if(adPayload != null && adPayload.ContainsKey(KEY_REWARDS))

@@ -260,7 +260,7 @@ namespace QuavoLio
 			}
 
 			// If the placement already has an ad and autoshow is newly turned on while that ad is
-			// loaded, it is shown instead of reloading; otherwise the old ad is dropped and
+			// loaded, it is shown instead of reloading; otherwise the old ad is destroyed and
 			// replaced.
 			if(ads.ContainsKey(placementId))
 			{
@@ -297,6 +297,7 @@ namespace QuavoLio
 				}
 				else
 				{
+					ads[placementId].Destroy();
 					ads.Remove(placementId);
 					paramset.Remove(placementId);
 				}
@@ -495,10 +496,14 @@ namespace QuavoLio
 					{
 						key = kvp.Key;
 						// Raised before the param set is removed, because OnAdClosed reads the
-						// reward entry from it.
+						// reward entry from it. A listener may request a new ad for the placement
+						// meanwhile; that one and its param set are kept.
 						OnAdClosed(new AdModuleEventArgs(string.Empty,key));
-						ads.Remove(kvp.Key);
-						paramset.Remove(kvp.Key);
+						if(ads.ContainsKey(key) && ads[key] == ia)
+						{
+							ads.Remove(key);
+							paramset.Remove(key);
+						}
 						ia.Destroy();
 						// Must stop here: the dictionary has just been changed, and continuing the
 						// enumeration would throw.

@@ -17,6 +17,7 @@ namespace QuavoLio
 		private System.Collections.Generic.Dictionary<string, object> paramset = new System.Collections.Generic.Dictionary<string, object>();
 		private System.Collections.Generic.Dictionary<string, object> pendingViews = new System.Collections.Generic.Dictionary<string, object>();
 		private string lastPlacementId = string.Empty;
+		private string lastRequestedId = string.Empty;
 		private string lastExtra = string.Empty;
 
 		public event EventHandler<AdModuleEventArgs> AdLoaded;
@@ -176,11 +177,11 @@ namespace QuavoLio
 					extra = lastExtra;
 				}
 				ServerCommManager.ReportVideoImpressionFinish(MODULE_NAME, placementId, token, extra, delegate(bool success, System.Collections.Generic.Dictionary<string, object> response) {
-					// The entry is cleared and the reward is raised whether the finish call
-					// succeeded or not. The success flag is not checked.
+					// The entry is cleared whether the finish call succeeded or not; the
+					// reward is raised only when it succeeded.
 					pendingViews.Remove(placementId);
 					lastExtra = string.Empty;
-					if (AdRewardReceived != null) {
+					if (success && AdRewardReceived != null) {
 						// The reward type and quantity come from the placement's configured
 						// reward, not from the amount the ad network reported. "qty" goes through
 						// Convert.ToInt32, so a JSON number such as 5 or 5.0 both give 5.
@@ -248,8 +249,8 @@ namespace QuavoLio
 				}
 			}
 			// RewardBasedVideoAd.Instance is a single shared object, so every placement maps to
-			// the same instance. The reverse lookups in the handlers therefore match the first
-			// entry in ads, whichever placement was meant.
+			// the same instance. The handlers therefore match the placement requested last (load
+			// events) or shown last (play events).
 			RewardBasedVideoAd ad = RewardBasedVideoAd.Instance;
 			// Create an empty ad request.
 			AdRequest.Builder builder = new AdRequest.Builder();
@@ -279,7 +280,8 @@ namespace QuavoLio
 				ad.OnAdLeavingApplication += HandleRewardBasedVideoLeavingApp;
 			}
 
-			// Register adunit:
+			// Register adunit: the shared instance loads only the ad unit requested last.
+			lastRequestedId = placementId;
 			ad.LoadAd(request, adunitId);
 			// Add throws if the placement is still present. The branch above removes it in every
 			// path that reaches here.
@@ -389,7 +391,7 @@ namespace QuavoLio
 			string placementId = string.Empty;
 			if (ad != null) {
 				foreach (System.Collections.Generic.KeyValuePair<string, RewardBasedVideoAd> entry in ads) {
-					if (entry.Value == ad) {
+					if (entry.Value == ad && entry.Key == lastRequestedId) {
 						placementId = entry.Key;
 						break;
 					}
@@ -423,7 +425,7 @@ namespace QuavoLio
 			string placementId = string.Empty;
 			if (ad != null) {
 				foreach (System.Collections.Generic.KeyValuePair<string, RewardBasedVideoAd> entry in ads) {
-					if (entry.Value == ad) {
+					if (entry.Value == ad && entry.Key == lastRequestedId) {
 						placementId = entry.Key;
 						break;
 					}
@@ -446,7 +448,7 @@ namespace QuavoLio
 			string placementId = string.Empty;
 			if (ad != null) {
 				foreach (System.Collections.Generic.KeyValuePair<string, RewardBasedVideoAd> entry in ads) {
-					if (entry.Value == ad) {
+					if (entry.Value == ad && entry.Key == lastPlacementId) {
 						placementId = entry.Key;
 						break;
 					}
@@ -488,12 +490,10 @@ namespace QuavoLio
 			string placementId = string.Empty;
 			if (ad != null) {
 				foreach (System.Collections.Generic.KeyValuePair<string, RewardBasedVideoAd> entry in ads) {
-					if (entry.Value == ad) {
+					if (entry.Value == ad && entry.Key == lastPlacementId) {
 						placementId = entry.Key;
-						// Listeners hear about the close before the placement's ad and params are
-						// dropped. Afterwards, HandleRewardBasedVideoLoaded can no longer find the
-						// placement for an autoshow.
-						OnAdClosed(new AdModuleEventArgs(string.Empty, placementId));
+						// Listeners hear about the close after the placement's ad and params are
+						// dropped and the handlers detached, so one may request the placement again.
 						ads.Remove(entry.Key);
 						paramset.Remove(entry.Key);
 						// The handlers are detached from the shared instance on every close, so no
@@ -506,6 +506,7 @@ namespace QuavoLio
 						ad.OnAdClosed -= HandleRewardBasedVideoClosed;
 						ad.OnAdLeavingApplication -= HandleRewardBasedVideoLeavingApp;
 						eventsRegistered = false;
+						OnAdClosed(new AdModuleEventArgs(string.Empty, placementId));
 						break;
 					}
 				}

@@ -467,14 +467,6 @@ namespace QuavoLio
                                     // Store a pending view by placement id so that when the ad finishes playing
                                     // we can look up the token and report viewing on the server.
                                     pendingViews.Add(placementId, viewdata);
-                                    
-                                    if (paramset.ContainsKey ("rewards")) {
-                                        var rewards = paramset ["rewards"] as List<object>;
-                                        if (rewards.Count > 0) {
-                                            Dictionary<string, object> reward = rewards [0] as Dictionary<string, object>;            
-                                            AdManager.Instance.StartCoroutine (PollForImpressionToken(placementId, reward));
-                                        }
-                                    }
                                 }
                                 
                             }
@@ -505,6 +497,17 @@ namespace QuavoLio
         
         protected virtual void OnAdClosed (AdModuleEventArgs e)
         {
+            // The user finished or closed out: report the finish once the start report's token is there.
+            if (GetAdType (e.PlacementId) == REWARDED_INTERSTITIAL) {
+                Dictionary<string, object> paramset = placements [e.PlacementId] as Dictionary<string, object>;
+                if (paramset.ContainsKey ("rewards")) {
+                    var rewards = paramset ["rewards"] as List<object>;
+                    if (rewards.Count > 0) {
+                        Dictionary<string, object> reward = rewards [0] as Dictionary<string, object>;
+                        AdManager.Instance.StartCoroutine (PollForImpressionToken(e.PlacementId, reward));
+                    }
+                }
+            }
             if (AdClosed != null)
                 AdClosed (this, e);
         }
