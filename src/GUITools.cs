@@ -29,6 +29,7 @@ public static class GUITools {
 			PlayerPrefs.SetString( key, state.ToString() );
 
 		GUILayout.EndHorizontal();
+		GUI.backgroundColor = Color.white;
 		return state;
 	}
 	/// <summary>

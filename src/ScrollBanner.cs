@@ -49,6 +49,18 @@ public class ScrollBanner : MonoBehaviour
     void OnDisable()
     {
         CancelAutoScroll();
+        // The cancel also drops a running slide before its completion, so the slide is ended here:
+        // each slot takes its resting place and Next and Back answer again.
+        if (animating)
+        {
+            for (var i = 0; i < banners.Count; i++)
+            {
+                var pos = banners[i].rectTransform.anchoredPosition;
+                pos.x = (i - 1) * bannerOffset;
+                banners[i].rectTransform.anchoredPosition = pos;
+            }
+            animating = false;
+        }
     }
 
     public void StartAutoScroll()
@@ -128,6 +140,8 @@ public class ScrollBanner : MonoBehaviour
     {
         if (animating)
             return;
+        if (banners == null || banners.Count == 0)
+            return;
         animating = true;
         currentIndex--;
         if (currentIndex < 0)
@@ -201,7 +215,7 @@ public class ScrollBanner : MonoBehaviour
         dragDropEventListener.onDrag += HandleOnDrag;
         dragDropEventListener.onEndDrag += HandleOnEndDrag;
         dragDropEventListener.onDrop += HandleOnDrop;
-        currentIndex = 1;
+        currentIndex = 1 % spList.Length;
 
         // With a single sprite there is nothing to rotate to, so auto-scroll is turned off.
         if(spList.Length == 1){

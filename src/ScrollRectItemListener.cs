@@ -141,7 +141,7 @@ public class ScrollRectItemListener : MonoBehaviour
 
 	public virtual void EnableItems()
 	{
-		for (int i = hideIdxTop; i <= hideIdxBot; i++)
+		for (int i = hideIdxTop + 1; i <= hideIdxBot; i++)
 		{
 			if (i >= 0 && i < scrollRectItemList.Count)
 			{
@@ -168,7 +168,7 @@ public class ScrollRectItemListener : MonoBehaviour
 		int num = calculateIndex();
 		// This resets the boundaries without toggling any entries; RemoveItem calls EnableItems
 		// next so the new range is actually shown.
-		hideIdxTop = Mathf.Max(-1, Mathf.Min(scrollRectItemList.Count - 1, num));
+		hideIdxTop = Mathf.Max(-1, Mathf.Min(scrollRectItemList.Count - 1, num - 1));
 		hideIdxBot = Mathf.Min(scrollRectItemList.Count - 1, num + itemShowCount);
 	}
 

@@ -57,7 +57,7 @@ public class TiledMiniMap : MonoBehaviour
 
         return new Bounds (
             new Vector3((maxX + minX) / 2, (maxY + minY) / 2),
-            new Vector3((maxX - minX) / 2, (maxY - minY) / 2)
+            new Vector3(maxX - minX, maxY - minY)
         );
     }
     #endregion

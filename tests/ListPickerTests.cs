@@ -145,5 +145,58 @@ namespace Game.Tests
 			Engine.RunFor(1f);
 			Assert.Equal("B", At(picker, 360).name);
 		}
+
+		[Fact]
+		public void AFlingDuringTheWaitAfterAnInterruptedSlideSlidesToItsEnd()
+		{
+			ListScroller picker = BuildPicker(true);
+			var focused = new List<int>();
+			picker.onButtonFocused = focused.Add;
+			picker.AcceptCreateButtons(Data("A", "B", "C", "D", "E", "F"));
+			picker.AcceptFocusButtonImmediately(0);
+			focused.Clear();
+
+			Input.QueueDrag(new Vector2(360, 640), new Vector2(-450, 0), 3);
+			Engine.RunFrames(9);
+			Input.QueueDrag(new Vector2(360, 640), new Vector2(-450, 0), 3);
+			Engine.RunFor(2f);
+			Assert.Single(focused);
+		}
+
+		[Fact]
+		public void FocusGoesToTheNearestOfSeveralClones()
+		{
+			ListScroller picker = BuildPicker(true);
+			picker.AcceptCreateButtons(Data("A"));
+			picker.AcceptFocusButtonImmediately(0);
+			picker.AcceptFocusNextButton(true);
+			Engine.RunFor(0.5f);
+			picker.AcceptFocusNextButton(true);
+			Engine.RunFor(0.5f);
+			ListScroller_Button front = At(picker, 360);
+			Assert.True(picker.GetButtonsAndClones().IndexOf(front) >= 2);
+
+			picker.AcceptFocusButton(0);
+			Engine.RunFor(0.5f);
+			Assert.Same(front, At(picker, 360));
+		}
+
+		[Fact]
+		public void ADehighlightedButtonFadesBackFromItsShineColor()
+		{
+			ListScroller picker = BuildPicker(false);
+			picker.AcceptCreateButtons(Data("A", "B"));
+			ListScroller_Button a = picker.GetButtonsAndClones()[0];
+			Set(a, "shineColor", Color.red);
+			picker.AcceptFocusButtonImmediately(0);
+			Engine.RunFor(0.5f);
+			Assert.True(a.Imgs[0].color == Color.red);
+
+			a.Highlight(false);
+			Engine.RunFrames(2);
+			Assert.InRange(a.Imgs[0].color.g, 0.01f, 0.99f);
+			Engine.RunFor(0.5f);
+			Assert.True(a.Imgs[0].color == Color.white);
+		}
 	}
 }

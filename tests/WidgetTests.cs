@@ -42,6 +42,45 @@ namespace Game.Tests
 			Assert.Equal(new[] { 2, 2 }, clicks);
 		}
 
+		static ScrollBanner Banner(params string[] names)
+		{
+			var banner = Add<ScrollBanner>("Banner");
+			Image prefab = Add<Image>("BannerPrefab");
+			prefab.gameObject.SetActive(false);
+			Set(banner, "bannerPrefab", prefab);
+			Set(banner, "bannerHolder", Rect("Holder", banner.transform, new Vector2(600, 200)));
+			Set(banner, "bannerOffset", 600f);
+			banner.SetBannerImages(names.Select(n => Sprite.Create(n, 10, 10)).ToArray());
+			return banner;
+		}
+
+		[Fact]
+		public void BannerDisabledMidSlideSlidesAgainOnceEnabled()
+		{
+			ScrollBanner banner = Banner("s0", "s1", "s2");
+			var clicks = new List<int>();
+			banner.OnClickBanner = clicks.Add;
+			banner.Next();
+			Engine.RunFor(0.1f);
+			banner.gameObject.SetActive(false);
+			banner.gameObject.SetActive(true);
+			banner.Next();
+			Engine.RunFor(0.3f);
+			banner.ClickBanner();
+			Assert.Equal(new[] { 0 }, clicks);
+			Assert.Equal(new[] { -600f, 0f, 600f }, banner.transform.Find("Holder").Cast<Transform>().Select(t => ((RectTransform)t).anchoredPosition.x).OrderBy(x => x));
+		}
+
+		[Fact]
+		public void ASingleBannerReportsIndexZero()
+		{
+			ScrollBanner banner = Banner("s0");
+			var clicks = new List<int>();
+			banner.OnClickBanner = clicks.Add;
+			banner.ClickBanner();
+			Assert.Equal(new[] { 0 }, clicks);
+		}
+
 		[Fact]
 		public void EmblemComposesUpToThreeLettersAndExportsTheirPositions()
 		{
@@ -92,6 +131,7 @@ namespace Game.Tests
 			Assert.Equal(270f, map.partsList[1].transform.localEulerAngles.z, 2);
 			Bounds bounds = map.FindCenter();
 			Assert.Equal(new Vector3(55, 25, 0), bounds.center);
+			Assert.Equal(new Vector3(130, 90, 0), bounds.size);
 		}
 
 		[Fact]

@@ -475,7 +475,7 @@ namespace ListScrollerCollections {
     protected System.Collections.IEnumerator BecomingHighlightedWithCurrentRequestedScale(bool isBecomingHighlighted) {
       isForceScaling = true;
       Vector3 startScale = currentScale;
-      Color startColor = originalImgsColor;
+      Color startColor = ImgsColor;
       Vector3 newScale = new Vector3(CurrentRequestedScale, CurrentRequestedScale, CurrentRequestedScale);
       Color newColor;
       float scaleTransitionTime;

@@ -285,7 +285,7 @@ namespace ListScrollerCollections
 				}
 			} else {
 				if (div.x <= 0) {
-					return _button.OriginalScale;
+					return _button.AtBackScale;
 				} else {
 					return Mathf.Lerp (_button.AtBackScale, _button.AtFrontScale, div.x); 
 				}
@@ -346,7 +346,7 @@ namespace ListScrollerCollections
 				foreach (var button in buttons) {
 					// Only copies of the given real button are compared, so the result is either
 					// that button or one of its clones, whichever is nearest the slot.
-					if (button.ClonedFrom == selectedButton) {
+					if (button.ClonedFrom == _realButton) {
 						if (Mathf.Abs (button.transform.position.y - ButtonToSelect_templatePos.y) < shortestDistance) {
 							shortestDistance = Mathf.Abs (button.transform.position.y - ButtonToSelect_templatePos.y);
 							selectedButton = button;
@@ -358,7 +358,7 @@ namespace ListScrollerCollections
 				selectedButton = _realButton;
 
 				foreach (var button in buttons) {
-					if (button.ClonedFrom == selectedButton) {
+					if (button.ClonedFrom == _realButton) {
 						if (Mathf.Abs (button.transform.position.x - ButtonToSelect_templatePos.x) < shortestDistance) {
 							shortestDistance = Mathf.Abs (button.transform.position.x - ButtonToSelect_templatePos.x);
 							selectedButton = button;
@@ -860,7 +860,6 @@ namespace ListScrollerCollections
 				// isSliding is cleared when a finite list hits an end or a new drag starts, and
 				// the slide then stops at once.
 				if (!isSliding) {
-					FinishDragging_calledNum--;
 					break;
 				}
 
