@@ -241,8 +241,7 @@ namespace QuavoLio
 				// ArgumentException if it already holds KEY_ADCONFIG.
 				param.Add(KEY_ADCONFIG, adconfig);
 				// findPlacement maps the SDK's callbacks back to this entry by its "adunit".
-				param.Remove("adunit");
-				param.Add("adunit", adunitId);
+				param["adunit"] = adunitId;
 				if(param.ContainsKey("autoshow"))
 				{
 					if(param.ContainsKey("prev_autoshow"))
