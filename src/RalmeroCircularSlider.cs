@@ -51,13 +51,13 @@ public class RalmeroCircularSlider : RalmeroObject
 	{
         circleSquareCorners = new Vector3[4];
         circleSquare.GetLocalCorners(circleSquareCorners);
-		// Radii come from each square's top corner relative to the outer square's position, so
-		// both squares are assumed centred on it.
-		upperRadius = circleSquareCorners[2].y - circleSquare.transform.localPosition.y;
+		// Radii come from each square's top corner in its own space, so each square's pivot is
+		// taken as the circle's centre.
+		upperRadius = circleSquareCorners[2].y;
 
         var internalSquareCorners = new Vector3[4];
 		internalCircleSquare.GetLocalCorners(internalSquareCorners);
-        lowerRadius = internalSquareCorners[2].y - circleSquare.transform.localPosition.y;
+        lowerRadius = internalSquareCorners[2].y;
 
         base.Set();
     }

@@ -106,6 +106,47 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ReverseLoopingStateKeepsLoopingAndCallsBackOnce()
+		{
+			var image = Add<Image>("Glow");
+			var glow = image.gameObject.AddComponent<RalmeroImageColorDynamic>();
+			glow.Graphics.Add(image);
+			foreach (var (color, state) in new[] { (Color.white, AnimationStates.AtAnimationEnd), (Color.black, AnimationStates.ReverseAnimate) })
+			{
+				glow.StateColors.Add(color);
+				glow.IsStateChangeRGBOnly.Add(false);
+				glow.IsStateChangeAplhaOnly.Add(false);
+				glow.IntervalTimes.Add(0.5f);
+				glow.AnimCurves.Add(Straight);
+				glow.AnimStates.Add(state);
+			}
+			glow.CurrentStateIndex = 0;
+
+			int calls = 0;
+			glow.AcceptSetRequestedStateIndex(1, () => calls++);
+			Engine.RunFor(1.25f);
+			Assert.InRange(image.color.r, 0.2f, 0.8f);
+			Assert.Equal(1, calls);
+		}
+
+		[Fact]
+		public void ChangersLinkedInACycleTakeTheStateOnce()
+		{
+			var first = Add<Image>("First").gameObject.AddComponent<RalmeroImageColorChanger>();
+			var second = Add<Image>("Second").gameObject.AddComponent<RalmeroImageColorChanger>();
+			Set(first, "colorStateAry", new[] { Color.white, Color.red });
+			Set(second, "colorStateAry", new[] { Color.white, Color.blue });
+			Set(first, "nextChangerAry", new RalmeroChanger[] { second, first });
+			Set(second, "nextChangerAry", new RalmeroChanger[] { first });
+
+			first.CurrentStateIndex = 1;
+			Assert.Equal(Color.red, first.GetComponent<Image>().color);
+			Assert.Equal(Color.blue, second.GetComponent<Image>().color);
+			second.CurrentStateIndex = 0;
+			Assert.Equal(Color.white, first.GetComponent<Image>().color);
+		}
+
+		[Fact]
 		public void LineAnimationMovesAndAudioPlaysTheStatesClip()
 		{
 			var moved = new GameObject("Moved");
@@ -167,6 +208,73 @@ namespace Game.Tests
 			Engine.RunFrames(1);
 			swinger.DelegatePosValue(0.5f);
 			Assert.Equal(-395f, mover.transform.localPosition.x, 3);
+		}
+
+		static RalmeroScroller Row(GameObject mover, params float[] xs)
+		{
+			var row = Add<RalmeroScroller>("Row");
+			Set(row, "movers", new List<GameObject> { mover });
+			foreach (float x in xs)
+			{
+				var item = new GameObject("Item" + row.Items.Count);
+				item.transform.SetParent(row.transform, false);
+				item.transform.localPosition = new Vector3(x, 0, 0);
+				row.Items.Add(item);
+			}
+			return row;
+		}
+
+		[Fact]
+		public void ScrollerFocusTakesTheMovingTimeForEachItemSpacing()
+		{
+			var row = Row(new GameObject("Mover"), -50, 50, 150, 250);
+			Set(row, "perItemMovingTime", 0.5f);
+			int focused = 0;
+			row.onItemFocused = () => focused++;
+			row.RequestedFocusButtonIndex = 2;
+			Engine.RunFor(0.8f);
+			Assert.Equal(0, focused);
+			Engine.RunFor(0.3f);
+			Assert.Equal(1, focused);
+			Assert.Equal(new Vector3(-50, 0, 0), row.Items[2].transform.localPosition);
+		}
+
+		[Fact]
+		public void ScrollerNewFocusTakesOverTheRunningOne()
+		{
+			var mover = new GameObject("Mover");
+			var row = Row(mover, 0, 100, 200, 300, 400);
+			int focused = 0;
+			row.onItemFocused = () => focused++;
+			row.RequestedFocusButtonIndex = 3;
+			Engine.RunFor(1.5f);
+			row.RequestedFocusButtonIndex = 1;
+			Engine.RunFor(3f);
+			Assert.Equal(1, focused);
+			Assert.Equal(Vector3.zero, row.Items[1].transform.localPosition);
+			Assert.Equal(-100f, mover.transform.position.x, 3);
+		}
+
+		[Fact]
+		public void ScrollerResetTakesTheAddedItemsPositions()
+		{
+			var row = Row(new GameObject("Mover"), 0, 100);
+			row.AcceptSet();
+			row.SetItemsCount(4);
+			row.AcceptReset();
+			row.AcceptMoveItems(new Vector3(10, 0, 0));
+			Assert.Equal(4, row.ItemsLogicalPos.Count);
+			Assert.Equal(new Vector3(310, 0, 0), row.Items[3].transform.localPosition);
+		}
+
+		[Fact]
+		public void ScrollerMovesMoversByTheRowsDeltaWhateverTheItemsScale()
+		{
+			var mover = new GameObject("Mover");
+			var row = Row(mover, 0, 100, 200);
+			row.Items[0].transform.localScale = new Vector3(2, 2, 2);
+			row.CurrentFocusButtonIndex = 2;
+			Assert.Equal(new Vector3(-200, 0, 0), mover.transform.position);
 		}
 
 		[Fact]
@@ -237,6 +345,18 @@ namespace Game.Tests
 			dial.CalculateValue(new Vector2(0, 150), out bool outside, out _);
 			Assert.False(inside);
 			Assert.False(outside);
+		}
+
+		[Fact]
+		public void CircularSliderRingHoldsWhenTheSquaresAreOffTheOrigin()
+		{
+			var dial = Add<RalmeroCircularSlider>("Dial");
+			RectTransform outer = Rect("Outer", dial.transform, new Vector2(200, 200)), inner = Rect("Inner", dial.transform, new Vector2(100, 100));
+			outer.localPosition = inner.localPosition = new Vector3(0, 40, 0);
+			Set(dial, "circleSquare", outer);
+			Set(dial, "internalCircleSquare", inner);
+			dial.CalculateValue(new Vector2(75, 0), out bool inRing, out _);
+			Assert.True(inRing);
 		}
 
 		[Fact]

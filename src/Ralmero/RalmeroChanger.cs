@@ -24,8 +24,8 @@ namespace Ralmero
                 // apply theirs.
                 this.ReportState();
 
-                // There is no guard against cycles, so two changers linked to each other keep
-                // setting each other until the stack overflows.
+                // A changer reached again through its linked changers (a cycle) does not pass the
+                // index on a second time.
                 this.ReportRunNextChangers();
             }
         }
@@ -33,6 +33,8 @@ namespace Ralmero
         [Tooltip("Changers that will change concurrently.")]
         [SerializeField]
         protected RalmeroChanger[] nextChangerAry;
+
+        protected bool isRunningNextChangers;
 
         public RalmeroChanger[] NextChangerAry
         {
@@ -50,17 +52,19 @@ namespace Ralmero
 
         protected virtual void ReportRunNextChangers()
         {
-            if (this.NextChangerAry == null)
+            if (this.NextChangerAry == null || this.isRunningNextChangers)
             {
                 return;
             }
 
+            this.isRunningNextChangers = true;
             for (int i = 0; i < this.NextChangerAry.Length; i++)
             {
                 // Each linked changer gets the same index, so its state arrays must be at least as
                 // long as this one's.
                 this.NextChangerAry[i].CurrentStateIndex = this.CurrentStateIndex;
             }
+            this.isRunningNextChangers = false;
         }
     }
 }

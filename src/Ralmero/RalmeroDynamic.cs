@@ -162,7 +162,8 @@ namespace Ralmero
                         this.ReportCurrentFrame(1.0f);
                     }
                 }
-            } while (this.animStates[this.RequestedStateIndex] == AnimationStates.Animate);
+            } while (this.animStates[this.RequestedStateIndex] == AnimationStates.Animate ||
+                    this.animStates[this.RequestedStateIndex] == AnimationStates.ReverseAnimate);
 
             // The index is committed one frame before the callback, so the callback sees the new
             // state.

@@ -263,9 +263,11 @@ namespace Ralmero
             requestedFocusButtonIndex = _index;
             requestedFocusButton = items[requestedFocusButtonIndex];
             // A coroutine cannot start on an inactive object, so then the index is stored but no
-            // movement or callback happens.
-            if (gameObject.activeSelf)
+            // movement or callback happens. A focus still running is stopped, so the new one takes
+            // over from where the items are.
+            if (gameObject.activeInHierarchy)
             {
+                StopAllCoroutines();
                 StartCoroutine(FocusItem(_callback));
             }
         }
@@ -285,7 +287,7 @@ namespace Ralmero
             ReportItemsVisualPos();
 
             var globalVelocity = _velocity + distDelta;
-            var worldVelocity = Items[0].transform.TransformVector(globalVelocity);
+            var worldVelocity = transform.TransformVector(globalVelocity);
             for (int i = 0; i < movers.Count; i++)
             {
                 movers[i].transform.position += worldVelocity;
@@ -322,9 +324,9 @@ namespace Ralmero
         protected IEnumerator FocusItem(System.Action _callback = null)
         {
             var distance = focusPos - requestedFocusButton.transform.localPosition;
-            // E.g. a 300-unit distance at 100 units per second with 1 s per item gives 3 s; a zero
+            // E.g. a 300-unit distance at 100 units per second (1 s per item) gives 3 s; a zero
             // speed divides by zero.
-            float runTime = perItemMovingTime * (distance.magnitude / movingDistancePerSecond);
+            float runTime = distance.magnitude / movingDistancePerSecond;
 
             var originalItemsPos = new List<Vector3>();
             var originalMoversPos = new List<Vector3>();
@@ -390,16 +392,15 @@ namespace Ralmero
             if (items.Count > 1)
             {
                 averageDistanceBetweenItems = (items[items.Count - 1].transform.localPosition - items[0].transform.localPosition) / (items.Count - 1);
-                avarageWorldDistanceBetweenItems = Items[0].transform.TransformVector(averageDistanceBetweenItems);
-                // Speed is taken from the difference of the first two items' distances from the
-                // parent origin, not their direct gap.
-                movingDistancePerSecond = Mathf.Abs(items[0].transform.localPosition.magnitude - items[1].transform.localPosition.magnitude) / perItemMovingTime;
+                avarageWorldDistanceBetweenItems = transform.TransformVector(averageDistanceBetweenItems);
+                // Speed is one gap of the first two items per item's moving time.
+                movingDistancePerSecond = (items[1].transform.localPosition - items[0].transform.localPosition).magnitude / perItemMovingTime;
             }
 
+            // Cleared first, so a second Set after AcceptReset takes the positions anew.
+            ItemsLogicalPos.Clear();
             for (int i = 0; i < items.Count; i++)
             {
-                // Appends without clearing, so a second Set after AcceptReset adds a duplicate set
-                // of logical positions.
                 ItemsLogicalPos.Add(Items[i].transform.localPosition);
             }
         }
@@ -492,7 +493,7 @@ namespace Ralmero
         }
         public void AcceptMoveInLocalSpace(Vector3 _delta)
         {
-            Move(Items[0].transform.InverseTransformVector(_delta));
+            Move(transform.InverseTransformVector(_delta));
         }
         public void AcceptMoveItems(Vector3 _delta)
         {
@@ -500,7 +501,7 @@ namespace Ralmero
         }
         public void AcceptMoveItemsInLocalSpace(Vector3 _delta, bool isAlsoMoveMovers = false)
         {
-            MoveItems(Items[0].transform.InverseTransformVector(_delta));
+            MoveItems(transform.InverseTransformVector(_delta));
             if (isAlsoMoveMovers)
             {
                 MoveMovers(_delta);

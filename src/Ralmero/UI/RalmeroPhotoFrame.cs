@@ -88,8 +88,8 @@ namespace Ralmero.UI
                 // vertically.
                 float sprRatio = spriteSize.y / spriteSize.x;
 
-                if (!isConstraintSprOriSize || (isConstraintSprOriSize && (spriteSize.x > spriteHolder.rectTransform.sizeDelta.x
-					|| spriteSize.y > spriteHolder.rectTransform.sizeDelta.y)))
+                if (!isConstraintSprOriSize || (isConstraintSprOriSize && (spriteSize.x > spriteHolder.rectTransform.sizeDelta.y
+					|| spriteSize.y > spriteHolder.rectTransform.sizeDelta.x)))
 				{
                     if (frameRatio > sprRatio)
                     {
