@@ -177,12 +177,15 @@ public class ActMenuView : UIPanelView {
 		}
 
 		// After the entrance, every button is pinned to state 1 and the scroller's optimizations
-		// start again. These were stopped when the panel last left.
+		// start again (they were stopped when the panel last left), then the caller's callback runs.
 		Action tempCallback = () => {
 			for (int i = 0; i < buttons.Count; i++) {
 				buttonAnims[i].CurrentStateIndex = 1;
 			}
 			actListScroller.StartAllOptimizations();
+			if (_callback != null) {
+				_callback();
+			}
 		};
 		base.PlayViewEnterAnimation(tempCallback);
 	}

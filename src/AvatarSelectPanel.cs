@@ -287,11 +287,13 @@ public class AvatarSelectPanel : UIPanelView
         
         this.enableOrDisableSelectBtn(false);
 
-        // _callback is not forwarded. The enter animation only re-enables the select button when
-        // it finishes.
+        // When the enter animation finishes, the select button is re-enabled if the focused avatar
+        // is selectable (the test of AvatarFocused), then _callback runs.
         System.Action tempCallback = () =>
         {
-            this.enableOrDisableSelectBtn(true);
+            this.enableOrDisableSelectBtn(avatarsIDs[selectedCharIdx] == lastAvatarID || availableAvatars.Contains(avatarsIDs[selectedCharIdx]));
+            if (_callback != null)
+                _callback();
         };
 
         base.PlayViewEnterAnimation(tempCallback);

@@ -316,8 +316,7 @@ public class CarSelect3DWorld : UIWorld<CarSelect3DWorld> {
 		} else if (_worldObj is CarSelect3DWorld_AddCarSlotObj) {
 			AtFocused(false);
 			if (onAddCarSlotFocused != null) {
-				// Always passes 0, whichever slot is focused.
-				onAddCarSlotFocused(0);
+				onAddCarSlotFocused(addCarSlots.IndexOf((CarSelect3DWorld_AddCarSlotObj)_worldObj));
 			}
 		}
 		// Parses the key back. Negative cells like "-1,0" parse correctly.

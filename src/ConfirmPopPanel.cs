@@ -12,10 +12,12 @@ public class ConfirmPopPanel : PopPanel
 
     protected void insertSubStrings(string[] _subStringsToInsert)
     {
-        // A null or empty array leaves the text as it is, but still counts as inserted.
+        // A null or empty array leaves the text as it is and does not count as inserted.
         if(_subStringsToInsert != null && _subStringsToInsert.Length > 0)
+        {
             this.valueAry[0].text = string.Format(this.valueAry[0].text, _subStringsToInsert);
-        this.isSubstringsInserted = true;
+            this.isSubstringsInserted = true;
+        }
     }
 
     public void SetMessage(params string[] _subStringsToInsert)

@@ -472,8 +472,11 @@ public class Depleted_NewPlayerPanelView : UIPanelView {
                 distanceDegree = startQuaternion.eulerAngles.y; // src - 0
             }
         } else {
-            // Other targets use the plain gap without wrapping, so 10 to 240 degrees counts 230.
+            // Other targets measure the shorter way around too, so 10 to 240 degrees counts 130.
             distanceDegree = Mathf.Abs(startQuaternion.eulerAngles.y - (selectedCarPackIdx * 120f));
+            if (distanceDegree > 180f) {
+                distanceDegree = 360f - distanceDegree;
+            }
         }
 
         // A gap of 0 gives a phaseTime of 0, the loop is skipped, and the rotation snaps straight

@@ -233,6 +233,7 @@ public class FriendsAction : SocialGroupAction
 								
 									Dictionary<string, object> playerBasic = GameDataManager.PlayerDataManager.BasicData;
 									int friendLimit = Convert.ToInt32 (playerBasic["friendLimit"]);
+									friendPanel.SetTextValue (0, string.Empty + GameDataManager.SocialManager.FriendList.Count + "/" + friendLimit);
 								}
 								removePage (MainUIController.PageEnum.Loader, null);
 							});

@@ -247,11 +247,11 @@ public class InventoryPartPanel : UIPanelView {
             Debug.LogError( "OtherFilter out of range" );
         }
 
-        // Copied so that reversing does not change partsInvIDs. In experience mode the order is
-        // already descending when reversed, so this second reverse turns it back to ascending.
+        // Copied so that reversing does not change partsInvIDs. Only type mode is reversed here;
+        // experience mode is already sorted descending when reversed.
         var poulateList = new List<string>(partsInvIDs);
 
-        if (_isPartsOrderReverse)
+        if (_isPartsOrderReverse && OtherFilterEnum.type == otherFilter)
         {
             poulateList.Reverse();
             CreatePartCells(poulateList);
@@ -358,8 +358,8 @@ public class InventoryPartPanel : UIPanelView {
     }
 
     /// <summary>
-    /// Stores the lists by reference and clears the selection before rebuilding.
-    /// partsIDsUsedByCarSelected is not cleared.
+    /// Stores the lists by reference and clears the selection (sell and dismantle are disabled)
+    /// before rebuilding. partsIDsUsedByCarSelected is not cleared.
     /// </summary>
     public void SetData(
             Dictionary<string, Dictionary<string, object>> _playerPartDictDict,
@@ -376,6 +376,8 @@ public class InventoryPartPanel : UIPanelView {
         partsTypesFilter        = _partsTypesFilter;
 
         partsIDsSelected.Clear();
+        SetEnableSellBtn( false );
+        SetEnableDismantleBtn( false );
 
         ShowPartsUnderFilter( otherFilter, partsTypesFilter, isPartsOrderReverse );
     }

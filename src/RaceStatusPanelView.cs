@@ -520,7 +520,6 @@ public class RaceStatusPanelView : UIPanelView
 					if (tutorial)
 					{
 						countEnd = true;
-						countEndCallback();
 					}
 				}
 			}

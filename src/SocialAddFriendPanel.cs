@@ -29,8 +29,8 @@ public class SocialAddFriendPanel : UIPanelView {
 	/// <summary>
 	/// friendCodeList holds received-request keys first, then recommended-player keys, so a
 	/// recommended player's code sits at its own index plus receivedRequestsList.Count. Either
-	/// dictionary may be null. The callback runs only once both item batches have reported
-	/// completion, which never happens if either list is null.
+	/// dictionary may be null. The callback runs once both item batches have reported completion;
+	/// when one list is null, once the other's has (with both null it never runs).
 	/// </summary>
 	public void SetData(Dictionary<string, object> receivedRequestsList, Dictionary<string, object> randomPlayerList, Action callback) {
 		friendCodeList = new List<string> ();
@@ -48,9 +48,10 @@ public class SocialAddFriendPanel : UIPanelView {
 			return true;
 		});
 
-		// Set by whichever completion handler finishes first; the second handler sees it true and
-		// runs callback, so callback runs once whatever the order.
-		bool anotherReady = false;
+		// Set by whichever completion handler finishes first (at once when a list is null, as its
+		// handler never runs); the second handler sees it true and runs callback, so callback runs
+		// once whatever the order.
+		bool anotherReady = receivedRequestsList == null || randomPlayerList == null;
 		if (receivedRequestsList != null) {
 			friendCellSetter.SetItems (receivedRequestsList.Count,
 				(idx, item) => {
@@ -89,9 +90,7 @@ public class SocialAddFriendPanel : UIPanelView {
 
 					scrollRectItemListener.AddItem (item.GetComponent<ScrollRectItem> ());
 
-					// This compares against the recommended-list count, not the received-request
-					// count, and randomPlayerList is dereferenced here even though it may be null.
-					if (idx == randomPlayerList.Count - 1)
+					if (idx == receivedRequestsList.Count - 1)
 						scrollRectItemListener.EnableItems ();
 
 					return true;
@@ -115,9 +114,8 @@ public class SocialAddFriendPanel : UIPanelView {
 		if (randomPlayerList != null) {
 			friendCellSetter.AddItems (randomPlayerList.Count,
 				(idx, item) => {
-					// Offset past the received-request keys; receivedRequestsList is dereferenced
-					// here, so a null received list throws once recommended cells are built.
-					int itemIdx = idx + receivedRequestsList.Count;
+					// Offset past the received-request keys, none when that list is null.
+					int itemIdx = idx + (receivedRequestsList != null ? receivedRequestsList.Count : 0);
 
 					Dictionary<string, object> playerData = (Dictionary<string, object>)randomPlayerList [friendCodeList [itemIdx]];
 

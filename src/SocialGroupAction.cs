@@ -17,6 +17,7 @@ public class SocialGroupAction : WDGroupedAction
 	public override void OnClickMenuOption ()
 	{
 		// Opening the menu always starts on the first tab, whatever currentTab holds.
+		currentTab = 0;
 		changeGroupAction(0, ChangePanelSubmission.ChangeActionFlag.IgnoreTitle);
 	}
 

@@ -152,9 +152,9 @@ public class TutorialController : Ralmero.RalmeroSingleton<TutorialController>
             {
                 tutorialStep = 39;
             }
-            else if (tutorialStep < 52)
+            else if (tutorialStep < 54)
             {
-                // For saved steps 47 to 51, a player who already holds a free motor part is sent
+                // For saved steps 47 to 53, a player who already holds a free motor part is sent
                 // back to 39; otherwise the player resumes at 47.
                 if (GameDataManager.PlayerDataManager.GetFreeParts(PartsType.motor).Count >= 1)
                 {

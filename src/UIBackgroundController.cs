@@ -76,11 +76,21 @@ public class UIBackgroundController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The old sprite is copied onto the overlay before mainBG changes, so the overlay covers the
-	/// swap and then fades out. The overlay object must carry a RalmeroImageColorDynamic.
+	/// Without _isUseAnimChange the sprite is swapped instantly. Otherwise the old sprite is copied
+	/// onto the overlay before mainBG changes, so the overlay covers the swap and then fades out.
+	/// The overlay object must carry a RalmeroImageColorDynamic.
 	/// </summary>
 	protected void SetMainBG(Sprite bgSprite, bool _isUseAnimChange, Action _callback)
 	{
+		if (!_isUseAnimChange)
+		{
+			SetMainBG(bgSprite);
+			if (_callback != null)
+			{
+				_callback();
+			}
+			return;
+		}
 		mainChangeBG.gameObject.SetActive(true);
 		mainChangeBG.sprite = mainBG.sprite;
 		lastMainBGSprite = mainBG.sprite;
@@ -124,9 +134,12 @@ public class UIBackgroundController : MonoBehaviour
 		SetAvatarVisible(_visible);
 	}
 	
+	/// <summary>
+	/// The position is in the space of the avatar's parent.
+	/// </summary>
 	public void SetAvatarPosition(Vector3 position)
 	{
-		avatarDisplay.rectTransform.TransformPoint(position);
+		avatarDisplay.rectTransform.position = avatarDisplay.rectTransform.parent.TransformPoint(position);
 	}
 
     public void AcceptAddGOToBackCanvas(GameObject _go)

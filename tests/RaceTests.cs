@@ -235,5 +235,19 @@ namespace Game.Tests
 			Assert.Empty(Network.BufferedRPCs(view.viewID));
 			Assert.Equal(new[] { "Hit" }, Network.BufferedRPCs(other.viewID));
 		}
+
+		[Fact]
+		public void ATutorialReleaseAfterTheLightsStartsTheRaceOnce()
+		{
+			RaceStatusPanelView hud = StartTestRace();
+			Engine.RunFor(2.1f);
+			int started = 0;
+			hud.StartTutorial();
+			hud.ReadyToCountDown(false, () => started++, _ => { });
+			Send<IPointerDownHandler>(At(hud, "Start"), ExecuteEvents.pointerDownHandler);
+			Engine.RunFor(3.2f);
+			Send<IPointerUpHandler>(At(hud, "Start"), ExecuteEvents.pointerUpHandler);
+			Assert.Equal(1, started);
+		}
 	}
 }

@@ -271,5 +271,20 @@ namespace Game.Tests
 
 		/// <summary>A session of another player, as its login hands out.</summary>
 		string Session(GameServer.Player p) => server.Handle("LoginByCredentials", "{\"playerId\":\"" + p.Id + "\",\"secret\":\"" + p.Secret + "\"}")["session"].ToString();
+
+		[Fact]
+		public void AddFriendsBuildsEitherListAloneAndCallsBack()
+		{
+			bob.SentRequests.Add(ann.Id);
+			Enter("SOCIETY", "FRIENDS", "ADD_FRIENDS");
+			var panel = (SocialAddFriendPanel)Panel(MainUIController.PanelViewID.SocialAddFriend);
+			int done = 0;
+			panel.SetData(GameDataManager.SocialManager.ReceivedRequestsList, null, () => done++);
+			panel.SetData(null, GameDataManager.SocialManager.RecommendList, () => done++);
+			Engine.RunFrames(1);
+			Assert.Equal(2, done);
+			Assert.NotNull(Row(panel, "Bob"));
+			Assert.NotNull(Row(panel, "Cara"));
+		}
 	}
 }

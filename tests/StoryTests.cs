@@ -48,6 +48,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheActMenusEnterAnimationCallsItsCallerBack()
+		{
+			Tap("UI/Canvas/Main/Play");
+			Engine.RunFrames(2);
+			bool entered = false;
+			ui.GetPanelView(MainUIController.PanelViewID.ActMenu).PlayViewEnterAnimation(() => entered = true);
+			Engine.RunFor(2f);
+			Assert.True(entered);
+		}
+
+		[Fact]
 		public void AStageButtonPlaysThatStagesDialogThenItsRaceWithThePlayerAndItsOpponents()
 		{
 			SignUp();

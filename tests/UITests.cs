@@ -248,5 +248,24 @@ namespace Game.Tests
 			Assert.False(main.IsPanelShown);
 			Assert.Null(ui.GetPanelView(MainUIController.PanelViewID.Society));
 		}
+
+		[Fact]
+		public void AConfirmPopupsMessageTakesItsSubstringsAfterItIsSet()
+		{
+			var pop = (ConfirmPopPanel)ui.AddPanelView(MainUIController.PanelViewID.ModPartConfirmPopPanel);
+			Text message = pop.transform.Find("Message").GetComponent<Text>();
+			message.text = "Pay {0}?";
+			Engine.RunFrames(1);
+			pop.SetMessage("5");
+			Assert.Equal("Pay 5?", message.text);
+		}
+
+		[Fact]
+		public void TheAvatarMovesToThePositionGiven()
+		{
+			ui.BackgroundController.SetAvatarPosition(new Vector3(10, 20, 0));
+			ui.BackgroundController.SetAvatarPosition(new Vector3(10, 20, 0));
+			Assert.Equal(new Vector3(10, 20, 0), ui.BackgroundController.transform.Find("Avatar").localPosition);
+		}
 	}
 }
