@@ -260,7 +260,7 @@ namespace Game.Tests
 			Assert.Equal(new[] { 1, 2, 3 }.Select(Item), Listed());
 			panel.SetData(dicts, byType, true, OtherFilterEnum.all, new List<PartsType>());
 			Engine.RunFrames(10);
-			Assert.Equal(new[] { 1, 5 }.Select(Item), Listed().Skip(7));
+			Assert.Equal(new[] { 5, 1 }.Select(Item), Listed().Take(2));
 
 			Button sell = panel.InternalButtonAry[1][0].Btn, dismantle = panel.InternalButtonAry[1][1].Btn;
 			SelectableCell Cell(int n) => grid.Find(Item(n)).GetComponent<SelectableCell>();
