@@ -454,8 +454,8 @@ public class Depleted_NewPlayerPanelView : UIPanelView {
     #region Object relatively Methdods
     /// <summary>
     /// Rotates the carousel to the selected pack at 120 degrees per pack, which assumes three
-    /// packs. The duration scales with the angle: with a RotationTimePerCar of 0.5, a 240 degree
-    /// gap takes 1 second.
+    /// packs. The duration scales with the angle: with a RotationTimePerCar of 0.5, a 120 degree
+    /// gap takes 0.5 seconds.
     /// </summary>
     protected IEnumerator SelectCarRotation() {
         Quaternion startQuaternion = obj_carBoxs.targetObject.transform.rotation;
