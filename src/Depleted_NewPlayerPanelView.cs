@@ -454,8 +454,8 @@ public class Depleted_NewPlayerPanelView : UIPanelView {
     #region Object relatively Methdods
     /// <summary>
     /// Rotates the carousel to the selected pack at 120 degrees per pack, which assumes three
-    /// packs. The duration scales with the angle: with a RotationTimePerCar of 0.5, a 240 degree
-    /// gap takes 1 second.
+    /// packs. The duration scales with the angle: with a RotationTimePerCar of 0.5, a 120 degree
+    /// gap takes 0.5 seconds.
     /// </summary>
     protected IEnumerator SelectCarRotation() {
         Quaternion startQuaternion = obj_carBoxs.targetObject.transform.rotation;
@@ -472,8 +472,11 @@ public class Depleted_NewPlayerPanelView : UIPanelView {
                 distanceDegree = startQuaternion.eulerAngles.y; // src - 0
             }
         } else {
-            // Other targets use the plain gap without wrapping, so 10 to 240 degrees counts 230.
+            // Other targets measure the shorter way around too, so 10 to 240 degrees counts 130.
             distanceDegree = Mathf.Abs(startQuaternion.eulerAngles.y - (selectedCarPackIdx * 120f));
+            if (distanceDegree > 180f) {
+                distanceDegree = 360f - distanceDegree;
+            }
         }
 
         // A gap of 0 gives a phaseTime of 0, the loop is skipped, and the rotation snaps straight
