@@ -291,7 +291,7 @@ public class AvatarSelectPanel : UIPanelView
         // is selectable (the test of AvatarFocused), then _callback runs.
         System.Action tempCallback = () =>
         {
-            this.enableOrDisableSelectBtn(avatarsIDs[selectedCharIdx] == lastAvatarID || availableAvatars.Contains(avatarsIDs[selectedCharIdx]));
+            this.enableOrDisableSelectBtn(avatarsIDs[selectedCharIdx] == lastAvatarID || (avatarsDatas.ContainsKey(avatarsIDs[selectedCharIdx]) && availableAvatars.Contains(avatarsIDs[selectedCharIdx])));
             if (_callback != null)
                 _callback();
         };
